@@ -1,0 +1,15 @@
+/// <summary>
+/// Game-side ad placements; None marks no placement.
+/// </summary>
+public enum AdGameZoneSet {
+    None,
+    TestInterstitial,
+    TestVideoReward,
+
+    LoadingFront,
+    LoadingBack,
+
+    Recharge,
+
+    LoadingRetry,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Ad network names in lowercase; none means no network.
+/// </summary>
+public enum AdNetworkSet {
+    none,
+    mopub,
+}

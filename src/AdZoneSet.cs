@@ -1,0 +1,14 @@
+/// <summary>
+/// Ad zone types; None marks no zone.
+/// </summary>
+public enum AdZoneSet {
+    None,
+    TestInterstitial,
+    TestVideoReward,
+
+    InterstitialFront,
+    InterstitialBack,
+
+    VideoReward,
+    VideoRetry,
+}

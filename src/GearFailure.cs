@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; any behaviour must come from elsewhere.
+/// </summary>
+public class GearFailure : MonoBehaviour
+{
+}
