@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Serialization;
 
 /// <summary>
 /// Autopilot that engages while the plane is within range of the glidepath's ideal position, then

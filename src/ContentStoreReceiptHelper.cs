@@ -5,7 +5,6 @@ using System.Linq;
 using Utility;
 
 using UnityEngine;
-using UnityEngine.Events;
 
 // <summary>
 // Receipt validation helper class to manage content store delayed receipt validation calls

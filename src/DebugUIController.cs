@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Owns the paged debug panel: exposes each tuning slider to outside code and turns NGUI button

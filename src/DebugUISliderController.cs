@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Binds one NGUI slider to a float range, keeps the value rounded to the incrementOffset step, and

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Game utilities Class which has various methods to Filter sensor inputs from the Device accelerometer, direction indicators and gyro.

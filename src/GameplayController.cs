@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using SierraLib.StateMachines;
 
 /// <summary>
 /// Drives one mission from start to game over. It owns the airplane, airstrip and glidepath
@@ -548,7 +547,7 @@ public class GameplayController : MonoBehaviour
 
 	/// <summary>
 	/// License E missions report under the tutorial category without a mission pack. All other
-	/// missions report under Scenery or Scenery_Extra, along with their pack. The same split is
+	/// missions report under Scenery_ or SceneryBonus_, along with their pack. The same split is
 	/// used by every Notify method below.
 	/// </summary>
 	public void NotifyViewAnalytics(InGameViewSet viewSet)
@@ -561,7 +560,7 @@ public class GameplayController : MonoBehaviour
 		}
 		else
 		{
-			AnalyticsController.MainController.NotifyAnalyticEvent(missionSelected.IsExtraMission ? AnalyticsMainEventSet.Scenery_Extra : AnalyticsMainEventSet.Scenery, missionSelected.MissionPackSet, AnalyticsMinorSceneryEventSet.FlyCamera, viewSet, 0f);
+			AnalyticsController.MainController.NotifyAnalyticEvent(missionSelected.IsExtraMission ? AnalyticsMainEventSet.SceneryBonus_ : AnalyticsMainEventSet.Scenery_, missionSelected.MissionPackSet, AnalyticsMinorSceneryEventSet.FlyCamera, viewSet, 0f);
 		}
 	}
 
@@ -575,7 +574,7 @@ public class GameplayController : MonoBehaviour
 		}
 		else
 		{
-			AnalyticsController.MainController.NotifyAnalyticEvent(missionSelected.IsExtraMission ? AnalyticsMainEventSet.Scenery_Extra : AnalyticsMainEventSet.Scenery, missionSelected.MissionPackSet, AnalyticsMinorSceneryEventSet.ResultsFailedScore, missionSelected.DifficultyLevelSet, missionFailedCauseSet, 0f);
+			AnalyticsController.MainController.NotifyAnalyticEvent(missionSelected.IsExtraMission ? AnalyticsMainEventSet.SceneryBonus_ : AnalyticsMainEventSet.Scenery_, missionSelected.MissionPackSet, AnalyticsMinorSceneryEventSet.ResultsFailedScore, missionSelected.DifficultyLevelSet, missionFailedCauseSet, 0f);
 		}
 	}
 
@@ -603,7 +602,7 @@ public class GameplayController : MonoBehaviour
 		}
 		else
 		{
-			AnalyticsController.MainController.NotifyAnalyticEvent(missionSelected.IsExtraMission ? AnalyticsMainEventSet.Scenery_Extra : AnalyticsMainEventSet.Scenery, missionSelected.MissionPackSet, analyticsMinorSceneryEventSet, 0f);
+			AnalyticsController.MainController.NotifyAnalyticEvent(missionSelected.IsExtraMission ? AnalyticsMainEventSet.SceneryBonus_ : AnalyticsMainEventSet.Scenery_, missionSelected.MissionPackSet, analyticsMinorSceneryEventSet, 0f);
 			// The counter only grows once it is above 0. Each Continue on a result, or each exit
 			// from pause, adds 1: for example 1, 2, 3.
 			int firstTimeEventSceneryNumber = PlayerPrefsUtilities.GetInt("FirstTimeEventSceneryNumber", 0);
@@ -647,13 +646,13 @@ public class GameplayController : MonoBehaviour
 		else
 		{
 			if (safePassengers > 0)
-				AnalyticsController.MainController.NotifyAnalyticEvent(missionSelected.IsExtraMission ? AnalyticsMainEventSet.Scenery_Extra : AnalyticsMainEventSet.Scenery, missionSelected.MissionPackSet, AnalyticsMinorSceneryEventSet.ResultsSuccessPassengersSafe, safePassengers);
+				AnalyticsController.MainController.NotifyAnalyticEvent(missionSelected.IsExtraMission ? AnalyticsMainEventSet.SceneryBonus_ : AnalyticsMainEventSet.Scenery_, missionSelected.MissionPackSet, AnalyticsMinorSceneryEventSet.ResultsSuccessPassengersSafe, safePassengers);
 
 			if (injuredPassengers > 0)
-				AnalyticsController.MainController.NotifyAnalyticEvent(missionSelected.IsExtraMission ? AnalyticsMainEventSet.Scenery_Extra : AnalyticsMainEventSet.Scenery, missionSelected.MissionPackSet, AnalyticsMinorSceneryEventSet.ResultsSuccessPassengersInjured, injuredPassengers);
+				AnalyticsController.MainController.NotifyAnalyticEvent(missionSelected.IsExtraMission ? AnalyticsMainEventSet.SceneryBonus_ : AnalyticsMainEventSet.Scenery_, missionSelected.MissionPackSet, AnalyticsMinorSceneryEventSet.ResultsSuccessPassengersInjured, injuredPassengers);
 
 			if (deadPassengers > 0)
-				AnalyticsController.MainController.NotifyAnalyticEvent(missionSelected.IsExtraMission ? AnalyticsMainEventSet.Scenery_Extra : AnalyticsMainEventSet.Scenery, missionSelected.MissionPackSet, AnalyticsMinorSceneryEventSet.ResultsSuccessPassengersLost, deadPassengers);
+				AnalyticsController.MainController.NotifyAnalyticEvent(missionSelected.IsExtraMission ? AnalyticsMainEventSet.SceneryBonus_ : AnalyticsMainEventSet.Scenery_, missionSelected.MissionPackSet, AnalyticsMinorSceneryEventSet.ResultsSuccessPassengersLost, deadPassengers);
 		}
 	}
 
@@ -678,10 +677,10 @@ public class GameplayController : MonoBehaviour
 		else
 		{
 			if (injuredPassengers > 0)
-				AnalyticsController.MainController.NotifyAnalyticEvent(missionSelected.IsExtraMission ? AnalyticsMainEventSet.Scenery_Extra : AnalyticsMainEventSet.Scenery, missionSelected.MissionPackSet, AnalyticsMinorSceneryEventSet.ResultsSuccessInjuredFlightPassengersInjuredFly, injuredPassengers);
+				AnalyticsController.MainController.NotifyAnalyticEvent(missionSelected.IsExtraMission ? AnalyticsMainEventSet.SceneryBonus_ : AnalyticsMainEventSet.Scenery_, missionSelected.MissionPackSet, AnalyticsMinorSceneryEventSet.ResultsSuccessInjuredFlightPassengersInjuredFly, injuredPassengers);
 
 			if (deadPassengers > 0)
-				AnalyticsController.MainController.NotifyAnalyticEvent(missionSelected.IsExtraMission ? AnalyticsMainEventSet.Scenery_Extra : AnalyticsMainEventSet.Scenery, missionSelected.MissionPackSet, AnalyticsMinorSceneryEventSet.ResultsSuccessInjuredFlightPassengersLostFly, deadPassengers);
+				AnalyticsController.MainController.NotifyAnalyticEvent(missionSelected.IsExtraMission ? AnalyticsMainEventSet.SceneryBonus_ : AnalyticsMainEventSet.Scenery_, missionSelected.MissionPackSet, AnalyticsMinorSceneryEventSet.ResultsSuccessInjuredFlightPassengersLostFly, deadPassengers);
 		}
 	}
 
@@ -696,7 +695,7 @@ public class GameplayController : MonoBehaviour
 		}
 		else
 		{
-			AnalyticsController.MainController.NotifyAnalyticEvent(missionSelected.IsExtraMission ? AnalyticsMainEventSet.Scenery_Extra : AnalyticsMainEventSet.Scenery, missionSelected.MissionPackSet, AnalyticsMinorSceneryEventSet.ResultsFailedPassengersLost, missionSelected.Passengers);
+			AnalyticsController.MainController.NotifyAnalyticEvent(missionSelected.IsExtraMission ? AnalyticsMainEventSet.SceneryBonus_ : AnalyticsMainEventSet.Scenery_, missionSelected.MissionPackSet, AnalyticsMinorSceneryEventSet.ResultsFailedPassengersLost, missionSelected.Passengers);
 		}
 	}
 
@@ -722,7 +721,7 @@ public class GameplayController : MonoBehaviour
 		}
 		else
 		{
-			AnalyticsController.MainController.NotifyAnalyticEvent(missionSelected.IsExtraMission ? AnalyticsMainEventSet.Scenery_Extra : AnalyticsMainEventSet.Scenery, missionSelected.MissionPackSet, analyticsMinorSceneryEventSet, 0f);
+			AnalyticsController.MainController.NotifyAnalyticEvent(missionSelected.IsExtraMission ? AnalyticsMainEventSet.SceneryBonus_ : AnalyticsMainEventSet.Scenery_, missionSelected.MissionPackSet, analyticsMinorSceneryEventSet, 0f);
 		}
 	}
 

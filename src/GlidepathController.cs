@@ -1,4 +1,4 @@
-using GameConstants;
+using static GameConstants;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

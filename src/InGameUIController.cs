@@ -1514,7 +1514,7 @@ public class InGameUIController : MonoBehaviour
 
 		this.AutopilotEngagedTweener.Play(show);
 		// The throttle sprite's tweeners follow the autopilot banner, in or out.
-		this.throttleSprite.PlayTweeners(show);
+		foreach (UITweener tweener in this.throttleSprite.GetComponents<UITweener>()) tweener.Play(show);
 	}
 
 	public void StartBlinkingAutopilotMessage()

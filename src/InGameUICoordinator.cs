@@ -752,7 +752,7 @@ public class InGameUICoordinator : GameplayComponent
 		// Enable calibration UI
 		Controller.InGameUIController.InputCalibrationRoot.SetActive(true);
 
-		InputCalibrationController inputController = Controller.InputCalibrationController;	
+		InputCalibrationUIController inputController = Controller.InputCalibrationController;	
 		inputController.StartBehaviour ();
 	}
 
@@ -761,7 +761,7 @@ public class InGameUICoordinator : GameplayComponent
 		// Hide calibration UI
 		Controller.InGameUIController.InputCalibrationRoot.SetActive(false);
 
-		InputCalibrationController inputController = Controller.InputCalibrationController;	
+		InputCalibrationUIController inputController = Controller.InputCalibrationController;	
 		inputController.StopBehaviour ();
 	}
 
@@ -772,7 +772,7 @@ public class InGameUICoordinator : GameplayComponent
 		// Hide calibration UI
 		Controller.InGameUIController.InputCalibrationRoot.SetActive(false);
 
-		InputCalibrationController inputController = Controller.InputCalibrationController;	
+		InputCalibrationUIController inputController = Controller.InputCalibrationController;	
 		inputController.StopBehaviour ();
 	}
 

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using GameConstants;
+using static GameConstants;
 
 /// <summary>
 /// Each physics step during active, unpaused gameplay, pushes smoothed input and the neutral pitch

@@ -119,7 +119,7 @@ public class MainMenuCoordinator : LifecycleHandler
       PlayerPrefsUtilities.SetInt("SoundOnOff", this.soundEnabled ? 1 : 0);
       AudioController.MainController.ToggleAudio(this.soundEnabled);
       
-      AnalyticsMinorMainMenuEventSet minorEvent = this.soundEnabled ? AnalyticsMinorMainMenuEventSet.SoundUnmute : AnalyticsMinorMainMenuEventSet.SoundMute;
+      AnalyticsMinorMainMenuEventSet minorEvent = this.soundEnabled ? AnalyticsMinorMainMenuEventSet.SoundOn : AnalyticsMinorMainMenuEventSet.SoundOff;
       AnalyticsController.MainController.NotifyAnalyticEvent(AnalyticsMainEventSet.MainMenu, minorEvent, 0f);
       
       sender.ToggleSoundButtonSprite(this.soundEnabled);

@@ -1,7 +1,5 @@
 using UnityEngine;
-using Facebook.Unity;
 using System.Collections;
-using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
 #region MainMenuLoader.cs - Class Description

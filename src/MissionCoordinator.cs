@@ -493,7 +493,7 @@ public class MissionCoordinator : LifecycleHandler
         missionBoardUIController.Back.alpha = 0f;
 
         MissionConfigs mission = MissionBuildingController.MainController.MissionSelected;
-        LicenseSet lastUnlockedLicense = PlayerStatisticsController.MainController.GetPlayerStatistics().LastUnlockedLicense;
+        LicenseSet lastUnlockedLicense = PlayerStatisticsController.MainController.GetPlayerStatistics(0).LastUnlockedLicense;
 
         bool isLicenseMission = (mission != null) && mission.IsLicenseMission;
         // A license just unlocked by this mission opens only the board container. The flow

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using AssemblyCSharp;
 
     /// <summary>
     /// Holds every player's saved progress and raises events for mission end, licence unlocks and

@@ -1,5 +1,4 @@
 using GameMain;
-using UIControl;
 using UnityEngine;
 
 namespace GameMain

@@ -1,5 +1,3 @@
-namespace GameMain
-{
     using System.Collections.Generic;
 
     public class PlayerStatistics
@@ -54,4 +52,3 @@ namespace GameMain
             
         }
     }
-}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Rating popup answers for analytics.
+/// </summary>
+public enum AnalyticsMinorRatingEventSet {
+    None,
+    OK,
+    Later,
+    No,
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Store analytics events.
+/// </summary>
+public enum AnalyticsMinorStoreEventSet {
+    None,
+    View,
+    Choose,
+    Buy,
+    ViewVideo,
+}

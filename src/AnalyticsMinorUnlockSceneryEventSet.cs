@@ -1,0 +1,7 @@
+/// <summary>
+/// Unlock scenery analytics events; None means unset.
+/// </summary>
+public enum AnalyticsMinorUnlockSceneryEventSet {
+    None,
+    AllPopup,
+}

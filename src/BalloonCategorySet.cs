@@ -1,0 +1,8 @@
+/// <summary>
+/// Passenger balloon categories.
+/// </summary>
+public enum BalloonCategorySet {
+    Casual,
+    Disaster,
+    Saved,
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Panic system parameters tuned from the debug panel.
+/// </summary>
+public enum DebugParameterSet {
+    UpDown,
+    LeftRight,
+    JerkFactor,
+    TimeToIncrease,
+    TimeToCalmDown,
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Glidepath hint colours.
+/// </summary>
+public enum GlidepathColorSet {
+    Green,
+    Yellow,
+    Red,
+}

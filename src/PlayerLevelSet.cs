@@ -1,0 +1,6 @@
+/// <summary>
+/// Player levels by experience; None is outside every range.
+/// </summary>
+public enum PlayerLevelSet {
+    None,
+}

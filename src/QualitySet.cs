@@ -1,0 +1,7 @@
+/// <summary>
+/// Graphics quality; values after Default support dynamic shadows.
+/// </summary>
+public enum QualitySet {
+    Default,
+    High,
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Ground type of an airstrip.
+/// </summary>
+public enum TerrainTypeSet {
+    Asphalt,
+    Dirt,
+    Water,
+}

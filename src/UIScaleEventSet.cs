@@ -1,0 +1,7 @@
+/// <summary>
+/// Flight events that rescale the HUD.
+/// </summary>
+public enum UIScaleEventSet {
+    FlapsOut,
+    GroundReached,
+}

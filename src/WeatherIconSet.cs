@@ -1,0 +1,10 @@
+/// <summary>
+/// Weather icons, parsed by name from WeatherConfigs.WeatherIconSetName.
+/// </summary>
+public enum WeatherIconSet {
+    Sun,
+    Cloud,
+    Rain,
+    Storm,
+    Fog,
+}

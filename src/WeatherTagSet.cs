@@ -1,0 +1,7 @@
+/// <summary>
+/// Weather tags a pack picks its weather from; None means no tag.
+/// </summary>
+public enum WeatherTagSet {
+    None,
+    Sun,
+}

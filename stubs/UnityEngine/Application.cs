@@ -1,0 +1,36 @@
+// Stand-in for the Unity engine's Application and Debug (UnityEngine): device facts, quitting and the log.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        public static bool QuitRequested;
+
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "UnityPersistentData");
+        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static bool isEditor { get { return false; } }
+        public static string version { get; set; } = "1.0";
+
+        // This machine has no internet.
+        public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
+
+        public static void Quit()
+        {
+            QuitRequested = true;
+            Debug.Log("Application.Quit");
+        }
+
+        public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message) { Console.WriteLine(message); }
+        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
+        public static void LogError(object message) { Console.WriteLine("Error: " + message); }
+        public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
+    }
+}

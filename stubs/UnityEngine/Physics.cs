@@ -1,0 +1,155 @@
+// Stand-in for the Unity engine's physics (UnityEngine): rigidbodies integrated each fixed step, box triggers, no collision response.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Rigidbody : Component
+    {
+        internal Vector3 force, torque;
+
+        public Vector3 velocity { get; set; }
+        public Vector3 angularVelocity { get; set; }
+        public float mass { get; set; } = 1f;
+        public bool useGravity { get; set; } = true;
+        public bool isKinematic { get; set; }
+        public Vector3 centerOfMass { get; set; }
+        public Vector3 inertiaTensor { get; set; } = Vector3.one;
+
+        private Vector3 WorldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
+
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        {
+            this.force += mode == ForceMode.Acceleration ? force * mass : force;
+        }
+
+        public void AddForceAtPosition(Vector3 force, Vector3 position)
+        {
+            this.force += force;
+            torque += Vector3.Cross(position - WorldCenterOfMass, force);
+        }
+
+        public Vector3 GetPointVelocity(Vector3 worldPoint)
+        {
+            return velocity + Vector3.Cross(angularVelocity, worldPoint - WorldCenterOfMass);
+        }
+
+        internal void Integrate(float dt)
+        {
+            if (!isKinematic)
+            {
+                Vector3 acceleration = force / mass + (useGravity ? new Vector3(0f, -9.81f, 0f) : Vector3.zero);
+                velocity += acceleration * dt;
+                Quaternion r = transform.rotation;
+                Vector3 localTorque = Quaternion.Inverse(r) * torque;
+                Vector3 i = inertiaTensor;
+                Vector3 localAcceleration = new Vector3(i.x == 0f ? 0f : localTorque.x / i.x, i.y == 0f ? 0f : localTorque.y / i.y, i.z == 0f ? 0f : localTorque.z / i.z);
+                angularVelocity += (r * localAcceleration) * dt;
+                transform.position += velocity * dt;
+                if (angularVelocity != Vector3.zero) transform.rotation = Quaternion.Euler(angularVelocity * (dt * Mathf.Rad2Deg)) * r;
+            }
+            force = torque = Vector3.zero;
+        }
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+
+        // The world-space box that the collider covers.
+        internal virtual void WorldBox(out Vector3 min, out Vector3 max) { min = max = transform.position; }
+
+        internal Rigidbody AttachedBody()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                Rigidbody body = t.GetComponent<Rigidbody>();
+                if (body != null) return body;
+            }
+            return null;
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+
+        internal override void WorldBox(out Vector3 min, out Vector3 max)
+        {
+            min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
+            max = -min;
+            for (int i = 0; i < 8; i++)
+            {
+                Vector3 corner = new Vector3((i & 1) == 0 ? -0.5f : 0.5f, (i & 2) == 0 ? -0.5f : 0.5f, (i & 4) == 0 ? -0.5f : 0.5f);
+                Vector3 p = transform.TransformPoint(center + Vector3.Scale(corner, size));
+                min = new Vector3(Mathf.Min(min.x, p.x), Mathf.Min(min.y, p.y), Mathf.Min(min.z, p.z));
+                max = new Vector3(Mathf.Max(max.x, p.x), Mathf.Max(max.y, p.y), Mathf.Max(max.z, p.z));
+            }
+        }
+    }
+
+    internal static class Physics
+    {
+        private static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
+
+        internal static void Reset() { contacts.Clear(); }
+
+        internal static void Step(float dt)
+        {
+            List<Collider> colliders = new List<Collider>();
+            foreach (GameObject go in Engine.objects.ToArray())
+            {
+                if (go.engineDestroyed || !go.activeInHierarchy) continue;
+                foreach (Component c in go.components.ToArray())
+                {
+                    if (c is Rigidbody body) body.Integrate(dt);
+                    else if (c is Collider collider && collider.enabled) colliders.Add(collider);
+                }
+            }
+
+            // A pair touches when a rigidbody's collider and a trigger (either of them) overlap as world boxes.
+            HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+            foreach (Collider a in colliders)
+            {
+                Rigidbody body = a.AttachedBody();
+                if (body == null) continue;
+                foreach (Collider b in colliders)
+                {
+                    if (a == b || !(a.isTrigger || b.isTrigger) || b.AttachedBody() == body) continue;
+                    if (now.Contains((b, a)) || !Overlap(a, b)) continue;
+                    now.Add((a, b));
+                }
+            }
+            foreach ((Collider a, Collider b) in now)
+            {
+                bool stay = contacts.Contains((a, b)) || contacts.Contains((b, a));
+                Notify(stay ? "OnTriggerStay" : "OnTriggerEnter", a, b);
+            }
+            foreach ((Collider a, Collider b) in contacts)
+                if (!now.Contains((a, b)) && !now.Contains((b, a))) Notify("OnTriggerExit", a, b);
+            contacts = now;
+        }
+
+        private static bool Overlap(Collider a, Collider b)
+        {
+            a.WorldBox(out Vector3 amin, out Vector3 amax);
+            b.WorldBox(out Vector3 bmin, out Vector3 bmax);
+            return amin.x <= bmax.x && amax.x >= bmin.x && amin.y <= bmax.y && amax.y >= bmin.y && amin.z <= bmax.z && amax.z >= bmin.z;
+        }
+
+        private static void Notify(string message, Collider a, Collider b)
+        {
+            Send(a.gameObject, message, b);
+            Send(b.gameObject, message, a);
+        }
+
+        private static void Send(GameObject go, string message, Collider other)
+        {
+            if (go.engineDestroyed) return;
+            // Unity sends trigger messages to disabled scripts too.
+            foreach (Component c in go.components.ToArray())
+                if (c is MonoBehaviour script && !script.engineDestroyed) Engine.Message(script, message, other);
+        }
+    }
+}
