@@ -8,7 +8,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-public static class Scenes
+public static partial class Scenes
 {
     public const string LoadingSceneName = "Loading";
     public const string MainMenuTag = "MainMenu";
@@ -21,6 +21,8 @@ public static class Scenes
         SceneManager.RegisterScene(LoadingSceneName, () => Loader(true, false));
         SceneManager.RegisterScene(constants.DebriefingSceneName, () => Loader(false, true));
         SceneManager.RegisterScene(constants.MainMenuSceneName, MainMenu);
+        RegisterTutorial();
+        RegisterFlight();
         Prefabs();
         return Boot();
     }
