@@ -1,7 +1,259 @@
 // The scenes of a mission (briefing, gameplay, scenario, aircraft), built when the game loads them.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
 public static partial class Scenes
 {
+    public const string BriefingTag = "UIRootBriefing";
+    public const string AircraftTag = "Aircraft";
+    public const string CheckPointTag = "CheckPoint";
+    public const string ObstacleTag = "Obstacle";
+
     private static void RegisterFlight()
     {
+        GameConstants constants = GameConstants.MainConstants;
+        SceneManager.RegisterScene(constants.BriefingSceneName, Briefing);
+        SceneManager.RegisterScene(constants.GameplaySceneName, Gameplay);
+        foreach (MissionPackSet pack in constants.ActiveMissionPacks)
+        {
+            SceneManager.RegisterScene(pack.ToString(), Scenario);
+        }
+        foreach (LicenseConfigsSet license in constants.LicenseConfigsSets)
+        {
+            SceneManager.RegisterScene(license.licenseConfigs.aircraftSceneName, Aircraft);
+        }
+    }
+
+    // The loader prefab: the briefing and aircraft tags and the glidepath's hint and checkpoint
+    // prefabs. A checkpoint is a wide trigger gate across the path.
+    private static void LoaderPrefabs(GameplayLoader loader)
+    {
+        Set(loader, "uiRootBriefingTag", BriefingTag);
+        Set(loader, "aircraftTag", AircraftTag);
+        Set(loader, "glidepathTriangleHintPrefab", Prefab(loader.gameObject, typeof(GlidepathHintController)));
+        Set(loader, "glidepathCircleHintPrefab", Prefab(loader.gameObject, typeof(GlidepathHintController)));
+        GameObject checkPoint = Prefab(loader.gameObject, typeof(BoxCollider));
+        checkPoint.tag = CheckPointTag;
+        BoxCollider gate = checkPoint.GetComponent<BoxCollider>();
+        gate.isTrigger = true;
+        gate.size = new Vector3(1000f, 1000f, 10f);
+        Set(loader, "glidepathCheckPointPrefab", checkPoint);
+    }
+
+    private static void Briefing()
+    {
+        GameObject root = Build("Briefing UI Root", BriefingTag, typeof(BriefingController));
+        Child(Child(root, typeof(StartMissionCommandController)), typeof(UIActionInputHandler));
+        Activate(root);
+    }
+
+    private static void Gameplay()
+    {
+        GameObject root = Build("Gameplay", null, typeof(GameplayController),
+            typeof(InGameUICoordinator), typeof(LandingCoordinator), typeof(ScoreCoordinator), typeof(GameOverCoordinator),
+            typeof(EndGameCoordinator), typeof(InputCoordinator), typeof(CameraCoordinator), typeof(WeatherCoordinator),
+            typeof(IngameTutorialCoordinator), typeof(RecorderCoordinator), typeof(AirplaneAutopilotController),
+            typeof(DebugUIController), typeof(DebugUICoordinator));
+        GameObject ui = Build("UI Root", null, null, typeof(InGameUIController), typeof(BriefingUIController),
+            typeof(InputController), typeof(InputCalibrationUIController), typeof(UITransformationController),
+            typeof(IngameTutorialController), typeof(EndGameUIController), typeof(WeatherController));
+        GameObject camera = Build("Camera", null, typeof(InGameCameraController),
+            typeof(CameraShake), typeof(CameraBump), typeof(FollowMe), typeof(CameraSpeedEffect));
+        GameObject commands = Build("Commands", null, null);
+        Child(Child(commands, typeof(AirplaneMovementCommandController)), typeof(AccelerationAxisInputHandler));
+        foreach (Type command in new[] { typeof(ThrottleCommandController), typeof(FlapsOutCommandController),
+            typeof(GearDownCommandController), typeof(BrakesCommandController), typeof(ReverseThrottleCommandController),
+            typeof(PauseCommandController), typeof(ViewCommandController) })
+        {
+            Child(Child(commands, command), typeof(UIActionInputHandler));
+        }
+
+        Set(Part<LandingCoordinator>(root), "idealHeightOffset", 10);
+        Set(Part<LandingCoordinator>(root), "idealSpeedOffset", 15);
+        Set(Part<LandingCoordinator>(root), "speedOffsetLimit", 30f);
+        Set(Part<LandingCoordinator>(root), "massSpeedMinOffset", 10f);
+        Set(Part<LandingCoordinator>(root), "massSpeedMaxOffset", 40f);
+        Set(Part<GameOverCoordinator>(root), "airplaneCrashOffset", 100f);
+        Set(Part<GameOverCoordinator>(root), "returnToGlidepathOffset", 60f);
+        Set(Part<GameOverCoordinator>(root), "followGlidepathOffset", 30f);
+        EndGameCoordinator endGame = Part<EndGameCoordinator>(root);
+        Set(endGame, "noPenalityKey", "EndGameNoPenality");
+        Set(endGame, "passengerReportDuration", 1f);
+        List<MissionFailedCauseConfigsSet> causes = new List<MissionFailedCauseConfigsSet>();
+        foreach (MissionFailedCauseSet cause in Enum.GetValues(typeof(MissionFailedCauseSet)))
+        {
+            MissionFailedCauseConfigsSet keys = new MissionFailedCauseConfigsSet();
+            keys.missionFailedCauseSet = cause;
+            keys.titleKey = "MissionFailed" + cause;
+            keys.hintKey = "MissionFailedHint" + cause;
+            causes.Add(keys);
+        }
+        Set(endGame, "missionFailedKeys", causes);
+        Camera(Part<CameraCoordinator>(root));
+        Autopilot(Part<AirplaneAutopilotController>(root));
+        List<InGameMessageSet> hints = new List<InGameMessageSet>();
+        List<InGameMessageConfigs> messages = new List<InGameMessageConfigs>();
+        foreach (InGameMessageSet message in Enum.GetValues(typeof(InGameMessageSet)))
+        {
+            if (message.ToString().StartsWith("InFlightTutorial")) hints.Add(message);
+            InGameMessageConfigs configs = new InGameMessageConfigs();
+            configs.Message = message;
+            configs.Key = message.ToString();
+            configs.Priority = (int)message;
+            AudioSampleSet sample;
+            configs.AudioSample = Enum.TryParse(message.ToString(), out sample) ? sample : AudioSampleSet.None;
+            messages.Add(configs);
+        }
+        Set(Part<IngameTutorialCoordinator>(root), "tutorialMessages", hints);
+        InGameUIController inGameUI = Part<InGameUIController>(ui);
+        GameObject slider = Child(inGameUI.gameObject, typeof(UICustomSlider), typeof(BoxCollider), typeof(UIAction));
+        Set(inGameUI, "throttleSlider", slider.GetComponent<UICustomSlider>());
+        Set(inGameUI, "throttleSliderCollider", slider.GetComponent<BoxCollider>());
+        Set(inGameUI, "ingameMsgKeys", messages);
+        Set(inGameUI, "persistentOrders", new List<InGameMessageSet> { InGameMessageSet.OrderFollowFlightPath,
+            InGameMessageSet.OrderReturnToFlightPath, InGameMessageSet.OrderStall, InGameMessageSet.OrderBrakes,
+            InGameMessageSet.OrderBrakesNGear, InGameMessageSet.OrderBrakesPull, InGameMessageSet.OrderReverse });
+        Set(Part<InputController>(ui), "accelerationLowPass", 0.2f);
+        Weather(Part<WeatherController>(ui));
+        EndGameReport(Part<EndGameUIController>(ui));
+
+        foreach (GameObject part in new[] { ui, camera, commands }) Engine.Wire(part);
+        Activate(root);
+        foreach (GameObject part in new[] { ui, camera, commands }) part.SetActive(true);
+        // Dragging the throttle slider reaches its command, as the slider's On Value Change did.
+        UIActionInputHandler throttle = commands.GetComponentsInChildren<ThrottleCommandController>(true)[0]
+            .GetComponentsInChildren<UIActionInputHandler>(true)[0];
+        inGameUI.ThrottleSlider.onChange.Add(new EventDelegate(throttle.OnUIActionValueChanged));
+    }
+
+    private static T Part<T>(GameObject root) where T : Component
+    {
+        return root.GetComponentsInChildren<T>(true)[0];
+    }
+
+    // The touchdown shake and the rolling bump on each terrain.
+    private static void Camera(CameraCoordinator camera)
+    {
+        List<TerrainShakeConfigs> shakes = new List<TerrainShakeConfigs>();
+        foreach (TerrainTypeSet terrain in Enum.GetValues(typeof(TerrainTypeSet)))
+        {
+            TerrainShakeConfigs shake = new TerrainShakeConfigs();
+            shake.terrainType = terrain;
+            shake.shakeIntensity = 1f;
+            shake.shakeFrequency = 10f;
+            shakes.Add(shake);
+        }
+        Set(camera, "terrainShakeConfigs", shakes);
+        Set(camera, "secondaryTerrainShakeConfigs", shakes);
+        Set(camera, "landingShakeFactorGearMin", 0.5f);
+        Set(camera, "landingShakeFactorGearMax", 1f);
+        Set(camera, "landingShakeFactorNoGearMin", 1f);
+        Set(camera, "landingShakeFactorNoGearMax", 2f);
+        Set(camera, "decayDampingFactorGear", 0.9f);
+        Set(camera, "decayDampingFactorNoGear", 0.95f);
+        Set(camera, "secondaryShakeGearFactor", 0.5f);
+        Set(camera, "secondaryShakeNoGearFactor", 1f);
+    }
+
+    // Engages 30 m off the ideal point (up to 60 m with experience), hands back within 5 m.
+    private static void Autopilot(AirplaneAutopilotController autopilot)
+    {
+        autopilot.ValidityDistanceTakeoff = 30f;
+        autopilot.ValidityDistanceLanding = 20f;
+        autopilot.ValidityDistanceMax = 60f;
+        autopilot.ValidityDistanceLevelModifier = 0.05f;
+        autopilot.InvalidityDistanceBase = 5f;
+        autopilot.InvalidityDistanceMax = 10f;
+        autopilot.InvalidityRotationThreshold = 0.2f;
+        autopilot.SpeedDeltaReference = 10f;
+        autopilot.ThrottleDampTime = 1f;
+        autopilot.InputAccelerationBase = new Vector3(0f, -1f, 0f);
+        autopilot.InputAccelerationScale = new Vector3(1f, 10f, -1f);
+        autopilot.InputAccelerationLookAheadVerticalMin = 50f;
+        autopilot.InputAccelerationLookAheadVerticalMax = 200f;
+        autopilot.InputAccelerationLookAheadHorizontalMin = 50f;
+        autopilot.InputAccelerationLookAheadHorizontalMax = 200f;
+        autopilot.InputAccelerationDampTime = 0.5f;
+        Set(autopilot, "minHeight", 10f);
+    }
+
+    // One sky dome for every sky, a shadow for every aircraft, lightning in storms.
+    private static void Weather(WeatherController weather)
+    {
+        GameObject dome = Prefab(weather.gameObject, typeof(SkydomeController));
+        List<SkyConfigs> skies = new List<SkyConfigs>();
+        foreach (SkySet sky in Enum.GetValues(typeof(SkySet)))
+        {
+            SkyConfigs configs = new SkyConfigs();
+            configs.skySet = sky;
+            configs.skydomePrefab = dome;
+            skies.Add(configs);
+        }
+        Set(weather, "skyConfigs", skies);
+        List<ShadowConfigs> shadows = new List<ShadowConfigs>();
+        foreach (LicenseSet license in Enum.GetValues(typeof(LicenseSet)))
+        {
+            ShadowConfigs shadow = new ShadowConfigs();
+            shadow.licenseSet = license;
+            shadow.shadowProjectorSize = 20f;
+            shadows.Add(shadow);
+        }
+        Set(weather, "shadowConfigs", shadows);
+        GameObject projector = new GameObject("Shadow");
+        projector.transform.SetParent(weather.transform, false);
+        Set(weather, "shadowProjector", Child(projector, typeof(Projector)).GetComponent<Projector>());
+        Set(weather, "weathersWithLighting", new List<WeatherIconSet> { WeatherIconSet.Storm });
+        Set(weather, "minDifficultyMultiplierAngle", 0.5f);
+        Set(weather, "difficultyMultiplier", 1.5f);
+        Set(weather, "turbulenceRandomForceChance", 0.1f);
+        Set(weather, "turbulenceRandomForceScale", 1f);
+    }
+
+    // The end report's rows: a passenger report of each kind, three stars and the six score rows.
+    private static void EndGameReport(EndGameUIController endGame)
+    {
+        Set(endGame, "safeReports", Children<PassengerUIReport>(endGame.gameObject, 1));
+        Set(endGame, "hurtedReports", Children<PassengerUIReport>(endGame.gameObject, 1));
+        Set(endGame, "deadReports", Children<PassengerUIReport>(endGame.gameObject, 1));
+        Set(endGame, "starUIs", Children<StarUIReport>(endGame.gameObject, 3));
+        ScorePointUITable table = Child(endGame.gameObject, typeof(ScorePointUITable)).GetComponent<ScorePointUITable>();
+        Set(endGame, "scorePointUITable", table);
+        foreach (string row in new[] { "safePassengersUI", "hurtedPassengersUI", "deadPassengersUI", "speedUI", "pitchUI", "rollUI" })
+        {
+            Set(table, row, Children<ScorePointUIReport>(table.gameObject, 1)[0]);
+        }
+    }
+
+    private static List<T> Children<T>(GameObject parent, int count) where T : Component
+    {
+        List<T> children = new List<T>();
+        for (int i = 0; i < count; i++) children.Add(Child(parent, typeof(T)).GetComponent<T>());
+        return children;
+    }
+
+    private static void Scenario()
+    {
+        GameObject root = Build("Scenario", null, typeof(ScenarioController), typeof(AirstripController));
+        Child(Child(root, typeof(GlidepathController)), typeof(GlidepathCurve));
+        Activate(root);
+    }
+
+    // The airplane: the checkpoint navigator and the crash trigger (hitting anything tagged as an
+    // obstacle) ride on it.
+    private static void Aircraft()
+    {
+        GameObject root = Build("Aircraft", AircraftTag, typeof(AirplaneController), typeof(EngineFailure));
+        Part<EngineFailure>(root).enabled = false;
+        CollidableTrigger navigator = Child(root, typeof(GlidepathNavigator)).GetComponent<CollidableTrigger>();
+        navigator.FireOnEnter = true;
+        navigator.CollidableGameObjectTag = CheckPointTag;
+        GameObject crash = Child(root, typeof(MultipleCollidableTrigger));
+        CollidableTrigger obstacle = Child(crash, typeof(CollidableTrigger)).GetComponent<CollidableTrigger>();
+        obstacle.FireOnEnter = true;
+        obstacle.CollidableGameObjectTag = ObstacleTag;
+        Set(crash.GetComponent<MultipleCollidableTrigger>(), "collidableTriggers", new List<CollidableTrigger> { obstacle });
+        Activate(root);
     }
 }

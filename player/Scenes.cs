@@ -38,12 +38,18 @@ public static partial class Scenes
             Set(building, failure + "RangeMin", 3f);
             Set(building, failure + "RangeMax", 6f);
         }
+        // Distances are shares of the glidepath flown (0..1): failures come in its middle, then
+        // the flaps, then the gear.
         foreach (string failure in new[] { "windFailureDistance", "altitudeFailureDistance", "engineFailureDistance",
-            "flapsDistance", "gearDistance", "pathFailureDistance" })
+            "pathFailureDistance" })
         {
-            Set(building, failure + "RangeMin", 1000f);
-            Set(building, failure + "RangeMax", 3000f);
+            Set(building, failure + "RangeMin", 0.2f);
+            Set(building, failure + "RangeMax", 0.5f);
         }
+        Set(building, "flapsDistanceRangeMin", 0.5f);
+        Set(building, "flapsDistanceRangeMax", 0.6f);
+        Set(building, "gearDistanceRangeMin", 0.7f);
+        Set(building, "gearDistanceRangeMax", 0.8f);
         PlayerLevelConfigs level = new PlayerLevelConfigs();
         level.levelMin = 0;
         level.levelMax = 1000000;
@@ -56,6 +62,7 @@ public static partial class Scenes
             level.difficultyConfigs.Add(configs);
         }
         Set(Singleton<PlayerStatisticsController>(), "playerLevelConfigs", new List<PlayerLevelConfigs> { level });
+        LoaderPrefabs(Singleton<GameplayLoader>());
     }
 
     private static T Singleton<T>() where T : Component
@@ -117,13 +124,123 @@ public static partial class Scenes
         controlled.transform.SetParent(root.transform, false);
         controlled.SetActive(true);
         Set(root.GetComponent<MainMenuController>(), "controlledComponents", controlled.transform);
-        MissionPackCoordinator packs = controlled.GetComponentsInChildren<MissionPackCoordinator>(true)[0];
-        Set(packs, "missionPackPrefab", Prefab(root, typeof(MissionPackUIController), typeof(UIWidget)));
-        Set(packs, "newMissionsPackPrefab", Prefab(root, typeof(NewMissionsPackUIController), typeof(UIWidget)));
-        Set(controlled.GetComponentsInChildren<ShopUICoordinator>(true)[0], "shopPackPrefab", Prefab(root, typeof(LockedPackController)));
-        Set(root.GetComponentsInChildren<MissionPackConfigsController>(true)[0], "missionPackConfigsSets", new List<MissionPackConfigsSet> {
+        Set(In<MissionPackCoordinator>(root), "missionPackPrefab", PackRow(root));
+        Set(In<MissionPackCoordinator>(root), "newMissionsPackPrefab", Prefab(root, typeof(NewMissionsPackUIController), typeof(UIWidget)));
+        Set(In<ShopUICoordinator>(root), "shopPackPrefab", Prefab(root, typeof(LockedPackController)));
+        Set(In<MissionPackConfigsController>(root), "missionPackConfigsSets", new List<MissionPackConfigsSet> {
             Pack(MissionPackSet.SanFrancisco), Pack(MissionPackSet.Thailand) });
+        MissionBoard(root);
+        RechargePopup(root);
+        Options(root);
+        Badge(In<PlayerProfileUIController>(root), "licenseLetterNext");
+        Badge(In<LicenseUIController>(root), "labelLicenseRatingSmall");
         Activate(root);
+        // The popups and notices the scene held hidden.
+        foreach (GameObject hidden in new[] { In<ReleaseNotesUIController>(root).gameObject, In<InternetUnreachableUIController>(root).gameObject,
+            In<PushNotificationUIController>(root).gameObject, In<ReloadMissionUIController>(root).UIReloadMissionsRoot,
+            In<VersionCheckUIController>(root).UIRoot, In<LicenseUIController>(root).LicenseUIRoot, In<PilotRankUIController>(root).RankUIRoot.gameObject,
+            In<MainMenuController>(root).ValidationErrorRoot.gameObject, In<ShopUICoordinator>(root).PurchaseErrorUI.gameObject,
+            In<GameMain.PlayerProfileCoordinator>(root).PurchaseErrorUI.gameObject, In<OptionsMenuCoordinator>(root).PurchaseErrorUI.gameObject,
+            In<OptionsMenuUIController>(root).RestoreHint })
+        {
+            hidden.SetActive(false);
+        }
+        In<RatingUIController>(root).EnableRatingUI(false);
+    }
+
+    private static T In<T>(GameObject root) where T : Component
+    {
+        return root.GetComponentsInChildren<T>(true)[0];
+    }
+
+    // A label the scene held inside a badge, which the game reaches through the label's parent.
+    private static void Badge(Component owner, string label)
+    {
+        Set(owner, label, Child(Child(owner.gameObject, typeof(UISprite)), typeof(UILabel)).GetComponent<UILabel>());
+    }
+
+    // The options: a unit selector for each quantity (its first unit the default) and the
+    // autopilot switch, kept under its key.
+    private static void Options(GameObject root)
+    {
+        OptionsMenuUIController options = In<OptionsMenuUIController>(root);
+        List<UIOptionSelector> selectors = new List<UIOptionSelector>();
+        foreach (MeasurementCategorySet category in new[] { MeasurementCategorySet.Speed, MeasurementCategorySet.Altitude, MeasurementCategorySet.Wind })
+        {
+            UIOptionSelector selector = Child(options.gameObject, typeof(UIOptionSelector)).GetComponent<UIOptionSelector>();
+            List<MeasurementUnits> units = category == MeasurementCategorySet.Altitude
+                ? new List<MeasurementUnits> { MeasurementUnits.M, MeasurementUnits.FT }
+                : new List<MeasurementUnits> { MeasurementUnits.KMH, MeasurementUnits.MPH, MeasurementUnits.KN };
+            Set(selector, "measurementCategorySet", category);
+            Set(selector, "options", units);
+            Set(selector, "defaultValue", units[0]);
+            selectors.Add(selector);
+        }
+        Set(options, "optionSelectors", selectors);
+        UICustomButtonToggle autopilot = Child(options.gameObject, typeof(UICustomButtonToggle)).GetComponent<UICustomButtonToggle>();
+        Set(autopilot, "disabledKey", "autopilotDisabled");
+        Set(autopilot, "startingActive", true);
+    }
+
+    // A pack row of the pack board: its own status bar, and Play and Reload buttons that tell their pack.
+    private static GameObject PackRow(GameObject scene)
+    {
+        GameObject row = Child(scene, typeof(MissionPackUIController), typeof(UIWidget));
+        MissionPackUIController controller = row.GetComponent<MissionPackUIController>();
+        GameObject play = Child(row, typeof(UIAction), typeof(MissionPackID));
+        GameObject reload = Child(row, typeof(UIAction), typeof(MissionPackID));
+        Set(controller, "playButton", play.GetComponent<UIAction>());
+        Set(controller, "missionPackID", play.GetComponent<MissionPackID>());
+        Set(controller, "reloadMissionButton", reload.GetComponent<UIAction>());
+        Set(controller, "reloadMissionPackID", reload.GetComponent<MissionPackID>());
+        Set(controller, "missionPackStatusBarController", Child(row, typeof(MissionPackStatusBarController)).GetComponent<MissionPackStatusBarController>());
+        Engine.Wire(row);
+        return Engine.Prefab(row);
+    }
+
+    // The recharge popup: each offer layout (buy, video, Facebook, change airport) has its own
+    // buttons; the message tells when the next landing comes.
+    private static void RechargePopup(GameObject root)
+    {
+        ReloadMissionUIController popup = In<ReloadMissionUIController>(root);
+        foreach (string layout in new[] { "buyVidFb BuyVidFb", "buyVid BuyNVid", "buyFb BuyNFb", "buy Buy", "buyVidChange BuyVidChange",
+            "buyFbChange BuyFbChange", "buyChange BuyNChange", "vidFb VidNFb", "fb Fb", "vid Vid", "vidFbChange VidFbChange",
+            "fbChange FbNChange", "vidChange VidNChange", "change Change" })
+        {
+            string[] names = layout.Split(' ');
+            GameObject buttons = Child(popup.gameObject, typeof(ReloadButtonConfig));
+            Set(buttons.GetComponent<ReloadButtonConfig>(), "buttonsGameObject", buttons);
+            Set(popup, names[0] + "Config", buttons.GetComponent<ReloadButtonConfig>());
+            Set(popup, "buttons" + names[1], buttons);
+        }
+        Set(In<ReloadMissionCoordinator>(root), "messageKey", "ReloadNextLanding");
+    }
+
+    // The departure board: its slots, each with a play button that tells the board its index, and
+    // the random delays (seconds) between the slots' status changes.
+    private static void MissionBoard(GameObject root)
+    {
+        MissionCoordinator coordinator = In<MissionCoordinator>(root);
+        MissionGridUIController grid = In<MissionGridUIController>(root);
+        GameObject board = In<MissionBoardUIController>(root).gameObject;
+        List<MissionSlotUIController> slots = new List<MissionSlotUIController>();
+        for (int i = 0; i < 6; i++)
+        {
+            MissionSlotUIController slot = Child(grid.gameObject, typeof(MissionSlotUIController)).GetComponent<MissionSlotUIController>();
+            GameObject play = Child(slot.gameObject, typeof(UIButton), typeof(UIAction), typeof(MissionUIIndex));
+            Set(slot, "playMission", play.GetComponent<UIButton>());
+            Set(slot, "missionUIIndex", play.GetComponent<MissionUIIndex>());
+            play.GetComponent<UIAction>().AddTarget(board, "OnPlayMissionButtonClicked", UIAction.UIEventCategory.Click);
+            slots.Add(slot);
+        }
+        Set(grid, "missionSlots", slots);
+        Set(coordinator, "postMissionStatuses", new List<MissionStatusSet> { MissionStatusSet.Landed, MissionStatusSet.Completed, MissionStatusSet.Failed });
+        foreach (string delay in new[] { "missionMayday", "emptySlot", "missionDeparted", "missionPlayed", "spawningMaydayMissions",
+            "spawningEmptySlots", "spawnBalloon", "resetBalloonMissionStatus" })
+        {
+            Set(coordinator, delay + "DelayRangeMin", 2f);
+            Set(coordinator, delay + "DelayRangeMax", 6f);
+        }
     }
 
     // The pack settings the menu scene held: each pack flies in the scenario of its name.
@@ -134,6 +251,7 @@ public static partial class Scenes
         set.missionPackConfigs = new MissionPackConfigs();
         set.missionPackConfigs.scenarioName = pack.ToString();
         set.missionPackConfigs.packNameKey = "MissionPack" + pack;
+        set.missionPackConfigs.priceDescriptionKey = "StorePrice";
         return set;
     }
 

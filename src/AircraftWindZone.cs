@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The wind that WeatherController sets up. It blows along this object's forward with a steady
 /// bias speed plus two gusts, each rising and falling the given number of times per second. Speeds
-/// are in m/s, as in Unity's WindZone. Each physics step the wind pushes the flying airplane along.
+/// are in m/s, as in Unity's WindZone. Each physics step the wind carries the flying airplane along
+/// with the air, whatever its engine and wings do.
 /// </summary>
 public class AircraftWindZone : MonoBehaviour
 {
@@ -14,9 +15,9 @@ public class AircraftWindZone : MonoBehaviour
 	public float gust2Speed;
 	public float gust2TimesPerSecond;
 
-	// The share of the wind speed (m/s) that the airplane gains as acceleration (m/s²).
+	// The share of the wind speed at which the airplane drifts with the air.
 	[SerializeField]
-	private float windForceFactor = 0.1f;
+	private float windDriftFactor = 0.5f;
 
 	private AirplaneController airplane;
 
@@ -34,6 +35,6 @@ public class AircraftWindZone : MonoBehaviour
 			+ gust1Speed * Mathf.Sin(cycle * gust1TimesPerSecond)
 			+ gust2Speed * Mathf.Sin(cycle * gust2TimesPerSecond);
 
-		airplane.AircraftBody.AddForce(transform.forward * (windSpeed * windForceFactor), ForceMode.Acceleration);
+		airplane.transform.position += transform.forward * (windSpeed * windDriftFactor * Time.fixedDeltaTime);
 	}
 }

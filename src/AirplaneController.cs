@@ -22,7 +22,7 @@ public class AirplaneController : MonoBehaviour
 {
 	private const float Gravity = 9.81f;
 	private const float MetresPerSecondToKmH = 3.6f;
-	// Tilt of this much on either axis is full input, as UITransformationController reads it.
+	// Sideways tilt of this much is full bank, as UITransformationController reads it.
 	private const float MaxTiltInput = 0.8f;
 
 	#region Tuning fields
@@ -459,7 +459,7 @@ public class AirplaneController : MonoBehaviour
 	/// </summary>
 	private void UpdateAttitude(float deltaTime)
 	{
-		float pitchFactor = GameUtilities.GetAxisYFactor(Mathf.Clamp(accelerationActual.y, -MaxTiltInput, MaxTiltInput), accelerationActual.z, neutralPitchAngle);
+		float pitchFactor = GameUtilities.GetAxisYFactor(accelerationActual.y, accelerationActual.z, neutralPitchAngle);
 		// The factor is 0.5 at the neutral angle and moves 0.5 per 90 degrees: 45 degrees is full pitch.
 		float pitchInput = Mathf.Clamp((pitchFactor - 0.5f) * 4f, -1f, 1f);
 		float rollInput = Mathf.Clamp(accelerationActual.x / MaxTiltInput, -1f, 1f);

@@ -5,7 +5,8 @@ using UnityEngine;
 /// <summary>
 /// The business model the remote configuration hands out: landings and their recharge countdown,
 /// recharge offers, extra missions, ads and the packs offered in the shop. New instances hold the
-/// defaults the game ships; every offer and ads are off.
+/// defaults the game ships: a recharge is sold for all the landings; video, Facebook and airport
+/// change recharges, extra missions and ads are off.
 /// </summary>
 public class BusinessModelConfiguration
 {
@@ -41,6 +42,8 @@ public class BusinessModelConfiguration
 		LandingsMax = 5;
 		LandingRechargeSeconds = 600;
 		MissionUnlockCountdownEnabled = true;
+		IsRechargePurchaseAvailable = true;
+		IsRechargePurchaseFull = true;
 		MissionStatusFormat = "{0}/{1}";
 		StoreDescExtraSuffix = string.Empty;
 		ActiveMissions = new List<MissionPackSet>(GameConstants.MainConstants.ActiveMissionPacks);
@@ -197,7 +200,9 @@ public class BusinessModelConfiguration
 	public MissionConfigs GetExtraMission(MissionPackConfigsSet missionPackConfigsSet, int playerExperience)
 	{
 		RemoteConfiguration.MainController.AnyExtraMissionPlayed = true;
-		return MissionBuildingController.MainController.ConfigureMissionByRating(missionPackConfigsSet, playerExperience, DifficultyLevelSet.Normal);
+		MissionConfigs mission = MissionBuildingController.MainController.ConfigureMissionByRating(missionPackConfigsSet, playerExperience, DifficultyLevelSet.Normal);
+		mission.IsExtraMission = true;
+		return mission;
 	}
 
 	public bool ShouldDisplayAds()

@@ -22,6 +22,7 @@ public class ContentStoreCoordinator : MonoBehaviour
 	private Dictionary<string, ContentProductInfo> productInfoList = new Dictionary<string, ContentProductInfo>();
 	private List<ContentStoreRequest> enqueuedRequests = new List<ContentStoreRequest>();
 	private ContentStoreReceiptValidator validator = null;
+	private ContentStoreReceiptHelper receiptHelper = null;
 
 	#region Events
 
@@ -117,6 +118,10 @@ public class ContentStoreCoordinator : MonoBehaviour
 
 		isStoreInitialized = StoreService.IsAvailable;
 		isInitialized = true;
+
+		// Receipts the server could not check on an earlier run are sent again, each on its own.
+		receiptHelper = gameObject.AddComponent<ContentStoreReceiptHelper>();
+		receiptHelper.RetryDelayedReceiptsValidation(new ContentStoreReceiptValidator());
 		DebugLog.Log("ContentStoreCoordinator.Initialize store available " + isStoreInitialized);
 
 		if (isStoreInitialized)
@@ -177,11 +182,13 @@ public class ContentStoreCoordinator : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A receipt the server could not check is neither valid nor invalid.
+	/// A receipt the server could not check is neither valid nor invalid: it is kept to be sent
+	/// again on the next start.
 	/// </summary>
 	private void ReceiptValidationConnectionFailed(ContentStoreReceiptContext context, string error)
 	{
 		DebugLog.Log("ContentStoreCoordinator receipt of " + context.StoreSku + " not validated: " + error);
+		receiptHelper.AddDelayedValidationContext(context);
 		FinishValidation(ValidationResult.Unknown);
 	}
 

@@ -515,7 +515,7 @@ public class MissionPackStatisticsController : MonoBehaviour {
     public void TimeRefAppStartTimeWasSet(TimeRef timeRef) {
 
         // For each mission,
-        foreach (MissionPackStatistics missionPack in MissionPacks) {
+        foreach (MissionPackStatistics missionPack in new List<MissionPackStatistics>(MissionPacks)) {
 
             SetCountdownStartTimeIfNeeded(missionPack, timeRef);
         }

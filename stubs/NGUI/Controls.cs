@@ -14,16 +14,20 @@ public class UISlider : MonoBehaviour
 {
     public Transform thumb;
     public int numberOfSteps;
+    public List<EventDelegate> onChange = new List<EventDelegate>();
     private float sliderValue = 1f;
 
-    // Kept in 0..1, snapped to the steps when there are more than one.
+    // Kept in 0..1, snapped to the steps when there are more than one; a change calls onChange.
     public float value
     {
         get { return sliderValue; }
         set
         {
+            float previous = sliderValue;
             sliderValue = Mathf.Clamp01(value);
             if (numberOfSteps > 1) sliderValue = System.MathF.Round(sliderValue * (numberOfSteps - 1)) / (numberOfSteps - 1);
+            if (sliderValue != previous)
+                foreach (EventDelegate changed in new List<EventDelegate>(onChange)) changed.Execute();
         }
     }
 }

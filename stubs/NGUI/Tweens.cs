@@ -1,4 +1,4 @@
-// Stand-in for NGUI's tweens (UITweener, TweenAlpha, TweenColor, TweenPosition, TweenScale, TweenWidth): an enabled tween runs on the frame loop and applies its value each frame.
+// Stand-in for NGUI's tweens (UITweener, TweenAlpha, TweenColor, TweenPosition, TweenScale, TweenWidth): an enabled tween runs on the frame loop and applies its value each frame, in real time (NGUI ignores the time scale), so it also runs in a pause.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -27,10 +27,10 @@ public abstract class UITweener : MonoBehaviour
         }
         if (delayLeft > 0f)
         {
-            delayLeft -= Time.deltaTime;
+            delayLeft -= Time.unscaledDeltaTime;
             return;
         }
-        factor += (duration > 0f ? Time.deltaTime / duration : 1f) * direction;
+        factor += (duration > 0f ? Time.unscaledDeltaTime / duration : 1f) * direction;
         if (style == Style.Loop)
         {
             factor -= (float)System.Math.Floor(factor);

@@ -105,6 +105,7 @@ namespace UnityEngine
             GameObject copy = new GameObject(source.name);
             copy.activeSelfValue = parent == null ? false : source.activeSelf;
             copy.tag = source.tag;
+            copy.enginePlaceholder = source.enginePlaceholder;
             map[source] = copy;
             map[source.transform] = copy.transform;
             Transform t = copy.transform, st = source.transform;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's physics (UnityEngine): rigidbodies integrated each fixed step, box triggers, no collision response.
+// Stand-in for the Unity engine's physics (UnityEngine): rigidbodies integrated each fixed step, box triggers (turning with their objects), no collision response.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -56,8 +56,13 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
 
-        // The world-space box that the collider covers.
-        internal virtual void WorldBox(out Vector3 min, out Vector3 max) { min = max = transform.position; }
+        // The box around the collider's corners, in world space or as seen in another transform's own
+        // space (Unity's boxes turn with their objects), and the collider's box in its own space.
+        internal virtual void Box(Transform space, out Vector3 min, out Vector3 max) { min = max = Seen(space, transform.position); }
+
+        internal virtual void LocalBox(out Vector3 min, out Vector3 max) { min = max = Vector3.zero; }
+
+        internal static Vector3 Seen(Transform space, Vector3 point) { return space == null ? point : space.InverseTransformPoint(point); }
 
         internal Rigidbody AttachedBody()
         {
@@ -75,14 +80,20 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
 
-        internal override void WorldBox(out Vector3 min, out Vector3 max)
+        internal override void LocalBox(out Vector3 min, out Vector3 max)
+        {
+            min = center - size * 0.5f;
+            max = center + size * 0.5f;
+        }
+
+        internal override void Box(Transform space, out Vector3 min, out Vector3 max)
         {
             min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
             max = -min;
             for (int i = 0; i < 8; i++)
             {
                 Vector3 corner = new Vector3((i & 1) == 0 ? -0.5f : 0.5f, (i & 2) == 0 ? -0.5f : 0.5f, (i & 4) == 0 ? -0.5f : 0.5f);
-                Vector3 p = transform.TransformPoint(center + Vector3.Scale(corner, size));
+                Vector3 p = Seen(space, transform.TransformPoint(center + Vector3.Scale(corner, size)));
                 min = new Vector3(Mathf.Min(min.x, p.x), Mathf.Min(min.y, p.y), Mathf.Min(min.z, p.z));
                 max = new Vector3(Mathf.Max(max.x, p.x), Mathf.Max(max.y, p.y), Mathf.Max(max.z, p.z));
             }
@@ -108,16 +119,24 @@ namespace UnityEngine
                 }
             }
 
-            // A pair touches when a rigidbody's collider and a trigger (either of them) overlap as world boxes.
+            // A pair touches when a rigidbody's collider and a trigger (either of them) overlap as boxes.
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
-            foreach (Collider a in colliders)
+            Rigidbody[] bodies = new Rigidbody[colliders.Count];
+            Vector3[] mins = new Vector3[colliders.Count], maxs = new Vector3[colliders.Count];
+            for (int i = 0; i < colliders.Count; i++)
             {
-                Rigidbody body = a.AttachedBody();
-                if (body == null) continue;
-                foreach (Collider b in colliders)
+                bodies[i] = colliders[i].AttachedBody();
+                colliders[i].Box(null, out mins[i], out maxs[i]);
+            }
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                Collider a = colliders[i];
+                if (ReferenceEquals(bodies[i], null)) continue;
+                for (int j = 0; j < colliders.Count; j++)
                 {
-                    if (a == b || !(a.isTrigger || b.isTrigger) || b.AttachedBody() == body) continue;
-                    if (now.Contains((b, a)) || !Overlap(a, b)) continue;
+                    Collider b = colliders[j];
+                    if (i == j || !(a.isTrigger || b.isTrigger) || ReferenceEquals(bodies[j], bodies[i])) continue;
+                    if (now.Contains((b, a)) || !Overlap(mins[i], maxs[i], mins[j], maxs[j]) || !Facing(a, b) || !Facing(b, a)) continue;
                     now.Add((a, b));
                 }
             }
@@ -131,10 +150,16 @@ namespace UnityEngine
             contacts = now;
         }
 
-        private static bool Overlap(Collider a, Collider b)
+        // a's corners, seen in b's own space, reach b's box: no face of b separates them.
+        private static bool Facing(Collider a, Collider b)
         {
-            a.WorldBox(out Vector3 amin, out Vector3 amax);
-            b.WorldBox(out Vector3 bmin, out Vector3 bmax);
+            a.Box(b.transform, out Vector3 amin, out Vector3 amax);
+            b.LocalBox(out Vector3 bmin, out Vector3 bmax);
+            return Overlap(amin, amax, bmin, bmax);
+        }
+
+        private static bool Overlap(Vector3 amin, Vector3 amax, Vector3 bmin, Vector3 bmax)
+        {
             return amin.x <= bmax.x && amax.x >= bmin.x && amin.y <= bmax.y && amax.y >= bmin.y && amin.z <= bmax.z && amax.z >= bmin.z;
         }
 

@@ -1,0 +1,312 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using GameMain;
+using UnityEngine;
+using Xunit;
+
+// J18-J30, J34: a mission loaded from the menu, briefed, flown, landed or lost, reported and left.
+public class FlightTests : World
+{
+    // The phone held at the calibrated angle (135 degrees): level flight.
+    private static readonly Vector3 Level = new Vector3(0f, -0.707f, -0.707f);
+
+    private static GameplayController Gameplay { get { return Live<GameplayController>(); } }
+    private static AirplaneController Airplane { get { return Gameplay.AirplaneController; } }
+    private static PlayerStatistics Player { get { return PlayerStatisticsController.MainController.GetPlayerStatistics(0); } }
+
+    private static T Live<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+    // A UI text of a controller, as the screen shows it.
+    private static string Text(object owner, string label)
+    {
+        return ((UILabel)owner.GetType().GetField(label, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner)).text;
+    }
+
+    // What the game logs while it runs.
+    private static string Log(Action run)
+    {
+        System.IO.TextWriter console = Console.Out;
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        Console.SetOut(log);
+        try { run(); } finally { Console.SetOut(console); }
+        return log.ToString();
+    }
+
+    // The player past the tutorial picks an easy SanFrancisco mission (or the one given) and the
+    // loader brings it up to the briefing.
+    private MissionConfigs Load(Func<MissionBuildingController, MissionConfigs> configure = null)
+    {
+        UnityEngine.Random.InitState(7);
+        BootToMainMenu();
+        Player.TutorialCompleted = true;
+        MissionBuildingController building = MissionBuildingController.MainController;
+        MissionConfigs mission = configure != null ? configure(building)
+            : building.ConfigureMissionByRating(Scenes.Pack(MissionPackSet.SanFrancisco), 0, DifficultyLevelSet.Easy);
+        building.MissionSelected = mission;
+        GameplayLoader.MainLoader.LoadMission(mission);
+        Engine.RunFrames(120);
+        return mission;
+    }
+
+    private static void Start()
+    {
+        Input.acceleration = Level;
+        Live<StartMissionCommandController>().OnActionClicked();
+    }
+
+    // Holds the phone as it is and lets the autopilot bring the airplane down the glidepath,
+    // lowering the gear when told to (if asked), until the wheels touch.
+    private static void FlyToTouchdown(bool gear, Action eachFrame = null)
+    {
+        for (int frame = 0; frame < 9000 && !Airplane.IsGrounded && !Gameplay.IsEndGamePhase; frame++)
+        {
+            Engine.RunFrame();
+            if (gear && Gameplay.InGameUIController.IsGearButtonEnabled) Live<GearDownCommandController>().OnActionClicked();
+            if (eachFrame != null) eachFrame();
+        }
+    }
+
+    private static void RunUntilEndGame()
+    {
+        for (int frame = 0; frame < 3000 && !Gameplay.IsEndGamePhase; frame++) Engine.RunFrame();
+    }
+
+    [Fact]
+    public void BoardMissionLoadsBriefingGameplayScenarioAndAircraftThenStarts()
+    {
+        UnityEngine.Random.InitState(3);
+        MainMenuUIController menu = BootToMainMenu();
+        Player.TutorialCompleted = true;
+        Player.LastUnlockedLicense = LicenseSet.LicenseE;
+        Player.UnlockedLicenses.Add(LicenseSet.LicenseE);
+        PlayerPrefsUtilities.SetInt("MissionBoardFirstTimeOpened", 1);
+        menu.OnMissionBoardButtonClicked(MissionPackSet.SanFrancisco);
+        Engine.RunFrames(300);
+        MissionSlotUIController slot = Live<MissionGridUIController>().MissionSlots.First(s => s.PlayMission.gameObject.activeSelf);
+        slot.PlayMission.GetComponent<UIAction>().OnClick();
+        string log = Log(() => Engine.RunFrames(120));
+
+        string[] loaded = log.Split('\n').Where(line => line.StartsWith("Scene loaded: ")).Select(line => line.Substring(14).Trim()).ToArray();
+        Assert.Equal(new[] { "Briefing", "Gameplay", "SanFrancisco", "AircraftE" }, loaded);
+        GlidepathController glidepath = Live<GlidepathController>();
+        Assert.Equal(new Vector3(0f, 420f, -8000f), glidepath.CheckPoints[0].transform.position);
+        Assert.True(Vector3.Distance(glidepath.CheckPoints[0].transform.position, Airplane.CameraParentInternal.position) < 0.01f);
+        Assert.False(Gameplay.GameStarted);
+
+        Start();
+        Engine.RunFrames(60);
+        Assert.True(Gameplay.GameStarted);
+        Assert.Null(Live<BriefingController>());
+        Assert.True(Airplane.transform.position.z > -8000f);
+        Assert.False(Gameplay.DebugUIController.DebugRoot.activeSelf);
+    }
+
+    [Fact]
+    public void StartWaitsForTheLoadAndPauseHoldsTheFlight()
+    {
+        BootToMainMenu();
+        MissionConfigs mission = MissionBuildingController.MainController.ConfigureMissionByRating(Scenes.Pack(MissionPackSet.Thailand), 0, DifficultyLevelSet.Easy);
+        MissionBuildingController.MainController.MissionSelected = mission;
+        GameplayLoader.MainLoader.LoadMission(mission);
+        Engine.RunFrames(20);
+        Start();
+        Engine.RunFrames(100);
+        Assert.False(Gameplay.GameStarted);
+
+        Start();
+        Engine.RunFrames(30);
+        PauseCommandController pause = Live<PauseCommandController>();
+        pause.OnActionClicked();
+        Vector3 held = Airplane.transform.position;
+        Engine.RunFrames(60);
+        Assert.True(Gameplay.Pause);
+        Assert.Equal(held, Airplane.transform.position);
+        pause.OnActionClicked();
+        Engine.RunFrames(30);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(Vector3.Distance(held, Airplane.transform.position) > 20f);
+
+        pause.OnActionClicked();
+        Gameplay.InGameUIController.OnExitButtonPressed();
+        string log = Log(() => Engine.RunFrames(300));
+        Assert.Contains("Scene loaded: Debriefing", log);
+        Assert.NotNull(Live<MainMenuUIController>());
+        Assert.Equal(MissionStatusSet.None, mission.Status);
+        Assert.Equal(0, Player.TotalMissions);
+    }
+
+    [Fact]
+    public void WindyWeatherBlowsTheAirplaneOffItsLine()
+    {
+        Load(building =>
+        {
+            MissionConfigs windy = building.ConfigureMissionByRating(Scenes.Pack(MissionPackSet.SanFrancisco), 0, DifficultyLevelSet.Easy);
+            windy.WindMagnitudeMax = 50f;
+            return windy;
+        });
+        PlayerPrefs.SetInt("autopilotDisabled", 1);
+        Start();
+        Engine.RunFrames(150);
+        Assert.True(Gameplay.WeatherController.WindActualIntensity > 0f);
+        Vector3 wind = Gameplay.WeatherController.WindZone.transform.forward;
+        Assert.True(Airplane.transform.position.x * Mathf.Sign(wind.x) > 5f);
+    }
+
+    [Fact]
+    public void CalibratingInThePauseMakesTheHeldTiltLevel()
+    {
+        Load();
+        PlayerPrefs.SetInt("autopilotDisabled", 1);
+        Start();
+        Engine.RunFrames(30);
+        Live<PauseCommandController>().OnActionClicked();
+        Gameplay.InGameUIController.OnCalibrationButtonPressed();
+        Input.acceleration = new Vector3(0f, -0.866f, -0.5f);
+        Engine.RunFrames(5);
+        Live<InputCalibrationUIController>().OnInputCalibrationButtonClicked();
+        Engine.RunFrames(60);
+        Live<PauseCommandController>().OnActionClicked();
+        Engine.RunFrames(60);
+        Assert.Equal(120f, PlayerPrefsUtilities.GetFloat("NeutralPitchAngle", 0f), 1);
+        Assert.Equal(0, Airplane.PitchValue);
+
+        Input.acceleration = Level;
+        Engine.RunFrames(60);
+        Assert.Equal(-5, Airplane.PitchValue);
+        Input.acceleration = new Vector3(-0.4f, -0.866f, -0.5f);
+        Engine.RunFrames(60);
+        Assert.Equal(15, Airplane.RollValue);
+    }
+
+    [Fact]
+    public void AutopilotTakesOverWhenThePlaneLeavesThePath()
+    {
+        Load();
+        Start();
+        Input.acceleration = new Vector3(0f, -0.5f, -0.866f);
+        Engine.RunFrames(300);
+        Assert.True(Airplane.AutopilotActive);
+        Assert.True(Gameplay.GameOverCoordinator.AirplaneOutOfPathCrashDisabled);
+        Engine.RunFrames(600);
+        Assert.False(Gameplay.IsEndGamePhase);
+        Assert.True(Airplane.transform.position.y < 400f);
+    }
+
+    [Fact]
+    public void LeavingThePathFailsTheMissionAndContinueRecordsTheFailure()
+    {
+        Load();
+        PlayerPrefs.SetInt("autopilotDisabled", 1);
+        Start();
+        Input.acceleration = new Vector3(0f, -0.5f, -0.866f);
+        RunUntilEndGame();
+
+        EndGameUIController report = Gameplay.EndGameUIController;
+        Assert.Equal(MissionFailedCauseSet.AbandonedFlightPath, report.FailedCause);
+        Assert.Equal("MissionFailedAbandonedFlightPath", Text(report, "failedCauseLabel"));
+        Assert.False(report.ReplayButtonFail.gameObject.activeSelf);
+        report.OnMissionFailedContinueButtonClicked();
+        string log = Log(() => Engine.RunFrames(300));
+        Assert.Contains("Scene loaded: Debriefing", log);
+        Assert.NotNull(Live<MainMenuUIController>());
+        Assert.Equal(1, Player.MissionsFailed);
+        Assert.Equal(0, Player.TotalScorePoints);
+        Assert.Equal(MissionStatusSet.Failed, MissionBuildingController.MainController.MissionSelected.Status);
+    }
+
+    [Fact]
+    public void RetryLoadsTheMissionAgainAndCountsTheRetry()
+    {
+        MissionConfigs mission = Load();
+        PlayerPrefs.SetInt("autopilotDisabled", 1);
+        Start();
+        Input.acceleration = new Vector3(0f, -0.5f, -0.866f);
+        RunUntilEndGame();
+        Gameplay.EndGameUIController.OnMissionFailedRetryButtonClicked();
+        string log = Log(() => Engine.RunFrames(120));
+
+        Assert.Contains("Scene loaded: AircraftE", log);
+        Assert.Equal(1, GameplayStatusController.MainController.RetryCount);
+        Assert.Same(mission, MissionBuildingController.MainController.MissionSelected);
+        Assert.False(Gameplay.GameStarted);
+        Start();
+        Engine.RunFrames(30);
+        Assert.True(Gameplay.GameStarted);
+    }
+
+    [Fact]
+    public void SmoothLandingScoresStarsAndContinueRecordsIt()
+    {
+        Load();
+        Start();
+        FlyToTouchdown(true);
+        ScoreCoordinator score = Gameplay.ScoreCoordinator;
+        Assert.Equal(2500 + 10 * 100 - score.SpeedErrorPoints, score.ScorePoints);
+        Assert.Equal(50 * (Mathf.Abs(score.SpeedDelta) / 5), score.SpeedErrorPoints);
+        Assert.Equal(3, score.Stars);
+        Live<BrakesCommandController>().OnActionPressed(true);
+        RunUntilEndGame();
+        Assert.True(Airplane.SpeedInKmH <= 2f);
+        Assert.Equal(MissionFailedCauseSet.None, Gameplay.EndGameUIController.FailedCause);
+        Engine.RunFrames(400);
+        Assert.Equal(score.ScorePoints.ToString(), Gameplay.EndGameUIController.ScorePointsLabel.text);
+
+        Gameplay.EndGameUIController.OnMissionCompletedContinueButtonClicked();
+        Engine.RunFrames(300);
+        Assert.NotNull(Live<MainMenuUIController>());
+        Assert.Equal(1, Player.MissionsPassed);
+        Assert.Equal(1, Player.Mission3StarsCount);
+        Assert.Equal(score.ScorePoints, Player.TotalScorePoints);
+        Assert.Equal(MissionStatusSet.Completed, MissionBuildingController.MainController.MissionSelected.Status);
+    }
+
+    [Fact]
+    public void LandingWithTheGearUpFails()
+    {
+        Load();
+        Start();
+        FlyToTouchdown(false);
+        RunUntilEndGame();
+        Assert.Equal(MissionFailedCauseSet.LandedWithGearsUp, Gameplay.EndGameUIController.FailedCause);
+    }
+
+    [Fact]
+    public void TouchingDownBankedOverTenDegreesFailsTheLanding()
+    {
+        Load();
+        Start();
+        FlyToTouchdown(true, () => { if (Airplane.transform.position.y < 6f) Input.acceleration = new Vector3(0.4f, -0.707f, -0.707f); });
+        Assert.True(Mathf.Abs(Airplane.RollValue) > 10);
+        Assert.Equal(0, Gameplay.ScoreCoordinator.ScorePoints);
+        RunUntilEndGame();
+        Assert.Equal(MissionFailedCauseSet.DueRollAngle, Gameplay.EndGameUIController.FailedCause);
+    }
+
+    [Fact]
+    public void ViewButtonCyclesFullMinimalExternalAndIsRemembered()
+    {
+        Load();
+        Start();
+        ViewCommandController view = Live<ViewCommandController>();
+        view.OnActionClicked();
+        Assert.Equal(InGameViewSet.Minimal, Gameplay.InGameUIController.CurrentInGameView);
+        Assert.True(Gameplay.InGameCameraController.IsInternalCamera);
+        view.OnActionClicked();
+        Assert.False(Gameplay.InGameCameraController.IsInternalCamera);
+        view.OnActionClicked();
+        Assert.Equal(InGameViewSet.Full, Gameplay.InGameUIController.CurrentInGameView);
+        view.OnActionClicked();
+        Assert.Equal("Minimal", PlayerPrefsUtilities.GetString("CameraView", ""));
+    }
+
+    [Fact]
+    public void TutorialFlightHintsWhenThePlaneFliesHigh()
+    {
+        Load(building => building.ConfigureLicenseMission(MissionPackSet.SanFrancisco, LicenseSet.LicenseE));
+        Start();
+        Input.acceleration = new Vector3(0f, -0.5f, -0.866f);
+        Engine.RunFrames(150);
+        Assert.Equal("InFlightTutorialTutorialAltitudeP", Text(Live<IngameTutorialController>(), "tutorialHint"));
+    }
+}

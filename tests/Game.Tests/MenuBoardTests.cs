@@ -1,0 +1,252 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// What the menu tests share: a player past the tutorial, the board, a flight's return.
+public abstract class MenuWorld : World
+{
+    protected static PlayerStatistics Player { get { return PlayerStatisticsController.MainController.GetPlayerStatistics(0); } }
+
+    protected static T Live<T>() where T : Object { return Object.FindObjectOfType<T>(); }
+
+    // What the game logs while it runs.
+    protected static string Log(System.Action run)
+    {
+        System.IO.TextWriter console = System.Console.Out;
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        System.Console.SetOut(log);
+        try { run(); } finally { System.Console.SetOut(console); }
+        return log.ToString();
+    }
+
+    protected static MissionPackStatistics Statistics(MissionPackSet pack)
+    {
+        return MissionPackStatisticsController.MainController.GetMissionPackStatisticsFromSet(pack);
+    }
+
+    // The menu of a player who has flown the tutorial, as the end of the LicenseE flight records it.
+    protected MainMenuUIController Pilot()
+    {
+        MainMenuUIController menu = BootToMainMenu();
+        Player.TutorialCompleted = true;
+        Player.LastUnlockedLicense = LicenseSet.LicenseE;
+        Player.UnlockedLicenses.Add(LicenseSet.LicenseE);
+        return menu;
+    }
+
+    // The SanFrancisco board, its first-time hint already seen, with its slots filled.
+    protected List<MissionConfigs> OpenBoard(MainMenuUIController menu)
+    {
+        PlayerPrefsUtilities.SetInt("MissionBoardFirstTimeOpened", 1);
+        menu.OnMissionBoardButtonClicked(MissionPackSet.SanFrancisco);
+        Engine.RunFrames(300);
+        return MissionBuildingController.MainController.Missions;
+    }
+
+    // The board's first mission flown with this result, back in the menu through the loader as a
+    // flight ends.
+    protected MissionConfigs Fly(MissionStatusSet result)
+    {
+        OpenBoard(Pilot());
+        MissionConfigs mission = MissionBuildingController.MainController.SelectMission(0);
+        mission.Status = result;
+        return mission;
+    }
+
+    protected static void Land()
+    {
+        SceneManager.LoadScene(GameConstants.MainConstants.DebriefingSceneName);
+        Engine.RunFrames(300);
+    }
+
+    // Scenes the game asks for from now on (the briefing starts every mission).
+    protected static List<string> Requested(string scene)
+    {
+        List<string> requested = new List<string>();
+        SceneManager.RegisterScene(scene, () => requested.Add(scene));
+        return requested;
+    }
+}
+
+// J5 pack board, J6 mission board, J9 extra mission, J12 exam, J13 rank, J14 rating, J15 offline gate.
+public class MenuBoardTests : MenuWorld
+{
+    [Fact]
+    public void PackBoardListsPlayablePacksAndPlayOpensTheirBoard()
+    {
+        MainMenuUIController menu = Pilot();
+        menu.OnStartButtonClicked();
+        Engine.RunFrames(10);
+        MissionPackUIController[] rows = Object.FindObjectsOfType<MissionPackUIController>();
+        Assert.Equal(new[] { MissionPackSet.SanFrancisco }, rows.Select(r => r.MissionPackID.MissionPackSet));
+        Assert.True(rows[0].PlayButton.gameObject.activeSelf);
+        rows[0].PlayButton.OnClick();
+        Engine.RunFrames(10);
+        Assert.Equal(MissionPackSet.SanFrancisco, MissionBuildingController.MainController.MissionPackSet);
+        Assert.True(Live<MissionBoardUIController>().TutorialMissions.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ReleaseNotesShowOnceForABuildBefore130AndLeadToTheShop()
+    {
+        MainMenuUIController menu = Pilot();
+        MissionPackCoordinator packs = Live<MissionPackCoordinator>();
+        menu.OnStartButtonClicked();
+        Assert.True(packs.ReleaseNotesHint.gameObject.activeSelf);
+        packs.ReleaseNotesHint.OnConfirmButtonClicked();
+        Assert.False(packs.ReleaseNotesHint.gameObject.activeSelf);
+        Assert.Equal(1f, menu.StorePanel.alpha);
+        menu.OnMissionPackButtonClicked();
+        Assert.False(packs.ReleaseNotesHint.gameObject.activeSelf);
+        Assert.True(packs.IsVersionLessThan("1.2.9b", "1.3.0"));
+        Assert.False(packs.IsVersionLessThan("1.3", "1.3.0"));
+        Assert.False(packs.IsVersionLessThan("1.10.0", "1.3.0"));
+        Assert.False(packs.IsVersionLessThan("", "1.3.0"));
+    }
+
+    [Fact]
+    public void BoardFillsSlotsWithDistinctDifficultiesAndPlayingOneEndsTheMenu()
+    {
+        Random.InitState(3);
+        MainMenuUIController menu = Pilot();
+        menu.OnMissionBoardButtonClicked(MissionPackSet.SanFrancisco);
+        Live<GenericTutorialHintController>().OnButtonForwardPressed();
+        Engine.RunFrames(300);
+        List<MissionConfigs> missions = MissionBuildingController.MainController.Missions;
+        Assert.Equal(6, missions.Count);
+        Assert.Equal(3, missions.Take(3).Select(m => m.DifficultyLevelSet).Distinct().Count());
+        Assert.All(missions, m => Assert.Equal("SanFrancisco", m.Scenario.Name));
+        List<string> briefing = Requested(GameConstants.MainConstants.BriefingSceneName);
+        MissionSlotUIController slot = Live<MissionGridUIController>().MissionSlots.First(s => s.PlayMission.gameObject.activeSelf);
+        slot.PlayMission.GetComponent<UIAction>().OnClick();
+        Engine.RunFrames(2);
+        Assert.Same(missions[slot.MissionIndex], MissionBuildingController.MainController.MissionSelected);
+        Assert.Equal(new[] { "Briefing" }, briefing);
+        NativeToolkitManager.SharedManager.PressBackKey();
+        Assert.False(menu.IsMissionPackPanelActive);
+    }
+
+    [Fact]
+    public void PopupsComeRatingThenRankThenExamThenBoard()
+    {
+        MissionConfigs flown = Fly(MissionStatusSet.Completed);
+        flown.IsRankUp = true;
+        Player.Class = DriverClassSet.RegionalPilot;
+        Player.MissionsPassed = 10;
+        Player.TotalScorePoints = 12000;
+        Player.ActiveLicenses.Add(LicenseSet.LicenseD);
+        Land();
+        RatingUIController rating = Live<RatingUIController>();
+        PilotRankUIController rank = Live<PilotRankUIController>();
+        LicenseUIController license = Live<LicenseUIController>();
+        MissionCoordinator board = Live<MissionCoordinator>();
+        Assert.False(rank.RankUIRoot.gameObject.activeSelf);
+        rating.OnLaterButtonPressed();
+        Assert.True(rank.RankUIRoot.gameObject.activeSelf);
+        Live<PilotRankUICoordinator>().OnOKButtonClicked();
+        board.OnRankUnlockedOkButtonClicked();
+        Assert.True(Live<MissionBoardUIController>().TutorialRank.gameObject.activeSelf);
+        Assert.False(license.LicenseUIRoot.activeSelf);
+        board.OnRankCongratsButtonClicked();
+        Assert.True(license.LicenseUIRoot.activeSelf);
+        license.OnLaterButtonPress();
+        board.OnLicenseLockedLaterButtonClicked();
+        Assert.False(license.LicenseUIRoot.activeSelf);
+        Assert.Equal(MissionStatusSet.MaydayOver, flown.Status);
+        Assert.Equal(1f, Live<MissionBoardUIController>().MissionBoard.alpha);
+    }
+
+    [Fact]
+    public void ExamIsOfferedOncePointsActivateTheNextLicenseAndPlayLoadsIt()
+    {
+        Fly(MissionStatusSet.Completed);
+        Player.TotalScorePoints = 12000;
+        Player.ActiveLicenses.Add(LicenseSet.LicenseD);
+        Land();
+        LicenseUIController license = Live<LicenseUIController>();
+        Assert.True(license.LicenseUIRoot.activeSelf);
+        Assert.True(license.LabelPointsAreAvailable.gameObject.activeSelf);
+        List<string> briefing = Requested(GameConstants.MainConstants.BriefingSceneName);
+        license.OnPlayButtonPress();
+        Engine.RunFrames(2);
+        MissionConfigs exam = MissionBuildingController.MainController.MissionSelected;
+        Assert.True(exam.IsLicenseMission);
+        Assert.Equal(LicenseSet.LicenseD, exam.LicenseSet);
+        Assert.Equal(MissionStatusSet.Mayday, exam.Status);
+        Assert.Equal(new[] { "Briefing" }, briefing);
+    }
+
+    [Fact]
+    public void RatingIsAskedAfterEnoughLandingsAndEachAnswerSetsTheNextGap()
+    {
+        Fly(MissionStatusSet.Completed);
+        Player.MissionsPassed = 10;
+        Land();
+        RatingUIController rating = Live<RatingUIController>();
+        rating.OnNoButtonPressed();
+        rating.OnLaterButtonPressed();
+        Assert.Equal(20, PlayerPrefsUtilities.GetInt("RatingNextRateLandings", 0));
+        Assert.Equal(10, PlayerPrefsUtilities.GetInt("RatingLastRateLandings", 0));
+        Assert.Equal(0, PlayerPrefsUtilities.GetInt("RatingBuildRated", -1));
+
+        MissionBuildingController.MainController.SelectMission(0).Status = MissionStatusSet.Completed;
+        Player.MissionsPassed = 25;
+        Land();
+        Assert.Equal(1f, Live<MissionBoardUIController>().MissionBoard.alpha);
+
+        MissionBuildingController.MainController.SelectMission(0).Status = MissionStatusSet.Completed;
+        Player.MissionsPassed = 30;
+        Land();
+        Live<RatingUIController>().OnRateButtonPressed();
+        Assert.Equal(1, PlayerPrefsUtilities.GetInt("RatingBuildRated", 0));
+        Assert.False(NativeToolkitManager.SharedManager.AppiRaterRatingConditionsMet());
+    }
+
+    [Fact]
+    public void ExtraMissionIsOfferedOnlyWhenSwitchedOn()
+    {
+        Random.InitState(5);
+        MainMenuUIController menu = Pilot();
+        PlayerPrefsUtilities.SetInt("LandingsElapsedToExtraMission", 5);
+        OpenBoard(menu);
+        Engine.RunFrames(1500);
+        ExtraMissionController extra = Live<ExtraMissionController>();
+        Assert.False(extra.IsOpened);
+
+        menu.OnMissionPackFromMissionBoardButtonClicked();
+        RemoteConfiguration.MainController.CurrentConfig.ExtraMissionLandings = 5;
+        OpenBoard(menu);
+        Engine.RunFrames(1500);
+        Assert.True(extra.IsOpened);
+        List<string> briefing = Requested(GameConstants.MainConstants.BriefingSceneName);
+        extra.OnPlayButtonClicked();
+        Engine.RunFrames(2);
+        MissionConfigs mission = MissionBuildingController.MainController.MissionSelected;
+        Assert.True(mission.IsExtraMission);
+        Assert.Equal(MissionPackSet.Thailand, mission.MissionPackSet);
+        Assert.Equal(0, PlayerPrefsUtilities.GetInt("LandingsElapsedToExtraMission", -1));
+        Assert.Equal(new[] { "Briefing" }, briefing);
+        Assert.Null(Statistics(MissionPackSet.Thailand));
+    }
+
+    [Fact]
+    public void OfflineGateHoldsTheBoardOnlyWhileConnectionChecksAndAdsAreOn()
+    {
+        MainMenuUIController menu = Pilot();
+        InternetUnreachableUIController gate = Live<MissionCoordinator>().InternetUnreachableHint;
+        Assert.Equal(6, OpenBoard(menu).Count);
+        Assert.False(gate.gameObject.activeSelf);
+
+        menu.OnMainScreenButtonClicked();
+        RemoteConfiguration.MainController.ShouldCheckConnection = true;
+        RemoteConfiguration.MainController.CurrentConfig.AdsEnabled = true;
+        Assert.Empty(OpenBoard(menu));
+        Assert.True(gate.gameObject.activeSelf);
+        gate.OnConfirmButtonPressed();
+        Engine.RunFrames(60);
+        Assert.True(gate.gameObject.activeSelf);
+        Assert.Empty(MissionBuildingController.MainController.Missions);
+    }
+}
