@@ -70,15 +70,15 @@ public static partial class Scenes
             Child(Child(commands, command), typeof(UIActionInputHandler));
         }
 
-        Set(Part<LandingCoordinator>(root), "idealHeightOffset", 10);
-        Set(Part<LandingCoordinator>(root), "idealSpeedOffset", 15);
-        Set(Part<LandingCoordinator>(root), "speedOffsetLimit", 30f);
-        Set(Part<LandingCoordinator>(root), "massSpeedMinOffset", 10f);
-        Set(Part<LandingCoordinator>(root), "massSpeedMaxOffset", 40f);
-        Set(Part<GameOverCoordinator>(root), "airplaneCrashOffset", 100f);
-        Set(Part<GameOverCoordinator>(root), "returnToGlidepathOffset", 60f);
-        Set(Part<GameOverCoordinator>(root), "followGlidepathOffset", 30f);
-        EndGameCoordinator endGame = Part<EndGameCoordinator>(root);
+        Set(In<LandingCoordinator>(root), "idealHeightOffset", 10);
+        Set(In<LandingCoordinator>(root), "idealSpeedOffset", 15);
+        Set(In<LandingCoordinator>(root), "speedOffsetLimit", 30f);
+        Set(In<LandingCoordinator>(root), "massSpeedMinOffset", 10f);
+        Set(In<LandingCoordinator>(root), "massSpeedMaxOffset", 40f);
+        Set(In<GameOverCoordinator>(root), "airplaneCrashOffset", 100f);
+        Set(In<GameOverCoordinator>(root), "returnToGlidepathOffset", 60f);
+        Set(In<GameOverCoordinator>(root), "followGlidepathOffset", 30f);
+        EndGameCoordinator endGame = In<EndGameCoordinator>(root);
         Set(endGame, "noPenalityKey", "EndGameNoPenality");
         Set(endGame, "passengerReportDuration", 1f);
         List<MissionFailedCauseConfigsSet> causes = new List<MissionFailedCauseConfigsSet>();
@@ -91,8 +91,8 @@ public static partial class Scenes
             causes.Add(keys);
         }
         Set(endGame, "missionFailedKeys", causes);
-        Camera(Part<CameraCoordinator>(root));
-        Autopilot(Part<AirplaneAutopilotController>(root));
+        Camera(In<CameraCoordinator>(root));
+        Autopilot(In<AirplaneAutopilotController>(root));
         List<InGameMessageSet> hints = new List<InGameMessageSet>();
         List<InGameMessageConfigs> messages = new List<InGameMessageConfigs>();
         foreach (InGameMessageSet message in Enum.GetValues(typeof(InGameMessageSet)))
@@ -106,8 +106,8 @@ public static partial class Scenes
             configs.AudioSample = Enum.TryParse(message.ToString(), out sample) ? sample : AudioSampleSet.None;
             messages.Add(configs);
         }
-        Set(Part<IngameTutorialCoordinator>(root), "tutorialMessages", hints);
-        InGameUIController inGameUI = Part<InGameUIController>(ui);
+        Set(In<IngameTutorialCoordinator>(root), "tutorialMessages", hints);
+        InGameUIController inGameUI = In<InGameUIController>(ui);
         GameObject slider = Child(inGameUI.gameObject, typeof(UICustomSlider), typeof(BoxCollider), typeof(UIAction));
         Set(inGameUI, "throttleSlider", slider.GetComponent<UICustomSlider>());
         Set(inGameUI, "throttleSliderCollider", slider.GetComponent<BoxCollider>());
@@ -115,9 +115,9 @@ public static partial class Scenes
         Set(inGameUI, "persistentOrders", new List<InGameMessageSet> { InGameMessageSet.OrderFollowFlightPath,
             InGameMessageSet.OrderReturnToFlightPath, InGameMessageSet.OrderStall, InGameMessageSet.OrderBrakes,
             InGameMessageSet.OrderBrakesNGear, InGameMessageSet.OrderBrakesPull, InGameMessageSet.OrderReverse });
-        Set(Part<InputController>(ui), "accelerationLowPass", 0.2f);
-        Weather(Part<WeatherController>(ui));
-        EndGameReport(Part<EndGameUIController>(ui));
+        Set(In<InputController>(ui), "accelerationLowPass", 0.2f);
+        Weather(In<WeatherController>(ui));
+        EndGameReport(In<EndGameUIController>(ui));
 
         foreach (GameObject part in new[] { ui, camera, commands }) Engine.Wire(part);
         Activate(root);
@@ -126,11 +126,6 @@ public static partial class Scenes
         UIActionInputHandler throttle = commands.GetComponentsInChildren<ThrottleCommandController>(true)[0]
             .GetComponentsInChildren<UIActionInputHandler>(true)[0];
         inGameUI.ThrottleSlider.onChange.Add(new EventDelegate(throttle.OnUIActionValueChanged));
-    }
-
-    private static T Part<T>(GameObject root) where T : Component
-    {
-        return root.GetComponentsInChildren<T>(true)[0];
     }
 
     // The touchdown shake and the rolling bump on each terrain.
@@ -245,7 +240,7 @@ public static partial class Scenes
     private static void Aircraft()
     {
         GameObject root = Build("Aircraft", AircraftTag, typeof(AirplaneController), typeof(EngineFailure));
-        Part<EngineFailure>(root).enabled = false;
+        In<EngineFailure>(root).enabled = false;
         CollidableTrigger navigator = Child(root, typeof(GlidepathNavigator)).GetComponent<CollidableTrigger>();
         navigator.FireOnEnter = true;
         navigator.CollidableGameObjectTag = CheckPointTag;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // J1: the boot scene chooses the language and runs the selected scene.
@@ -29,8 +28,7 @@ public class BootTests : World
     public void SelectedSceneIsLoadedOnceOverManyFrames()
     {
         Boot();
-        List<string> loaded = new List<string>();
-        SceneManager.RegisterScene(Scenes.LoadingSceneName, () => loaded.Add(Scenes.LoadingSceneName));
+        List<string> loaded = Requested(Scenes.LoadingSceneName);
         Engine.RunFrames(60);
         Assert.Equal(new[] { Scenes.LoadingSceneName }, loaded);
     }

@@ -13,24 +13,11 @@ public class FlightTests : World
 
     private static GameplayController Gameplay { get { return Live<GameplayController>(); } }
     private static AirplaneController Airplane { get { return Gameplay.AirplaneController; } }
-    private static PlayerStatistics Player { get { return PlayerStatisticsController.MainController.GetPlayerStatistics(0); } }
-
-    private static T Live<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
     // A UI text of a controller, as the screen shows it.
     private static string Text(object owner, string label)
     {
         return ((UILabel)owner.GetType().GetField(label, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner)).text;
-    }
-
-    // What the game logs while it runs.
-    private static string Log(Action run)
-    {
-        System.IO.TextWriter console = Console.Out;
-        System.IO.StringWriter log = new System.IO.StringWriter();
-        Console.SetOut(log);
-        try { run(); } finally { Console.SetOut(console); }
-        return log.ToString();
     }
 
     // The player past the tutorial picks an easy SanFrancisco mission (or the one given) and the

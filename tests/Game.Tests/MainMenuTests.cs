@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // J2: start-up loading and services; J3: main menu navigation, sound toggle, back key.
@@ -46,9 +45,8 @@ public class MainMenuTests : World
     public void StartOpensTheTutorialUntilItIsCompleted()
     {
         MainMenuUIController menu = BootToMainMenu();
-        List<string> loaded = new List<string>();
         string tutorial = GameConstants.MainConstants.TutorialSceneName;
-        SceneManager.RegisterScene(tutorial, () => loaded.Add(tutorial));
+        List<string> loaded = Requested(tutorial);
         menu.OnStartButtonClicked();
         Engine.RunFrame();
         Assert.Equal(new[] { tutorial }, loaded);

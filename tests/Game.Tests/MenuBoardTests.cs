@@ -7,20 +7,6 @@ using Xunit;
 // What the menu tests share: a player past the tutorial, the board, a flight's return.
 public abstract class MenuWorld : World
 {
-    protected static PlayerStatistics Player { get { return PlayerStatisticsController.MainController.GetPlayerStatistics(0); } }
-
-    protected static T Live<T>() where T : Object { return Object.FindObjectOfType<T>(); }
-
-    // What the game logs while it runs.
-    protected static string Log(System.Action run)
-    {
-        System.IO.TextWriter console = System.Console.Out;
-        System.IO.StringWriter log = new System.IO.StringWriter();
-        System.Console.SetOut(log);
-        try { run(); } finally { System.Console.SetOut(console); }
-        return log.ToString();
-    }
-
     protected static MissionPackStatistics Statistics(MissionPackSet pack)
     {
         return MissionPackStatisticsController.MainController.GetMissionPackStatisticsFromSet(pack);
@@ -59,14 +45,6 @@ public abstract class MenuWorld : World
     {
         SceneManager.LoadScene(GameConstants.MainConstants.DebriefingSceneName);
         Engine.RunFrames(300);
-    }
-
-    // Scenes the game asks for from now on (the briefing starts every mission).
-    protected static List<string> Requested(string scene)
-    {
-        List<string> requested = new List<string>();
-        SceneManager.RegisterScene(scene, () => requested.Add(scene));
-        return requested;
     }
 }
 

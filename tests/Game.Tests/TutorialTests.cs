@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // J4: the intro tutorial from the menu's start button to the tutorial flight handed to the loader.
@@ -10,17 +9,16 @@ public class TutorialTests : World
     {
         BootToMainMenu().OnStartButtonClicked();
         Engine.RunFrames(30);
-        return Object.FindObjectOfType<GenericTutorialHintController>();
+        return Live<GenericTutorialHintController>();
     }
 
     [Fact]
     public void StepsEndInTheLicenseETutorialMissionWithStatusMayday()
     {
         GenericTutorialHintController hints = OpenTutorial();
-        TutorialQuadController phone = Object.FindObjectOfType<TutorialQuadController>();
-        List<string> loaded = new List<string>();
+        TutorialQuadController phone = Live<TutorialQuadController>();
         string briefing = GameConstants.MainConstants.BriefingSceneName;
-        SceneManager.RegisterScene(briefing, () => loaded.Add(briefing));
+        List<string> loaded = Requested(briefing);
         Assert.Equal(NativeToolkitManager.SharedManager.GetBuildVersion(), PlayerPrefsUtilities.GetString("releaseNotesEnabled", ""));
 
         for (int step = 0; step < 3; step++)
@@ -48,7 +46,7 @@ public class TutorialTests : World
     public void StepAxisMasksTheTiltOfThePhoneModel()
     {
         GenericTutorialHintController hints = OpenTutorial();
-        Transform phone = Object.FindObjectOfType<TutorialQuadController>().transform;
+        Transform phone = Live<TutorialQuadController>().transform;
         Vector3 flat = new Vector3(0f, 0f, -1f);
         Vector3 tilted = new Vector3(0.5f, -0.7071f, -0.7071f);
 

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -21,7 +23,29 @@ public abstract class World : IDisposable
     {
         Boot();
         Engine.RunFrames(300);
-        return UnityEngine.Object.FindObjectOfType<MainMenuUIController>();
+        return Live<MainMenuUIController>();
+    }
+
+    protected static PlayerStatistics Player { get { return PlayerStatisticsController.MainController.GetPlayerStatistics(0); } }
+
+    protected static T Live<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+    // What the game logs while it runs.
+    protected static string Log(Action run)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try { run(); } finally { Console.SetOut(console); }
+        return log.ToString();
+    }
+
+    // Scenes the game asks for from now on.
+    protected static List<string> Requested(string scene)
+    {
+        List<string> requested = new List<string>();
+        SceneManager.RegisterScene(scene, () => requested.Add(scene));
+        return requested;
     }
 
     public void Dispose()
