@@ -125,7 +125,9 @@ public static partial class Scenes
         controlled.SetActive(true);
         Set(root.GetComponent<MainMenuController>(), "controlledComponents", controlled.transform);
         Set(In<MissionPackCoordinator>(root), "missionPackPrefab", PackRow(root));
-        Set(In<MissionPackCoordinator>(root), "newMissionsPackPrefab", Prefab(root, typeof(NewMissionsPackUIController), typeof(UIWidget)));
+        GameObject newMissions = Prefab(root, typeof(NewMissionsPackUIController), typeof(UIWidget));
+        Set(newMissions.GetComponent<NewMissionsPackUIController>(), "storeButton", Child(newMissions, typeof(UIAction)).GetComponent<UIAction>());
+        Set(In<MissionPackCoordinator>(root), "newMissionsPackPrefab", newMissions);
         Set(In<ShopUICoordinator>(root), "shopPackPrefab", Prefab(root, typeof(LockedPackController)));
         Set(In<MissionPackConfigsController>(root), "missionPackConfigsSets", new List<MissionPackConfigsSet> {
             Pack(MissionPackSet.SanFrancisco), Pack(MissionPackSet.Thailand) });
@@ -141,7 +143,7 @@ public static partial class Scenes
             In<VersionCheckUIController>(root).UIRoot, In<LicenseUIController>(root).LicenseUIRoot, In<PilotRankUIController>(root).RankUIRoot.gameObject,
             In<MainMenuController>(root).ValidationErrorRoot.gameObject, In<ShopUICoordinator>(root).PurchaseErrorUI.gameObject,
             In<GameMain.PlayerProfileCoordinator>(root).PurchaseErrorUI.gameObject, In<OptionsMenuCoordinator>(root).PurchaseErrorUI.gameObject,
-            In<OptionsMenuUIController>(root).RestoreHint })
+            In<OptionsMenuUIController>(root).RestoreHint, In<ScreenshotViewerController>(root).gameObject })
         {
             hidden.SetActive(false);
         }
@@ -231,6 +233,7 @@ public static partial class Scenes
             Set(slot, "playMission", play.GetComponent<UIButton>());
             Set(slot, "missionUIIndex", play.GetComponent<MissionUIIndex>());
             play.GetComponent<UIAction>().AddTarget(board, "OnPlayMissionButtonClicked", UIAction.UIEventCategory.Click);
+            play.SetActive(false);
             slots.Add(slot);
         }
         Set(grid, "missionSlots", slots);

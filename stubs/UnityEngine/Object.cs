@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Object (UnityEngine): names, destroyed-is-null comparisons, Destroy, Instantiate, FindObjectOfType.
+// Stand-in for the Unity engine's Object (UnityEngine): names, destroyed-is-null comparisons, Destroy, Instantiate, FindObjectOfType/FindObjectsOfType.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -72,6 +72,9 @@ namespace UnityEngine
             return found.ToArray();
         }
 
+        public static Object[] FindObjectsOfType(Type type) { return new List<Object>(LiveObjects(type)).ToArray(); }
+
+        // Only objects active in the hierarchy, in the order they were created, as Unity finds them.
         private static IEnumerable<Object> LiveObjects(Type type)
         {
             foreach (GameObject go in Engine.objects.ToArray())
