@@ -228,6 +228,8 @@ public class OptionsMenuUIController : MonoBehaviour
         AudioController.MainController.PlayAudioSample(AudioSampleSet.MainMenuSelect, this.uiAudioSource);
         AnalyticsController.MainController.NotifyAnalyticEvent(AnalyticsMainEventSet.MainMenu, AnalyticsMinorMainMenuEventSet.Options, 0f);
         this.SetupRestoreLabel();
+        this.EndListeningToSelectorEvents();
+        this.BeginListeningToSelectorEvents();
         this.optionsRoot.SetActive(true);
         this.ToggleMeasurementUnitsMenu(false);
         this.CheckRestoreNeeded();

@@ -77,6 +77,19 @@ public class MenuOptionsTests : MenuWorld
     }
 
     [Fact]
+    public void OptionsOpenedAgainStillStoreTheUnit()
+    {
+        BootToMainMenu();
+        OptionsMenuUIController options = Live<OptionsMenuUIController>();
+        options.OpenOptionsMenu();
+        options.CloseOptionsMenu();
+        options.OpenOptionsMenu();
+        options.OnMeasurementUnitsButtonClicked();
+        Live<UIOptionSelector>().OptionButtonWasPressed();
+        Assert.Equal((int)MeasurementUnits.MPH, PlayerPrefsUtilities.GetInt("SpeedUnit", -1));
+    }
+
+    [Fact]
     public void AdsAreOffAndNoneIsLoadedOrShown()
     {
         MainMenuUIController menu = Pilot();
