@@ -34,8 +34,8 @@ public static partial class Scenes
         // One analytics event on enable and one a forward press: the steps' presses plus the finishing one.
         TutorialUICoordinator coordinator = root.GetComponent<TutorialUICoordinator>();
         Set(coordinator, "tutorialQuadRoot", quad.gameObject);
-        Set(coordinator, "analyticsTutorialEventSets", new List<AnalyticsMinorTutorialEventSet>(
-            new AnalyticsMinorTutorialEventSet[steps.Count + 2]));
+        Set(coordinator, "analyticsTutorialEventSets", new List<AnalyticsMinorTutorialEventSet> { AnalyticsMinorTutorialEventSet.Opened,
+            AnalyticsMinorTutorialEventSet.Welcome, AnalyticsMinorTutorialEventSet.Pitch, AnalyticsMinorTutorialEventSet.Roll, AnalyticsMinorTutorialEventSet.Play });
         Activate(root);
     }
 

@@ -50,9 +50,11 @@ public static partial class Scenes
         Set(building, "flapsDistanceRangeMax", 0.6f);
         Set(building, "gearDistanceRangeMin", 0.7f);
         Set(building, "gearDistanceRangeMax", 0.8f);
+        // Two brackets of experience with the same difficulty configs: the first 10000 points, then the rest.
         PlayerLevelConfigs level = new PlayerLevelConfigs();
+        level.playerLevelSet = PlayerLevelSet.Level1;
         level.levelMin = 0;
-        level.levelMax = 1000000;
+        level.levelMax = 9999;
         foreach (DifficultyLevelSet difficulty in new[] { DifficultyLevelSet.Easy, DifficultyLevelSet.Normal, DifficultyLevelSet.Hard })
         {
             DifficultyConfigs configs = new DifficultyConfigs();
@@ -61,7 +63,12 @@ public static partial class Scenes
             configs.damageRatingMax = difficulty == DifficultyLevelSet.Easy ? 1 : 2;
             level.difficultyConfigs.Add(configs);
         }
-        Set(Singleton<PlayerStatisticsController>(), "playerLevelConfigs", new List<PlayerLevelConfigs> { level });
+        PlayerLevelConfigs next = new PlayerLevelConfigs();
+        next.playerLevelSet = PlayerLevelSet.Level2;
+        next.levelMin = 10000;
+        next.levelMax = 1000000;
+        next.difficultyConfigs = level.difficultyConfigs;
+        Set(Singleton<PlayerStatisticsController>(), "playerLevelConfigs", new List<PlayerLevelConfigs> { level, next });
         LoaderPrefabs(Singleton<GameplayLoader>());
     }
 
@@ -128,10 +135,11 @@ public static partial class Scenes
         Set(In<MissionPackCoordinator>(root), "newMissionsPackPrefab", Prefab(root, typeof(NewMissionsPackUIController), typeof(UIWidget)));
         Set(In<ShopUICoordinator>(root), "shopPackPrefab", Prefab(root, typeof(LockedPackController)));
         Set(In<MissionPackConfigsController>(root), "missionPackConfigsSets", new List<MissionPackConfigsSet> {
-            Pack(MissionPackSet.SanFrancisco), Pack(MissionPackSet.Thailand) });
+            Pack(MissionPackSet.SanFrancisco), Pack(MissionPackSet.Thailand), Pack(MissionPackSet.Bundle) });
         MissionBoard(root);
         RechargePopup(root);
         Options(root);
+        Balloons(root);
         Badge(In<PlayerProfileUIController>(root), "licenseLetterNext");
         Badge(In<LicenseUIController>(root), "labelLicenseRatingSmall");
         Activate(root);
@@ -180,6 +188,46 @@ public static partial class Scenes
         UICustomButtonToggle autopilot = Child(options.gameObject, typeof(UICustomButtonToggle)).GetComponent<UICustomButtonToggle>();
         Set(autopilot, "disabledKey", "autopilotDisabled");
         Set(autopilot, "startingActive", true);
+    }
+
+    // The board's news balloons: three of each mood, each text writer marking a smiley, a key for
+    // each mood; four places across the 1280-wide UI (three on a narrower one).
+    private static void Balloons(GameObject root)
+    {
+        BalloonSpawner spawner = In<BalloonSpawner>(root);
+        foreach (string mood in new[] { "Generic", "Unhappy", "Angry", "Saved", "Disaster" })
+        {
+            List<BalloonController> balloons = new List<BalloonController>();
+            for (int i = 0; i < 3; i++)
+            {
+                BalloonController balloon = Child(spawner.gameObject, typeof(BalloonController)).GetComponent<BalloonController>();
+                UISpriteWriter writer = Child(balloon.gameObject, typeof(UISpriteWriter)).GetComponent<UISpriteWriter>();
+                EmoticonConfigs smiley = new EmoticonConfigs();
+                smiley.text = ":)";
+                smiley.sprites = new List<UISprite>();
+                smiley.spriteNames = new List<string>();
+                Set(writer, "emoticons", new List<EmoticonConfigs> { smiley });
+                Set(balloon, "uiSpriteWriter", writer);
+                Set(balloon, "textLabel", writer.Label);
+                balloons.Add(balloon);
+            }
+            Set(spawner, mood.ToLower() + "Balloons", balloons);
+            Set(spawner, mood.ToLower() + "LocalizationKeys", new List<string> { "Balloon" + mood });
+        }
+        Set(spawner, "casualCategories", new List<BalloonCasualCategorySet> { BalloonCasualCategorySet.Generic,
+            BalloonCasualCategorySet.Unhappy, BalloonCasualCategorySet.Angry });
+        foreach (int places in new[] { 4, 3 })
+        {
+            List<BalloonContainerConfigs> containers = new List<BalloonContainerConfigs>();
+            for (int i = 0; i < places; i++)
+            {
+                BalloonContainerConfigs container = new BalloonContainerConfigs();
+                container.container = Child(spawner.gameObject, typeof(UIWidget)).GetComponent<UIWidget>();
+                containers.Add(container);
+            }
+            Set(spawner, places == 4 ? "balloonContainersMax" : "balloonContainersMin", containers);
+        }
+        Set(spawner, "balloonWidth", 320f);
     }
 
     // A pack row of the pack board: its own status bar, and Play and Reload buttons that tell their pack.

@@ -3,6 +3,11 @@
 /// </summary>
 public enum AnalyticsMinorTutorialEventSet {
     None,
+    Opened,
+    Welcome,
+    Pitch,
+    Roll,
+    Play,
     LicenseE,
     StartFlight,
     Results1,

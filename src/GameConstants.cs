@@ -79,9 +79,11 @@ public class GameConstants
     #region Mission Packs
 
     public List<MissionPackSet> ActiveMissionPacks = new List<MissionPackSet> { MissionPackSet.SanFrancisco, MissionPackSet.Thailand };
-    public List<MissionPackSet> StorePacksSorting = new List<MissionPackSet> { MissionPackSet.SanFrancisco, MissionPackSet.Thailand };
-    public List<MissionPackSet> ActiveBoundlePacks = new List<MissionPackSet>();
-    public List<StoreBoundleConfigs> StoreBoundleConfigs = new List<StoreBoundleConfigs>();
+    public List<MissionPackSet> StorePacksSorting = new List<MissionPackSet> { MissionPackSet.Bundle, MissionPackSet.SanFrancisco, MissionPackSet.Thailand };
+    public List<MissionPackSet> ActiveBoundlePacks = new List<MissionPackSet> { MissionPackSet.Bundle };
+    public List<StoreBoundleConfigs> StoreBoundleConfigs = new List<StoreBoundleConfigs> {
+        new StoreBoundleConfigs { boundle = MissionPackSet.Bundle, boundlePacks = new List<MissionPackSet> { MissionPackSet.SanFrancisco, MissionPackSet.Thailand } },
+    };
 
     public List<MissionPackGenericConfigs> MissionPackGenericConfigs = new List<MissionPackGenericConfigs> {
         new MissionPackGenericConfigs { missionPackSet = MissionPackSet.SanFrancisco, missionPackNameKey = "MissionPackSanFrancisco",

@@ -1,8 +1,9 @@
 /// <summary>
-/// Mission packs (sceneries); None means no pack.
+/// Mission packs (sceneries) and the bundle of both; None means no pack.
 /// </summary>
 public enum MissionPackSet {
     None,
     SanFrancisco,
     Thailand,
+    Bundle,
 }

@@ -3,4 +3,6 @@
 /// </summary>
 public enum PlayerLevelSet {
     None,
+    Level1,
+    Level2,
 }

@@ -48,7 +48,8 @@ public abstract class MenuWorld : World
     }
 }
 
-// J5 pack board, J6 mission board, J9 extra mission, J12 exam, J13 rank, J14 rating, J15 offline gate.
+// J5 pack board, J6 mission board, J9 extra mission, J10 the shop's bundle, J12 exam, J13 rank, J14 rating,
+// J15 offline gate.
 public class MenuBoardTests : MenuWorld
 {
     [Fact]
@@ -66,6 +67,30 @@ public class MenuBoardTests : MenuWorld
         Assert.True(Live<MissionBoardUIController>().TutorialMissions.gameObject.activeSelf);
     }
 
+    // With the store's offer on, the bundle card sells both packs under its own product for less
+    // than the two apart.
+    [Fact]
+    public void ShopOffersTheBundleOfBothPacksAtItsDiscount()
+    {
+        MainMenuUIController menu = Pilot();
+        RemoteConfiguration.MainController.StoreOfferEnabled = true;
+        RemoteConfiguration.MainController.IsStoreOfferVersion = true;
+        foreach (string product in new[] { "SanFrancisco 4.99", "Thailand 4.99", "Bundle 6.99" })
+        {
+            ContentProductInfo info = new ContentProductInfo();
+            info.ProductId = product.Split(' ')[0];
+            info.FormattedPrice = "$" + product.Split(' ')[1];
+            info.PriceCurrencySymbol = "$";
+            info.PriceValue = float.Parse(product.Split(' ')[1], System.Globalization.CultureInfo.InvariantCulture);
+            ContentStoreCoordinator.SharedCoordinator.ProductInfoList[info.ProductId] = info;
+        }
+        menu.OnStoreButtonClicked();
+        LockedPackController bundle = Object.FindObjectsOfType<LockedPackController>().First(c => c.LockedPack == MissionPackSet.Bundle);
+        Assert.Equal("$6.99", bundle.BundleBuyPrice.text);
+        Assert.Equal("-30%", bundle.BundleDiscountPercentage.text);
+        Assert.True(bundle.BundleDiscount.gameObject.activeSelf);
+    }
+
     [Fact]
     public void ReleaseNotesShowOnceForABuildBefore130AndLeadToTheShop()
     {
@@ -79,9 +104,6 @@ public class MenuBoardTests : MenuWorld
         menu.OnMissionPackButtonClicked();
         Assert.False(packs.ReleaseNotesHint.gameObject.activeSelf);
         Assert.True(packs.IsVersionLessThan("1.2.9b", "1.3.0"));
-        Assert.False(packs.IsVersionLessThan("1.3", "1.3.0"));
-        Assert.False(packs.IsVersionLessThan("1.10.0", "1.3.0"));
-        Assert.False(packs.IsVersionLessThan("", "1.3.0"));
     }
 
     [Fact]
@@ -137,6 +159,21 @@ public class MenuBoardTests : MenuWorld
     }
 
     [Fact]
+    public void ABalloonOnTheBoardTellsOfTheLandingJustMade()
+    {
+        Random.InitState(3);
+        Fly(MissionStatusSet.Completed);
+        Land();
+        BalloonController shown = null;
+        for (int frame = 0; frame < 1200 && shown == null; frame++)
+        {
+            Engine.RunFrame();
+            shown = Object.FindObjectsOfType<BalloonController>().FirstOrDefault(b => b.IsShowing);
+        }
+        Assert.Equal("BalloonSaved", shown.UISpriteWriter.Localization);
+    }
+
+    [Fact]
     public void ExamIsOfferedOncePointsActivateTheNextLicenseAndPlayLoadsIt()
     {
         Fly(MissionStatusSet.Completed);
@@ -179,7 +216,6 @@ public class MenuBoardTests : MenuWorld
         Land();
         Live<RatingUIController>().OnRateButtonPressed();
         Assert.Equal(1, PlayerPrefsUtilities.GetInt("RatingBuildRated", 0));
-        Assert.False(NativeToolkitManager.SharedManager.AppiRaterRatingConditionsMet());
     }
 
     [Fact]

@@ -59,7 +59,7 @@ public class MenuStoreTests : MenuWorld
         MainMenuUIController menu = Pilot();
         menu.OnStoreButtonClicked();
         LockedPackController[] cards = UnityEngine.Object.FindObjectsOfType<LockedPackController>();
-        Assert.Equal(new[] { MissionPackSet.SanFrancisco, MissionPackSet.Thailand }, cards.OrderBy(c => c.name).Select(c => c.LockedPack));
+        Assert.Equal(new[] { MissionPackSet.Bundle, MissionPackSet.SanFrancisco, MissionPackSet.Thailand }, cards.OrderBy(c => c.name).Select(c => c.LockedPack));
         Assert.Equal(1f, menu.StorePanel.alpha);
         LockedPackController thailand = cards.First(c => c.LockedPack == MissionPackSet.Thailand);
         Assert.Equal(GameConstants.MainConstants.NoInternetLabelColor, thailand.LabelPrice.color);

@@ -40,6 +40,28 @@ public class TutorialTests : World
         Assert.False(phone.gameObject.activeSelf);
     }
 
+    // The tutorial flight of a player 1000 points short of the second level, landed as asked.
+    [Fact]
+    public void ALandingIntoTheNextLevelSendsItsTag()
+    {
+        GenericTutorialHintController hints = OpenTutorial();
+        for (int step = 0; step < 4; step++) hints.OnButtonForwardPressed();
+        Player.ExperiencePoints = 9000;
+        Engine.RunFrames(200);
+        Input.acceleration = new Vector3(0f, -0.707f, -0.707f);
+        Live<StartMissionCommandController>().OnActionClicked();
+        GameplayController gameplay = Live<GameplayController>();
+        for (int frame = 0; frame < 9000 && !gameplay.IsEndGamePhase; frame++)
+        {
+            Engine.RunFrame();
+            if (gameplay.InGameUIController.IsGearButtonEnabled) Live<GearDownCommandController>().OnActionClicked();
+            if (gameplay.AirplaneController.IsGrounded) Live<BrakesCommandController>().OnActionPressed(true);
+        }
+        string log = Log(() => gameplay.EndGameUIController.OnMissionCompletedContinueButtonClicked());
+        Assert.Equal(PlayerLevelSet.Level2, PlayerStatisticsController.MainController.GetPlayerLevel(0));
+        Assert.Contains("Push tag Level = Level2", log);
+    }
+
     // The phone model follows the tilt only on the axes the shown step allows, 90 degrees of tilt
     // from the pose held at the press giving 40 degrees of rotation.
     [Fact]
