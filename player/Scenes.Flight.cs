@@ -40,11 +40,38 @@ public static partial class Scenes
         gate.isTrigger = true;
         gate.size = new Vector3(1000f, 1000f, 10f);
         Set(loader, "glidepathCheckPointPrefab", checkPoint);
+        // A blank runway light, and on each airstrip type a run of them down the runway's middle.
+        GameObject light = Prefab(loader.gameObject, typeof(AirstripLight));
+        AirstripLightObjectConfigs lamp = new AirstripLightObjectConfigs();
+        lamp.lightRoot = Child(light, typeof(MeshRenderer));
+        lamp.mainMeshes = new List<MeshRenderer>();
+        lamp.flashMeshes = new List<MeshRenderer>();
+        Set(light.GetComponent<AirstripLight>(), "lightsConfigs", new List<AirstripLightObjectConfigs> { lamp });
+        Set(loader, "airstripLightPrefab", light);
+        List<AirstripTypeConfigsSet> airstrips = new List<AirstripTypeConfigsSet>();
+        foreach (AirstripTypeSet type in Enum.GetValues(typeof(AirstripTypeSet)))
+        {
+            AirstripLightConfigs run = new AirstripLightConfigs();
+            run.positionFrom = new Vector3(0f, 0f, -800f);
+            run.positionTo = new Vector3(0f, 0f, 800f);
+            run.count = 9;
+            AirstripTypeConfigsSet airstrip = new AirstripTypeConfigsSet();
+            airstrip.airstripTypeSet = type;
+            airstrip.airstripLightConfigs = new List<AirstripLightConfigs> { run };
+            airstrips.Add(airstrip);
+        }
+        Set(loader, "airstripTypeConfigsSets", airstrips);
     }
 
     private static void Briefing()
     {
         GameObject root = Build("Briefing UI Root", BriefingTag, typeof(BriefingController));
+        BriefingController briefing = root.GetComponent<BriefingController>();
+        foreach (string text in new[] { "Mission", "Tutorial", "License" })
+        {
+            Set(briefing, "top" + text + "LabelKey", "Briefing" + text + "Top");
+            Set(briefing, "bottom" + text + "LabelKey", "Briefing" + text + "Bottom");
+        }
         Child(Child(root, typeof(StartMissionCommandController)), typeof(UIActionInputHandler));
         Activate(root);
     }
@@ -115,11 +142,31 @@ public static partial class Scenes
         Set(inGameUI, "persistentOrders", new List<InGameMessageSet> { InGameMessageSet.OrderFollowFlightPath,
             InGameMessageSet.OrderReturnToFlightPath, InGameMessageSet.OrderStall, InGameMessageSet.OrderBrakes,
             InGameMessageSet.OrderBrakesNGear, InGameMessageSet.OrderBrakesPull, InGameMessageSet.OrderReverse });
+        // The runway lights grow from their size at 100 m to 20 times it at 5 km, in either view.
+        foreach (string view in new[] { "Internal", "External" })
+        {
+            Set(inGameUI, "lightsMinDistance" + view, 100f);
+            Set(inGameUI, "lightsMaxDistance" + view, 5000f);
+            Set(inGameUI, "lightsMinScale" + view, 1f);
+            Set(inGameUI, "lightsMaxScale" + view, 20f);
+        }
+        foreach (string quantity in new[] { "Speed", "Altitude", "Wind" })
+        {
+            Set(inGameUI, quantity.ToLower() + "MeasurementUnitKey", quantity + "Unit");
+        }
+        // The pause menu, hidden in flight: the autopilot switch, kept under the Options' key.
+        UICustomButtonToggle autopilot = Child(inGameUI.gameObject, typeof(UICustomButtonToggle)).GetComponent<UICustomButtonToggle>();
+        Set(autopilot, "disabledKey", "autopilotDisabled");
+        Set(autopilot, "startingActive", true);
+        Set(inGameUI, "autopilotToggle", autopilot);
+        Set(inGameUI, "pauseControlRoot", autopilot.gameObject);
+        autopilot.gameObject.SetActive(false);
         Set(In<InputController>(ui), "accelerationLowPass", 0.2f);
         Weather(In<WeatherController>(ui));
         EndGameReport(In<EndGameUIController>(ui));
 
         foreach (GameObject part in new[] { ui, camera, commands }) Engine.Wire(part);
+        CameraEffects(camera.GetComponent<InGameCameraController>());
         Activate(root);
         foreach (GameObject part in new[] { ui, camera, commands }) part.SetActive(true);
         // Dragging the throttle slider reaches its command, as the slider's On Value Change did.
@@ -152,6 +199,23 @@ public static partial class Scenes
         Set(camera, "secondaryShakeNoGearFactor", 1f);
     }
 
+    // The touchdown shake moves the lens inside the camera that follows the airplane; the bump
+    // moves the cockpit's look-at point.
+    private static void CameraEffects(InGameCameraController view)
+    {
+        view.Camera3D.transform.SetParent(view.ControlledCamera.transform, false);
+        Set(view.CameraShake, "controlledTransform", view.Camera3D.transform);
+        Set(view.CameraShake, "shakeDecayDamping", 1f);
+        foreach (MonoBehaviour effect in new MonoBehaviour[] { view.CameraShake, view.CameraBump })
+        {
+            foreach (string axis in new[] { "X", "Y", "Z" })
+            {
+                Set(effect, "intensity" + axis + "PositionFactor", 0.2f);
+                Set(effect, "intensity" + axis + "RotationFactor", 1f);
+            }
+        }
+    }
+
     // Engages 30 m off the ideal point (up to 60 m with experience), hands back within 5 m.
     private static void Autopilot(AirplaneAutopilotController autopilot)
     {
@@ -168,8 +232,8 @@ public static partial class Scenes
         autopilot.InputAccelerationScale = new Vector3(1f, 10f, -1f);
         autopilot.InputAccelerationLookAheadVerticalMin = 50f;
         autopilot.InputAccelerationLookAheadVerticalMax = 200f;
-        autopilot.InputAccelerationLookAheadHorizontalMin = 50f;
-        autopilot.InputAccelerationLookAheadHorizontalMax = 200f;
+        autopilot.InputAccelerationLookAheadHorizontalMin = 200f;
+        autopilot.InputAccelerationLookAheadHorizontalMax = 400f;
         autopilot.InputAccelerationDampTime = 0.5f;
         Set(autopilot, "minHeight", 10f);
     }

@@ -63,6 +63,19 @@ public static partial class Scenes
         }
         Set(Singleton<PlayerStatisticsController>(), "playerLevelConfigs", new List<PlayerLevelConfigs> { level });
         LoaderPrefabs(Singleton<GameplayLoader>());
+        // An ad network for each game zone that asks for ads, on the network the remote settings
+        // name by default (none).
+        AdvertisementController ads = Singleton<AdvertisementController>();
+        Set(ads, "interstitialAdGameZones", new List<AdGameZoneSet> { AdGameZoneSet.LoadingFront, AdGameZoneSet.LoadingBack });
+        Set(ads, "videoAdGameZones", new List<AdGameZoneSet> { AdGameZoneSet.LoadingRetry, AdGameZoneSet.Recharge });
+        List<AdvertisementNetwork> networks = new List<AdvertisementNetwork>();
+        foreach (AdGameZoneSet zone in new[] { AdGameZoneSet.LoadingFront, AdGameZoneSet.LoadingBack, AdGameZoneSet.LoadingRetry, AdGameZoneSet.Recharge })
+        {
+            AdvertisementNetwork network = Child(ads.gameObject, typeof(HeyzapAdvertisementNetwork)).GetComponent<AdvertisementNetwork>();
+            typeof(AdvertisementNetwork).GetField("adGameZone", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(network, zone);
+            networks.Add(network);
+        }
+        Set(ads, "adGameZoneNetworks", networks);
     }
 
     private static T Singleton<T>() where T : Component
@@ -76,10 +89,13 @@ public static partial class Scenes
     {
         ScenarioWeatherConfigs weather = new ScenarioWeatherConfigs();
         weather.missionPackSet = pack;
-        WeatherTagConfigs sun = new WeatherTagConfigs();
-        sun.weatherTagSet = WeatherTagSet.Sun;
-        sun.weight = 1f;
-        weather.weatherTagConfigs.Add(sun);
+        foreach (WeatherTagSet tag in new[] { WeatherTagSet.Sun, WeatherTagSet.Rain })
+        {
+            WeatherTagConfigs configs = new WeatherTagConfigs();
+            configs.weatherTagSet = tag;
+            configs.weight = tag == WeatherTagSet.Sun ? 0.7f : 0.3f;
+            weather.weatherTagConfigs.Add(configs);
+        }
         return weather;
     }
 

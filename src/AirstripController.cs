@@ -113,10 +113,6 @@ public class AirstripController : MonoBehaviour
     public void SetupLights(GameObject lightPrefab)
     {
         AirstripTypeConfigsSet configsSet = GetAirstripTypeConfigsFromSet(airstripType);
-        if (configsSet == null)
-        {
-            return;
-        }
 
         GameObject lightsRoot = new GameObject("LightsRoot");
         lightsRoot.transform.parent = transform;
@@ -216,15 +212,11 @@ public class AirstripController : MonoBehaviour
     }
 
     /// <summary>
-    /// Null when GameplayLoader holds no light configs for the type: the airstrip then has no lights.
+    /// Null when GameplayLoader holds no light configs for the type.
     /// </summary>
     private AirstripTypeConfigsSet GetAirstripTypeConfigsFromSet(AirstripTypeSet typeSet)
     {
         List<AirstripTypeConfigsSet> configsSets = GameplayLoader.MainLoader.AirstripTypeConfigsSets;
-        if (configsSets == null)
-        {
-            return null;
-        }
 
         foreach (AirstripTypeConfigsSet configsSet in configsSets)
         {

@@ -4,4 +4,5 @@
 public enum WeatherTagSet {
     None,
     Sun,
+    Rain,
 }

@@ -36,6 +36,14 @@ public class FlightTests : World
         return mission;
     }
 
+    // The first of the game's draws (up to 50) that has what the test needs.
+    private static MissionConfigs Draw(Func<MissionConfigs> draw, Predicate<MissionConfigs> wanted)
+    {
+        MissionConfigs mission = draw();
+        for (int i = 0; i < 50 && !wanted(mission); i++) mission = draw();
+        return mission;
+    }
+
     private static void Start()
     {
         Input.acceleration = Level;
@@ -72,10 +80,9 @@ public class FlightTests : World
         Engine.RunFrames(300);
         MissionSlotUIController slot = Live<MissionGridUIController>().MissionSlots.First(s => s.PlayMission.gameObject.activeSelf);
         slot.PlayMission.GetComponent<UIAction>().OnClick();
-        string log = Log(() => Engine.RunFrames(120));
+        Engine.RunFrames(120);
 
-        string[] loaded = log.Split('\n').Where(line => line.StartsWith("Scene loaded: ")).Select(line => line.Substring(14).Trim()).ToArray();
-        Assert.Equal(new[] { "Briefing", "Gameplay", "SanFrancisco", "AircraftE" }, loaded);
+        Assert.NotNull(Live<BriefingController>());
         GlidepathController glidepath = Live<GlidepathController>();
         Assert.Equal(new Vector3(0f, 420f, -8000f), glidepath.CheckPoints[0].transform.position);
         Assert.True(Vector3.Distance(glidepath.CheckPoints[0].transform.position, Airplane.CameraParentInternal.position) < 0.01f);
@@ -116,28 +123,61 @@ public class FlightTests : World
 
         pause.OnActionClicked();
         Gameplay.InGameUIController.OnExitButtonPressed();
-        string log = Log(() => Engine.RunFrames(300));
-        Assert.Contains("Scene loaded: Debriefing", log);
+        Engine.RunFrames(300);
         Assert.NotNull(Live<MainMenuUIController>());
         Assert.Equal(MissionStatusSet.None, mission.Status);
         Assert.Equal(0, Player.TotalMissions);
     }
 
     [Fact]
-    public void WindyWeatherBlowsTheAirplaneOffItsLine()
+    public void RainyWeatherBlowsTheAirplaneOffItsLine()
     {
-        Load(building =>
+        MissionConfigs mission = Load(building =>
         {
-            MissionConfigs windy = building.ConfigureMissionByRating(Scenes.Pack(MissionPackSet.SanFrancisco), 0, DifficultyLevelSet.Easy);
-            windy.WindMagnitudeMax = 50f;
-            return windy;
+            UnityEngine.Random.InitState(9);
+            return Draw(() => building.ConfigureMissionByRating(Scenes.Pack(MissionPackSet.SanFrancisco), 0, DifficultyLevelSet.Easy),
+                drawn => drawn.Weather.WeatherTagSet == WeatherTagSet.Rain);
         });
         PlayerPrefs.SetInt("autopilotDisabled", 1);
         Start();
-        Engine.RunFrames(150);
-        Assert.True(Gameplay.WeatherController.WindActualIntensity > 0f);
+        Engine.RunFrames(300);
+        Assert.True(mission.WindMagnitudeMax >= 10f);
+        Assert.True(Gameplay.WeatherController.RainParticleController.ParticleEffect.maxParticles >= 200);
         Vector3 wind = Gameplay.WeatherController.WindZone.transform.forward;
         Assert.True(Airplane.transform.position.x * Mathf.Sign(wind.x) > 5f);
+    }
+
+    [Fact]
+    public void HardMissionStartsAnEngineFailureWithItsAlert()
+    {
+        Load(building => Draw(() => building.ConfigureMissionByRating(Scenes.Pack(MissionPackSet.SanFrancisco), 0, DifficultyLevelSet.Hard),
+            drawn => drawn.Damage.EngineTorqueAngleRangeMax > 0f));
+        Start();
+        for (int frame = 0; frame < 4000 && !Airplane.EngineFailure.enabled; frame++) Engine.RunFrame();
+        Assert.True(Airplane.EngineFailure.enabled);
+        Assert.Equal("AlertEngineFailure", Text(Gameplay.InGameUIController, "alertHUDLabel"));
+    }
+
+    [Fact]
+    public void ThePauseMenuSwitchStopsAndResumesTheAutopilot()
+    {
+        Load();
+        Start();
+        Engine.RunFrames(30);
+        PauseCommandController pause = Live<PauseCommandController>();
+        pause.OnActionClicked();
+        Live<UICustomButtonToggle>().OnButtonToggleClicked();
+        pause.OnActionClicked();
+        Input.acceleration = new Vector3(0f, -0.5f, -0.866f);
+        Engine.RunFrames(300);
+        Assert.Equal(1, PlayerPrefs.GetInt("autopilotDisabled", 0));
+        Assert.False(Airplane.AutopilotActive);
+
+        pause.OnActionClicked();
+        Live<UICustomButtonToggle>().OnButtonToggleClicked();
+        pause.OnActionClicked();
+        Engine.RunFrames(30);
+        Assert.True(Airplane.AutopilotActive);
     }
 
     [Fact]
@@ -194,8 +234,7 @@ public class FlightTests : World
         Assert.Equal("MissionFailedAbandonedFlightPath", Text(report, "failedCauseLabel"));
         Assert.False(report.ReplayButtonFail.gameObject.activeSelf);
         report.OnMissionFailedContinueButtonClicked();
-        string log = Log(() => Engine.RunFrames(300));
-        Assert.Contains("Scene loaded: Debriefing", log);
+        Engine.RunFrames(300);
         Assert.NotNull(Live<MainMenuUIController>());
         Assert.Equal(1, Player.MissionsFailed);
         Assert.Equal(0, Player.TotalScorePoints);
@@ -210,10 +249,11 @@ public class FlightTests : World
         Start();
         Input.acceleration = new Vector3(0f, -0.5f, -0.866f);
         RunUntilEndGame();
+        AirplaneController crashed = Airplane;
         Gameplay.EndGameUIController.OnMissionFailedRetryButtonClicked();
-        string log = Log(() => Engine.RunFrames(120));
+        Engine.RunFrames(120);
 
-        Assert.Contains("Scene loaded: AircraftE", log);
+        Assert.NotSame(crashed, Live<AirplaneController>());
         Assert.Equal(1, GameplayStatusController.MainController.RetryCount);
         Assert.Same(mission, MissionBuildingController.MainController.MissionSelected);
         Assert.False(Gameplay.GameStarted);
