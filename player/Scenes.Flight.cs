@@ -238,7 +238,7 @@ public static partial class Scenes
         Set(autopilot, "minHeight", 10f);
     }
 
-    // One sky dome for every sky, a shadow for every aircraft, lightning in storms.
+    // One sky dome for every sky, a shadow for every aircraft, lightning in the rain.
     private static void Weather(WeatherController weather)
     {
         GameObject dome = Prefab(weather.gameObject, typeof(SkydomeController));
@@ -263,7 +263,7 @@ public static partial class Scenes
         GameObject projector = new GameObject("Shadow");
         projector.transform.SetParent(weather.transform, false);
         Set(weather, "shadowProjector", Child(projector, typeof(Projector)).GetComponent<Projector>());
-        Set(weather, "weathersWithLighting", new List<WeatherIconSet> { WeatherIconSet.Storm });
+        Set(weather, "weathersWithLighting", new List<WeatherIconSet> { WeatherIconSet.Rain });
         Set(weather, "minDifficultyMultiplierAngle", 0.5f);
         Set(weather, "difficultyMultiplier", 1.5f);
         Set(weather, "turbulenceRandomForceChance", 0.1f);

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-
 /// <summary>
 /// Drives one mission from start to game over. It owns the airplane, airstrip and glidepath
 /// references, forwards start and stop to child GameplayComponents, switches screen autorotation,

@@ -3,8 +3,5 @@
 /// </summary>
 public enum WeatherIconSet {
     Sun,
-    Cloud,
     Rain,
-    Storm,
-    Fog,
 }
