@@ -214,6 +214,9 @@ public static partial class Scenes
             Set(popup, "buttons" + names[1], buttons);
         }
         Set(In<ReloadMissionCoordinator>(root), "messageKey", "ReloadNextLanding");
+        ContentProductEntry recharge = new ContentProductEntry();
+        Set(recharge, "productId", ContentStoreCoordinator.RechargeProductId);
+        Set(In<ReloadMissionCoordinator>(root), "contentProductEntry", recharge);
     }
 
     // The departure board: its slots, each with a play button that tells the board its index, and

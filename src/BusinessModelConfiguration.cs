@@ -5,8 +5,8 @@ using UnityEngine;
 /// <summary>
 /// The business model the remote configuration hands out: landings and their recharge countdown,
 /// recharge offers, extra missions, ads and the packs offered in the shop. New instances hold the
-/// defaults the game ships: a recharge is sold for all the landings; video, Facebook and airport
-/// change recharges, extra missions and ads are off.
+/// defaults the game ships: a recharge is sold for all the landings; an extra mission is offered
+/// after 6 landings; video, Facebook and airport change recharges and ads are off.
 /// </summary>
 public class BusinessModelConfiguration
 {
@@ -42,6 +42,7 @@ public class BusinessModelConfiguration
 		LandingsMax = 5;
 		LandingRechargeSeconds = 600;
 		MissionUnlockCountdownEnabled = true;
+		ExtraMissionLandings = 6;
 		IsRechargePurchaseAvailable = true;
 		IsRechargePurchaseFull = true;
 		MissionStatusFormat = "{0}/{1}";

@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// The game's side of the platform store: store start-up, product list, purchases and restores,
-/// each receipt checked by the receipt validator. The platform store is not reachable here.
+/// each receipt checked by the receipt validator.
 /// </summary>
 public class ContentStoreCoordinator : MonoBehaviour
 {
@@ -14,6 +14,11 @@ public class ContentStoreCoordinator : MonoBehaviour
 		Invalid,
 		Unknown
 	}
+
+	/// <summary>
+	/// The product the recharge popup sells; packs and licenses are sold under their own names.
+	/// </summary>
+	public const string RechargeProductId = "Recharge";
 
 	private static ContentStoreCoordinator sharedCoordinator = null;
 
@@ -94,6 +99,9 @@ public class ContentStoreCoordinator : MonoBehaviour
 			if (validator == null)
 			{
 				validator = new ContentStoreReceiptValidator();
+				validator.ValidationSucceeded += context => FinishValidation(context, ValidationResult.Valid);
+				validator.ValidationFailed += (context, code) => FinishValidation(context, receiptHelper.GetValidationFailureResult(code));
+				validator.ValidationSignatureFailed += context => FinishValidation(context, ValidationResult.Invalid);
 				validator.ValidationConnectionFailed += ReceiptValidationConnectionFailed;
 			}
 
@@ -106,8 +114,8 @@ public class ContentStoreCoordinator : MonoBehaviour
 	#region Controller
 
 	/// <summary>
-	/// Asks the platform store for its products. An unreachable store leaves IsStoreInitialized
-	/// false and the product list empty; the coordinator still reports initialized.
+	/// Asks the platform store for the packs, licenses and recharge. An unreachable store leaves
+	/// IsStoreInitialized false and the product list empty; the coordinator still reports initialized.
 	/// </summary>
 	public void Initialize()
 	{
@@ -118,9 +126,23 @@ public class ContentStoreCoordinator : MonoBehaviour
 
 		isStoreInitialized = StoreService.IsAvailable;
 		isInitialized = true;
+		List<string> productIds = new List<string>(Enum.GetNames(typeof(MissionPackSet)));
+		productIds.AddRange(Enum.GetNames(typeof(LicenseSet)));
+		productIds.Add(RechargeProductId);
+		productIds.RemoveAll(productId => !isStoreInitialized || productId == "None");
+		foreach (string productId in productIds)
+		{
+			productInfoList[productId] = GetProduct(productId);
+			productInfoList[productId].FormattedPrice = StoreService.FormattedPrice(productId);
+		}
 
-		// Receipts the server could not check on an earlier run are sent again, each on its own.
+		// Receipts the server could not check on an earlier run are sent again, each on its own;
+		// each result reaches the unlock controller.
 		receiptHelper = gameObject.AddComponent<ContentStoreReceiptHelper>();
+		receiptHelper.ReceiptValidationFinished += (helper, context, result) =>
+			ContentUnlockController.MainController.HandleReceiptValidation(GetProduct(context.StoreSku), result);
+		receiptHelper.DelayedReceiptsValidationFinished += helper => PurchaseInProgress = false;
+		PurchaseInProgress = true;
 		receiptHelper.RetryDelayedReceiptsValidation(new ContentStoreReceiptValidator());
 		DebugLog.Log("ContentStoreCoordinator.Initialize store available " + isStoreInitialized);
 
@@ -157,17 +179,22 @@ public class ContentStoreCoordinator : MonoBehaviour
 	{
 		foreach (string productId in StoreService.RestorePurchases())
 		{
-			ContentProductInfo product;
-			if (!productInfoList.TryGetValue(productId, out product))
-			{
-				product = new ContentProductInfo();
-				product.ProductId = productId;
-			}
-			CurrentRequest = new ContentStoreRequest(ContentStoreRequest.TransactionCategory.Restore, product);
+			CurrentRequest = new ContentStoreRequest(ContentStoreRequest.TransactionCategory.Restore, GetProduct(productId));
 			ValidateReceipt(CurrentRequest);
 		}
 
 		EventUtilities.NotifyAction(RestoreProcessCompleted, this);
+	}
+
+	private ContentProductInfo GetProduct(string productId)
+	{
+		ContentProductInfo product;
+		if (!productInfoList.TryGetValue(productId, out product))
+		{
+			product = new ContentProductInfo();
+			product.ProductId = productId;
+		}
+		return product;
 	}
 
 	#endregion
@@ -181,19 +208,23 @@ public class ContentStoreCoordinator : MonoBehaviour
 		Validator.ValidatePurchaseReceipt(context);
 	}
 
-	/// <summary>
-	/// A receipt the server could not check is neither valid nor invalid: it is kept to be sent
-	/// again on the next start.
-	/// </summary>
 	private void ReceiptValidationConnectionFailed(ContentStoreReceiptContext context, string error)
 	{
 		DebugLog.Log("ContentStoreCoordinator receipt of " + context.StoreSku + " not validated: " + error);
-		receiptHelper.AddDelayedValidationContext(context);
-		FinishValidation(ValidationResult.Unknown);
+		FinishValidation(context, ValidationResult.Unknown);
 	}
 
-	private void FinishValidation(ValidationResult result)
+	/// <summary>
+	/// A receipt the server could not settle is neither valid nor invalid: it is kept to be sent
+	/// again on the next start.
+	/// </summary>
+	private void FinishValidation(ContentStoreReceiptContext context, ValidationResult result)
 	{
+		if (result == ValidationResult.Unknown)
+		{
+			receiptHelper.AddDelayedValidationContext(context);
+		}
+
 		ContentStoreRequest request = CurrentRequest;
 		FinishRequest();
 

@@ -1,8 +1,8 @@
 using System;
 
 /// <summary>
-/// Sends store receipts to the game's receipt validation server. That server is not reachable, so
-/// every validation ends in ValidationConnectionFailed.
+/// Sends store receipts to the game's receipt validation server and raises the event that matches
+/// its answer; offline, ValidationConnectionFailed.
 /// </summary>
 public class ContentStoreReceiptValidator
 {
@@ -27,6 +27,17 @@ public class ContentStoreReceiptValidator
 
 	public void ValidatePurchaseReceipt(ContentStoreReceiptContext context)
 	{
-		EventUtilities.NotifyAction(ValidationConnectionFailed, context, "Receipt validation server unreachable");
+		if (!ConnectionUtilities.IsInternetReachable())
+		{
+			EventUtilities.NotifyAction(ValidationConnectionFailed, context, "Receipt validation server unreachable");
+		}
+		else if ((ContentStoreReceiptResponse.StatusCode)ReceiptServer.Validate(context.StoreSku) == ContentStoreReceiptResponse.StatusCode.Ok)
+		{
+			EventUtilities.NotifyAction(ValidationSucceeded, context);
+		}
+		else
+		{
+			EventUtilities.NotifyAction(ValidationFailed, context, ValidationErrorCode.InvalidReceipt);
+		}
 	}
 }

@@ -138,6 +138,29 @@ public class ContentUnlockController : MonoBehaviour
 		return IsValid(validationResult);
 	}
 
+	/// <summary>
+	/// A receipt settled on a later start: a valid pack or license is unlocked and saved; a
+	/// recharge has no pack left to fill.
+	/// </summary>
+	public void HandleReceiptValidation(ContentProductInfo product, ContentStoreCoordinator.ValidationResult validationResult)
+	{
+		LicenseSet license = GetLicenseFromProductInfo(product);
+		MissionPackSet missionPack = GetMissionPackFromProductInfo(product);
+		if (license != LicenseSet.None)
+		{
+			HandleLicenseValidation(license, validationResult);
+			PlayerStatisticsController.MainController.UpdateStatisticsForPlayer(PlayerStatisticsController.MainController.GetPlayerStatistics(0), 0);
+		}
+		else if (missionPack != MissionPackSet.None)
+		{
+			HandleMissionPackValidation(missionPack, validationResult);
+		}
+		else
+		{
+			HandleRechargeValidation(validationResult);
+		}
+	}
+
 	private bool IsValid(ContentStoreCoordinator.ValidationResult validationResult)
 	{
 		if (validationResult == ContentStoreCoordinator.ValidationResult.Invalid)

@@ -1,10 +1,11 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// Configuration the game would fetch from its server (business model, ads, rating prompt, update
-/// notice, featured replays). No server is reachable, so Initialize keeps the shipped defaults:
-/// ads, offers and update notices are off.
+/// Configuration fetched from the game's server (business model, ads, rating prompt, update
+/// notice, featured replays) with the server's time. The shipped defaults: ads, offers and update
+/// notices are off.
 /// </summary>
 public class RemoteConfiguration : MonoBehaviour
 {
@@ -13,6 +14,15 @@ public class RemoteConfiguration : MonoBehaviour
 	private bool isInitialized = false;
 	private BusinessModelConfiguration currentConfig = null;
 	private Dictionary<string, List<Dictionary<string, object>>> replayVideos = new Dictionary<string, List<Dictionary<string, object>>>();
+	private string configVersion = "default";
+	private AdNetworkSet interstitialNetwork = AdNetworkSet.none;
+	private AdNetworkSet videoNetwork = AdNetworkSet.none;
+	// Front placement with a zero frequency loads no interstitial.
+	private InterstitialPlacementSet interstitialPlacement = InterstitialPlacementSet.front;
+	private int nextRateLandings = 10;
+	private int nextRateLandingsLater = 20;
+	private int nextRateLandingsNever = 50;
+	private float jerkExtra = 1.0f;
 
 	#region Properties
 
@@ -42,12 +52,11 @@ public class RemoteConfiguration : MonoBehaviour
 		get { return currentConfig; }
 	}
 
-	public string ConfigVersion { get; set; } = "default";
+	public string ConfigVersion { get { return configVersion; } set { configVersion = value; } }
 
-	public AdNetworkSet InterstitialNetwork { get; set; } = AdNetworkSet.none;
-	public AdNetworkSet VideoNetwork { get; set; } = AdNetworkSet.none;
-	// Front placement with a zero frequency loads no interstitial.
-	public InterstitialPlacementSet InterstitialPlacement { get; set; } = InterstitialPlacementSet.front;
+	public AdNetworkSet InterstitialNetwork { get { return interstitialNetwork; } set { interstitialNetwork = value; } }
+	public AdNetworkSet VideoNetwork { get { return videoNetwork; } set { videoNetwork = value; } }
+	public InterstitialPlacementSet InterstitialPlacement { get { return interstitialPlacement; } set { interstitialPlacement = value; } }
 	public int InterstitialFrequencyFront { get; set; }
 	public int InterstitialFrequencyBack { get; set; }
 	public bool ShouldDisplayRetryWatchVideoLabel { get; set; }
@@ -61,10 +70,10 @@ public class RemoteConfiguration : MonoBehaviour
 	public bool ShouldCheckConnection { get; set; }
 	public bool IsAlreadyCheckingInternet { get; private set; }
 
-	public int NextRateLandings { get; set; } = 10;
-	public int NextRateLandingsLater { get; set; } = 20;
-	public int NextRateLandingsNever { get; set; } = 50;
-	public float JerkExtra { get; set; } = 1.0f;
+	public int NextRateLandings { get { return nextRateLandings; } set { nextRateLandings = value; } }
+	public int NextRateLandingsLater { get { return nextRateLandingsLater; } set { nextRateLandingsLater = value; } }
+	public int NextRateLandingsNever { get { return nextRateLandingsNever; } set { nextRateLandingsNever = value; } }
+	public float JerkExtra { get { return jerkExtra; } set { jerkExtra = value; } }
 	public bool AnyExtraMissionPlayed { get; set; }
 
 	public Dictionary<string, List<Dictionary<string, object>>> ReplayVideos
@@ -77,8 +86,8 @@ public class RemoteConfiguration : MonoBehaviour
 	#region Controller
 
 	/// <summary>
-	/// The configuration server is not reachable: the shipped defaults (the values above and a new
-	/// BusinessModelConfiguration) are used at once.
+	/// The shipped defaults (the values above and a new BusinessModelConfiguration) with the
+	/// server's values over them.
 	/// </summary>
 	public void Initialize()
 	{
@@ -88,17 +97,31 @@ public class RemoteConfiguration : MonoBehaviour
 		}
 
 		currentConfig = new BusinessModelConfiguration();
+		RetryInternetConnectivity();
 
 		isInitialized = true;
 	}
 
 	/// <summary>
-	/// Asks the configuration server again; it is not reachable, so the check ends at once and the
-	/// defaults stay.
+	/// Online, the server's answer sets the clock and is kept; offline, the last answer kept (none:
+	/// the defaults) applies and the clock stays unset. A value is named as the property it sets,
+	/// here or in the business model.
 	/// </summary>
 	public void RetryInternetConnectivity()
 	{
-		IsAlreadyCheckingInternet = false;
+		if (ConnectionUtilities.IsInternetReachable())
+		{
+			System.DateTime serverTime;
+			PlayerPrefsUtilities.SetString("RemoteConfiguration", ConfigurationServer.Fetch(out serverTime));
+			TimeRef.SharedRef.AppStartTime = serverTime.AddSeconds(-Time.realtimeSinceStartup);
+		}
+		Dictionary<string, object> values = (Dictionary<string, object>)MiniJSON.Json.Deserialize(PlayerPrefsUtilities.GetString("RemoteConfiguration", "{}"));
+		foreach (KeyValuePair<string, object> value in values)
+		{
+			object target = GetType().GetProperty(value.Key) != null ? (object)this : currentConfig;
+			PropertyInfo property = target.GetType().GetProperty(value.Key);
+			property.SetValue(target, property.PropertyType.IsEnum ? System.Enum.Parse(property.PropertyType, value.Value.ToString()) : System.Convert.ChangeType(value.Value, property.PropertyType), null);
+		}
 	}
 
 	public int GetLandingsMax(MissionPackStatistics statistics)

@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine's Application and Debug (UnityEngine): device facts, quitting and the log.
 using System;
+using System.Globalization;
 using System.IO;
+using System.Net.NetworkInformation;
 
 namespace UnityEngine
 {
@@ -8,14 +10,17 @@ namespace UnityEngine
     {
         public static bool QuitRequested;
 
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        // The machine's UI culture (LANG), by its English name; none matching (C, POSIX) gives Unknown, as Unity does.
+        public static SystemLanguage systemLanguage { get; set; } =
+            Enum.TryParse(CultureInfo.CurrentUICulture.EnglishName.Split(' ')[0], out SystemLanguage language) ? language : SystemLanguage.Unknown;
         public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "UnityPersistentData");
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static bool isEditor { get { return false; } }
         public static string version { get; set; } = "1.0";
 
-        // This machine has no internet.
-        public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
+        // The machine's network interfaces: none up (as under unshare -rn) is NotReachable.
+        public static NetworkReachability internetReachability { get; set; } =
+            NetworkInterface.GetIsNetworkAvailable() ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
 
         public static void Quit()
         {

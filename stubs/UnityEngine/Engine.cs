@@ -52,7 +52,6 @@ namespace UnityEngine
             inFrame = inFixedStep = false;
             Directory.CreateDirectory(persistentDataPath);
             Application.persistentDataPath = persistentDataPath;
-            Application.systemLanguage = SystemLanguage.English;
             Application.QuitRequested = false;
             PlayerPrefs.Reset();
             Input.Reset();

@@ -1,13 +1,32 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J8 landings and recharge, J10 shop, J11 profile and licenses, J32 receipts, J36 social services.
-// This machine is offline and the store lists nothing, so every buy button stops at the game's
-// own store check and nothing is unlocked.
+// J8 landings and recharge, J10 shop, J11 profile and licenses, J15/J16 remote configuration,
+// J32 receipts, J36 social services. Offline, every buy button stops at the game's own
+// reachability check; online, the store takes no payment and nothing is unlocked.
 public class MenuStoreTests : MenuWorld
 {
+    // A start of the player online, the configuration server answering these values.
+    private MainMenuUIController Online(string configuration)
+    {
+        string file = Path.Combine(Path.GetTempPath(), Path.GetFileName(Folder) + ".json");
+        File.WriteAllText(file, configuration);
+        Environment.SetEnvironmentVariable("REMOTE_CONFIGURATION", file);
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        try { return Pilot(); }
+        finally { Environment.SetEnvironmentVariable("REMOTE_CONFIGURATION", null); File.Delete(file); }
+    }
+
+    private static ContentProductInfo Product(string productId)
+    {
+        ContentProductInfo product = new ContentProductInfo();
+        product.ProductId = productId;
+        return product;
+    }
+
     [Fact]
     public void NoLandingsLeftOpensTheRechargePopupAndBuyingUnlocksNothing()
     {
@@ -35,22 +54,39 @@ public class MenuStoreTests : MenuWorld
     }
 
     [Fact]
-    public void LandingsComeBackWithServerTimeOnly()
+    public void TheServersTimeSetsTheClockAndALandingComesBackAfterTheRechargeTime()
     {
-        MainMenuUIController menu = Pilot();
+        MainMenuUIController menu = Online("{\"LandingRechargeSeconds\": 60}");
+        Assert.True(TimeRef.SharedRef.IsAppStartTimeSet);
         MissionPackStatistics pack = Statistics(MissionPackSet.SanFrancisco);
         pack.LandingsUnlocked = 0;
-        pack.CountdownStartTime = DateTime.UtcNow.AddSeconds(-1230);
+        pack.CountdownStartTime = TimeRef.SharedRef.Now;
         menu.OnStartButtonClicked();
-        Engine.RunFrames(2);
+        Engine.RunFrames(59 * 30);
         Assert.Equal(0, pack.LandingsUnlocked);
-
-        TimeRef.SharedRef.AppStartTime = DateTime.UtcNow;
-        pack.CountdownStartTime = TimeRef.SharedRef.Now.AddSeconds(-630);
-        Engine.RunFrames(2);
+        Engine.RunFrames(31);
         Assert.Equal(1, pack.LandingsUnlocked);
-        Assert.InRange((TimeRef.SharedRef.Now - pack.CountdownStartTime).TotalSeconds, 30, 31);
         Assert.True(Live<MissionPackUIController>().PlayButton.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AConfigurationWithAMandatoryUpdateShowsTheNotice()
+    {
+        Online("{\"UpdateAvailable\": true, \"UpdateMandatory\": true}");
+        VersionCheckUIController notice = Live<VersionCheckUIController>();
+        Assert.True(notice.UIRoot.activeSelf);
+        Assert.True(notice.ButtonMandatory.activeSelf);
+        Assert.False(notice.ButtonLater.activeSelf);
+    }
+
+    [Fact]
+    public void AConfigurationKeptFromAnOnlineStartHoldsTheBoardOfAnOfflineStartAtTheGate()
+    {
+        Online("{\"ShouldCheckConnection\": true, \"AdsEnabled\": true}");
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Assert.Empty(OpenBoard(Pilot()));
+        Assert.True(Live<MissionCoordinator>().InternetUnreachableHint.gameObject.activeSelf);
+        Assert.False(TimeRef.SharedRef.IsAppStartTimeSet);
     }
 
     [Fact]
@@ -66,9 +102,7 @@ public class MenuStoreTests : MenuWorld
         thailand.OnBuyButtonPress();
         Assert.False(ContentStoreCoordinator.SharedCoordinator.PurchaseInProgress);
 
-        ContentProductInfo product = new ContentProductInfo();
-        product.ProductId = "Thailand";
-        ContentStoreCoordinator.SharedCoordinator.Purchase(product);
+        ContentStoreCoordinator.SharedCoordinator.Purchase(Product("Thailand"));
         Assert.True(Live<ShopUICoordinator>().PurchaseErrorUI.gameObject.activeSelf);
         Assert.Null(Statistics(MissionPackSet.Thailand));
         Assert.False(thailand.IsBought);
@@ -100,28 +134,32 @@ public class MenuStoreTests : MenuWorld
     }
 
     [Fact]
-    public void AReceiptTheServerCannotCheckIsKeptAndSentAgainOnTheNextStart()
+    public void ReceiptsKeptOfflineAreSettledOnTheNextStartOnlineTheAcceptedUnlocksTheRefusedShowsTheError()
     {
         BootToMainMenu();
-        StoreService.PayNextPurchase("Thailand");
         ContentStoreCoordinator.ValidationResult result = ContentStoreCoordinator.ValidationResult.Valid;
         ContentStoreCoordinator.SharedCoordinator.PurchaseCompleted += (store, product, validation) => result = validation;
-        ContentProductInfo thailand = new ContentProductInfo();
-        thailand.ProductId = "Thailand";
-        ContentStoreCoordinator.SharedCoordinator.Purchase(thailand);
+        foreach (string productId in new[] { "Thailand", "LicenseD" })
+        {
+            StoreService.PayNextPurchase(productId);
+            ContentStoreCoordinator.SharedCoordinator.Purchase(Product(productId));
+        }
         Engine.RunFrames(30);
         Assert.Equal(ContentStoreCoordinator.ValidationResult.Unknown, result);
         Assert.Null(Statistics(MissionPackSet.Thailand));
-        Assert.Contains("\"storeSku\":\"Thailand\"", PlayerPrefsUtilities.GetString("validation", ""));
 
-        string log = Log(() => BootToMainMenu());
-        Assert.Contains("ValidateContext delayed - Thailand", log);
-        Assert.Contains("\"storeSku\":\"Thailand\"", PlayerPrefsUtilities.GetString("validation", ""));
-        Assert.Null(Statistics(MissionPackSet.Thailand));
+        ReceiptServer.AcceptNextReceipt("Thailand");
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        BootToMainMenu();
+        Assert.True(Statistics(MissionPackSet.Thailand).IsBought);
+        Assert.False(Player.isLicenseBought(LicenseSet.LicenseD));
+        Assert.Equal("[]", PlayerPrefsUtilities.GetString("validation", ""));
+        Assert.False(ContentStoreCoordinator.SharedCoordinator.PurchaseInProgress);
+        Assert.True(Live<MainMenuController>().ValidationErrorRoot.gameObject.activeSelf);
     }
 
     [Fact]
-    public void LeaderboardsAchievementsAndFacebookAnswerNotSignedIn()
+    public void LeaderboardsAchievementsAndFacebookRunAndNothingIsLiked()
     {
         MainMenuUIController menu = Pilot();
         menu.OnStartButtonClicked();
@@ -136,10 +174,6 @@ public class MenuStoreTests : MenuWorld
             SocialNetworkingController.MainController.GetMayday2PageLiked();
             Engine.RunFrames(30);
         });
-        Assert.Contains("ShowLeaderboardsWithId(SanFrancisco): not signed in", log);
-        Assert.Contains("ShowLeaderboards: not signed in", log);
-        Assert.Contains("ShowAchievements: not signed in", log);
-        Assert.Contains("GetMayday2PageLiked: no session", log);
         Assert.DoesNotContain("Exception:", log);
         Assert.False(SocialNetworkingController.MainController.IsMayday2PageLiked);
     }

@@ -13,6 +13,13 @@ public abstract class World : IDisposable
 {
     protected readonly string Folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
+    // The device of every test: English and offline, unless the test says otherwise.
+    protected World()
+    {
+        Application.systemLanguage = SystemLanguage.English;
+        Application.internetReachability = NetworkReachability.NotReachable;
+    }
+
     protected GameObject Boot()
     {
         return Scenes.Start(Folder);
