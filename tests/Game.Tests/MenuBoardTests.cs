@@ -219,7 +219,7 @@ public class MenuBoardTests : MenuWorld
     }
 
     [Fact]
-    public void ExtraMissionIsOfferedOnlyWhenSwitchedOn()
+    public void ExtraMissionIsOfferedOnceItsLandingsHaveElapsed()
     {
         Random.InitState(5);
         MainMenuUIController menu = Pilot();
@@ -230,7 +230,7 @@ public class MenuBoardTests : MenuWorld
         Assert.False(extra.IsOpened);
 
         menu.OnMissionPackFromMissionBoardButtonClicked();
-        RemoteConfiguration.MainController.CurrentConfig.ExtraMissionLandings = 5;
+        PlayerPrefsUtilities.SetInt("LandingsElapsedToExtraMission", 6);
         OpenBoard(menu);
         Engine.RunFrames(1500);
         Assert.True(extra.IsOpened);
