@@ -27,9 +27,8 @@ namespace Heyzap
 
     public static class HZVideoAd
     {
-        private static Action<string, string> listener;
-
-        public static void SetDisplayListener(Action<string, string> displayListener) { listener = displayListener; }
+        // No video ad is ever fetched or shown, so nothing is told.
+        public static void SetDisplayListener(Action<string, string> displayListener) { }
     }
 
     public class HZShowOptions

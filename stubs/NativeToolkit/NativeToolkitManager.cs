@@ -30,11 +30,11 @@ public class NativeToolkitManager : MonoBehaviour
 
     public bool IsInitialized { get; private set; }
 
-    // The version the device reports for this build; tests may set another.
-    public string BuildVersion { get; set; } = "1.3.0";
+    // The version the device reports for this build.
+    private const string BuildVersion = "1.3.0";
 
     // The rater stops asking once it has been shown this many times.
-    public int RatingCountLimit { get; set; } = 3;
+    private const int RatingCountLimit = 3;
 
     public void Initialize()
     {

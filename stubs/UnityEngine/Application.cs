@@ -14,9 +14,6 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get; set; } =
             Enum.TryParse(CultureInfo.CurrentUICulture.EnglishName.Split(' ')[0], out SystemLanguage language) ? language : SystemLanguage.Unknown;
         public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "UnityPersistentData");
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isEditor { get { return false; } }
-        public static string version { get; set; } = "1.0";
 
         // The machine's network interfaces: none up (as under unshare -rn) is NotReachable.
         public static NetworkReachability internetReachability { get; set; } =
@@ -27,14 +24,11 @@ namespace UnityEngine
             QuitRequested = true;
             Debug.Log("Application.Quit");
         }
-
-        public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
     }
 
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
     }

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public float length { get; set; }
+        public float length { get; }
     }
 
     public class AudioListener : Behaviour
@@ -17,24 +17,15 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public float time { get; set; }
-        public bool mute { get; set; }
         public bool isPlaying { get; private set; }
 
-        public void Play()
-        {
-            isPlaying = true;
-            time = 0f;
-        }
+        public void Play() { isPlaying = true; }
 
         public void PlayOneShot(AudioClip clip)
         {
         }
 
-        public void Stop()
-        {
-            isPlaying = false;
-            time = 0f;
-        }
+        public void Stop() { isPlaying = false; }
 
         public void Pause() { isPlaying = false; }
         public void UnPause() { isPlaying = true; }

@@ -10,7 +10,7 @@ namespace UnityEngine
         public GameObject gameObject { get { return engineGameObject; } internal set { engineGameObject = value; } }
         public Transform transform { get { return engineGameObject.transform; } }
         public override string name { get { return engineGameObject.name; } set { engineGameObject.name = value; } }
-        public string tag { get { return engineGameObject.tag; } set { engineGameObject.tag = value; } }
+        public string tag { get { return engineGameObject.tag; } }
 
         public T GetComponent<T>() { return engineGameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return engineGameObject.GetComponent(type); }
@@ -18,13 +18,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() { return engineGameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return engineGameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return engineGameObject.GetComponentsInChildren<T>(includeInactive); }
-
-        public void SendMessage(string methodName, SendMessageOptions options) { engineGameObject.SendMessage(methodName, options); }
-
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            engineGameObject.SendMessage(methodName, value, options);
-        }
     }
 
     public class Behaviour : Component

@@ -32,7 +32,6 @@ namespace UnityEngine
         }
 
         // Old Unity 4 shortcut.
-        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 
         public void SetActive(bool value)
         {
@@ -134,7 +133,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 
         public static GameObject FindGameObjectWithTag(string tag)
         {

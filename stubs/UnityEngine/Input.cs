@@ -1,41 +1,17 @@
-// Stand-in for the Unity engine's Input and Screen (UnityEngine): input values that the player and tests set, a fixed screen.
-using System.Collections.Generic;
-
+// Stand-in for the Unity engine's Input and Screen (UnityEngine): the tilt that the player and tests set, no keyboard or gamepad, a fixed screen.
 namespace UnityEngine
 {
     public static class Input
     {
-        private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        private static readonly Dictionary<string, bool> buttons = new Dictionary<string, bool>();
-        private static readonly Dictionary<string, int> downFrames = new Dictionary<string, int>();
-
         public static Vector3 acceleration { get; set; }
-        public static int touchCount { get { return 0; } }
 
-        public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
-
-        // A press counts as "down" during the frame that runs next (or the current one, when set inside a frame).
-        public static void SetButton(string buttonName, bool pressed)
-        {
-            if (pressed && !GetButton(buttonName)) downFrames[buttonName] = Engine.inFrame ? Time.frameCount : Time.frameCount + 1;
-            buttons[buttonName] = pressed;
-        }
-
-        public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
-        public static bool GetButton(string buttonName) { return buttons.TryGetValue(buttonName, out bool v) && v; }
-
-        public static bool GetButtonDown(string buttonName)
-        {
-            return GetButton(buttonName) && downFrames.TryGetValue(buttonName, out int frame) && frame == Time.frameCount;
-        }
-
-        public static bool GetKeyDown(string name) { return GetButtonDown(name); }
+        // No keyboard or gamepad is there: no axis moves and no button is held.
+        public static float GetAxis(string axisName) { return 0f; }
+        public static bool GetButton(string buttonName) { return false; }
+        public static bool GetButtonDown(string buttonName) { return false; }
 
         internal static void Reset()
         {
-            axes.Clear();
-            buttons.Clear();
-            downFrames.Clear();
             acceleration = Vector3.zero;
         }
     }

@@ -35,6 +35,5 @@ namespace UnityEngine
             if (routine != null) routine.done = true;
         }
 
-        public void StopAllCoroutines() { Coroutines.StopAll(this); }
     }
 }

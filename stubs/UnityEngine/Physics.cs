@@ -5,32 +5,16 @@ namespace UnityEngine
 {
     public class Rigidbody : Component
     {
-        internal Vector3 force, torque;
+        internal Vector3 force;
 
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
-        public Vector3 centerOfMass { get; set; }
-        public Vector3 inertiaTensor { get; set; } = Vector3.one;
-
-        private Vector3 WorldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             this.force += mode == ForceMode.Acceleration ? force * mass : force;
-        }
-
-        public void AddForceAtPosition(Vector3 force, Vector3 position)
-        {
-            this.force += force;
-            torque += Vector3.Cross(position - WorldCenterOfMass, force);
-        }
-
-        public Vector3 GetPointVelocity(Vector3 worldPoint)
-        {
-            return velocity + Vector3.Cross(angularVelocity, worldPoint - WorldCenterOfMass);
         }
 
         internal void Integrate(float dt)
@@ -39,15 +23,9 @@ namespace UnityEngine
             {
                 Vector3 acceleration = force / mass + (useGravity ? new Vector3(0f, -9.81f, 0f) : Vector3.zero);
                 velocity += acceleration * dt;
-                Quaternion r = transform.rotation;
-                Vector3 localTorque = Quaternion.Inverse(r) * torque;
-                Vector3 i = inertiaTensor;
-                Vector3 localAcceleration = new Vector3(i.x == 0f ? 0f : localTorque.x / i.x, i.y == 0f ? 0f : localTorque.y / i.y, i.z == 0f ? 0f : localTorque.z / i.z);
-                angularVelocity += (r * localAcceleration) * dt;
                 transform.position += velocity * dt;
-                if (angularVelocity != Vector3.zero) transform.rotation = Quaternion.Euler(angularVelocity * (dt * Mathf.Rad2Deg)) * r;
             }
-            force = torque = Vector3.zero;
+            force = Vector3.zero;
         }
     }
 
@@ -77,13 +55,12 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
 
         internal override void LocalBox(out Vector3 min, out Vector3 max)
         {
-            min = center - size * 0.5f;
-            max = center + size * 0.5f;
+            min = size * -0.5f;
+            max = size * 0.5f;
         }
 
         internal override void Box(Transform space, out Vector3 min, out Vector3 max)
@@ -93,7 +70,7 @@ namespace UnityEngine
             for (int i = 0; i < 8; i++)
             {
                 Vector3 corner = new Vector3((i & 1) == 0 ? -0.5f : 0.5f, (i & 2) == 0 ? -0.5f : 0.5f, (i & 4) == 0 ? -0.5f : 0.5f);
-                Vector3 p = Seen(space, transform.TransformPoint(center + Vector3.Scale(corner, size)));
+                Vector3 p = Seen(space, transform.TransformPoint(Vector3.Scale(corner, size)));
                 min = new Vector3(Mathf.Min(min.x, p.x), Mathf.Min(min.y, p.y), Mathf.Min(min.z, p.z));
                 max = new Vector3(Mathf.Max(max.x, p.x), Mathf.Max(max.y, p.y), Mathf.Max(max.z, p.z));
             }

@@ -47,7 +47,6 @@ namespace UnityEngine
                 }
                 return new Vector3(To360(ex * Mathf.Rad2Deg), To360(ey * Mathf.Rad2Deg), To360(ez * Mathf.Rad2Deg));
             }
-            set { this = Euler(value); }
         }
 
         private static float To360(float angle)

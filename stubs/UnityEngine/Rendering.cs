@@ -5,9 +5,6 @@ namespace UnityEngine
 {
     public static class RenderSettings
     {
-        public static bool fog { get; set; }
-        public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
-        public static Color fogColor { get; set; }
         public static float fogDensity { get; set; } = 0.01f;
         public static float fogStartDistance { get; set; }
         public static float fogEndDistance { get; set; } = 300f;
@@ -38,12 +35,6 @@ namespace UnityEngine
 
         public Texture mainTexture { get; set; }
 
-        public Color color
-        {
-            get { return colors.TryGetValue("_Color", out Color c) ? c : Color.white; }
-            set { SetColor("_Color", value); }
-        }
-
         public void SetColor(string propertyName, Color value) { colors[propertyName] = value; }
     }
 
@@ -65,16 +56,8 @@ namespace UnityEngine
     {
         private Material[] materials;
 
-        public bool enabled { get; set; } = true;
-
         // A renderer in a scene always has a material: a blank one is made on first use.
-        public Material sharedMaterial
-        {
-            get { Material[] m = sharedMaterials; return m.Length > 0 ? m[0] : null; }
-            set { materials = new[] { value }; }
-        }
-
-        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
+        public Material sharedMaterial { get { Material[] m = sharedMaterials; return m.Length > 0 ? m[0] : null; } }
 
         public Material[] sharedMaterials
         {
@@ -89,12 +72,11 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
         public int maxParticles { get; set; } = 1000;
         public float startSpeed { get; set; } = 5f;
 
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
     }
 
     public class Animator : Behaviour

@@ -42,18 +42,9 @@ namespace UnityEngine.SceneManagement
         {
             foreach (var load in pending.ToArray())
             {
-                if (load.operation != null && !load.operation.allowSceneActivation)
-                {
-                    load.operation.progress = 0.9f;
-                    continue;
-                }
                 pending.Remove(load);
                 Load(load.name, load.mode);
-                if (load.operation != null)
-                {
-                    load.operation.progress = 1f;
-                    load.operation.isDone = true;
-                }
+                if (load.operation != null) load.operation.isDone = true;
             }
         }
 
