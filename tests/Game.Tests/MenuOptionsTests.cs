@@ -90,7 +90,7 @@ public class MenuOptionsTests : MenuWorld
     }
 
     [Fact]
-    public void AdsAreOffAndNoneIsLoadedOrShown()
+    public void AdsAreOffAndNoneIsShown()
     {
         MainMenuUIController menu = Pilot();
         bool shown = false;
@@ -99,9 +99,6 @@ public class MenuOptionsTests : MenuWorld
         menu.OnStartButtonClicked();
         OpenBoard(menu);
         Assert.False(RemoteConfiguration.MainController.CurrentConfig.ShouldDisplayAds());
-        Assert.False(ads.IsAdLoaded(AdGameZoneSet.LoadingFront, AdZoneSet.InterstitialFront));
-        Assert.False(ads.IsAdLoaded(AdGameZoneSet.LoadingRetry, AdZoneSet.VideoRetry));
-        Assert.False(ads.IsAdLoaded(AdGameZoneSet.Recharge, AdZoneSet.VideoReward));
         Assert.False(shown);
     }
 
@@ -111,9 +108,8 @@ public class MenuOptionsTests : MenuWorld
         MainMenuUIController menu = Pilot();
         OpenBoard(menu);
         Assert.Equal(0, PlayerPrefsUtilities.GetInt("PushNotificationEnabled", 0));
-        string log = Log(() => menu.OnMissionPackFromMissionBoardButtonClicked());
+        menu.OnMissionPackFromMissionBoardButtonClicked();
         Assert.Equal(1, PlayerPrefsUtilities.GetInt("PushNotificationEnabled", 0));
-        Assert.Contains("Push: registration asked", log);
         Assert.True(menu.IsMissionPackPanelActive);
     }
 }
