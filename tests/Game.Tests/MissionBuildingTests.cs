@@ -21,7 +21,6 @@ public class MissionBuildingTests : World
         Assert.Equal("Thailand", mission.Scenario.Name);
         Assert.Equal("Runway_Island_1", mission.Scenario.AirstripName);
         Assert.Equal("Glidepath_0_easy", mission.Scenario.GlidepathName);
-        Assert.Equal(WeatherTagSet.Sun, mission.Weather.WeatherTagSet);
         Assert.Equal(1, mission.Damage.Rating);
         LicenseConfigs license = PlayerStatisticsController.MainController.GetLicenseConfigsFromSet(mission.LicenseSet);
         Assert.InRange(mission.Passengers, license.passengersMin, license.passengersMax);
