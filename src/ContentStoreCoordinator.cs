@@ -132,8 +132,12 @@ public class ContentStoreCoordinator : MonoBehaviour
 		productIds.RemoveAll(productId => !isStoreInitialized || productId == "None");
 		foreach (string productId in productIds)
 		{
-			productInfoList[productId] = GetProduct(productId);
-			productInfoList[productId].FormattedPrice = StoreService.FormattedPrice(productId);
+			ContentProductInfo product = GetProduct(productId);
+			product.FormattedPrice = StoreService.FormattedPrice(productId);
+			product.PriceValue = StoreService.Price(productId);
+			product.PriceCurrencyCode = StoreService.CurrencyCode;
+			product.PriceCurrencySymbol = StoreService.CurrencySymbol;
+			productInfoList[productId] = product;
 		}
 
 		// Receipts the server could not check on an earlier run are sent again, each on its own;

@@ -72,18 +72,10 @@ public class MenuBoardTests : MenuWorld
     [Fact]
     public void ShopOffersTheBundleOfBothPacksAtItsDiscount()
     {
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         MainMenuUIController menu = Pilot();
         RemoteConfiguration.MainController.StoreOfferEnabled = true;
         RemoteConfiguration.MainController.IsStoreOfferVersion = true;
-        foreach (string product in new[] { "SanFrancisco 4.99", "Thailand 4.99", "Bundle 6.99" })
-        {
-            ContentProductInfo info = new ContentProductInfo();
-            info.ProductId = product.Split(' ')[0];
-            info.FormattedPrice = "$" + product.Split(' ')[1];
-            info.PriceCurrencySymbol = "$";
-            info.PriceValue = float.Parse(product.Split(' ')[1], System.Globalization.CultureInfo.InvariantCulture);
-            ContentStoreCoordinator.SharedCoordinator.ProductInfoList[info.ProductId] = info;
-        }
         menu.OnStoreButtonClicked();
         LockedPackController bundle = Object.FindObjectsOfType<LockedPackController>().First(c => c.LockedPack == MissionPackSet.Bundle);
         Assert.Equal("$6.99", bundle.BundleBuyPrice.text);
