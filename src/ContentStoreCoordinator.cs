@@ -126,18 +126,21 @@ public class ContentStoreCoordinator : MonoBehaviour
 
 		isStoreInitialized = StoreService.IsAvailable;
 		isInitialized = true;
-		List<string> productIds = new List<string>(Enum.GetNames(typeof(MissionPackSet)));
-		productIds.AddRange(Enum.GetNames(typeof(LicenseSet)));
-		productIds.Add(RechargeProductId);
-		productIds.RemoveAll(productId => !isStoreInitialized || productId == "None");
-		foreach (string productId in productIds)
+		if (isStoreInitialized)
 		{
-			ContentProductInfo product = GetProduct(productId);
-			product.FormattedPrice = StoreService.FormattedPrice(productId);
-			product.PriceValue = StoreService.Price(productId);
-			product.PriceCurrencyCode = StoreService.CurrencyCode;
-			product.PriceCurrencySymbol = StoreService.CurrencySymbol;
-			productInfoList[productId] = product;
+			List<string> productIds = new List<string>(Enum.GetNames(typeof(MissionPackSet)));
+			productIds.AddRange(Enum.GetNames(typeof(LicenseSet)));
+			productIds.Add(RechargeProductId);
+			productIds.RemoveAll(productId => productId == "None");
+			foreach (string productId in productIds)
+			{
+				ContentProductInfo product = GetProduct(productId);
+				product.FormattedPrice = StoreService.FormattedPrice(productId);
+				product.PriceValue = StoreService.Price(productId);
+				product.PriceCurrencyCode = StoreService.CurrencyCode;
+				product.PriceCurrencySymbol = StoreService.CurrencySymbol;
+				productInfoList[productId] = product;
+			}
 		}
 
 		// Receipts the server could not check on an earlier run are sent again, each on its own;
