@@ -10,6 +10,7 @@
 // A line naming an unknown type or method, or lacking its argument, prints one line; what a
 // handler throws is printed with its stack; the program goes on. The end of input ends it.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -66,69 +67,109 @@ public static class Program
         Scenes.Report();
     }
 
-    // Calls the handler on the N-th live object of that type, as the scene's EventDelegate would.
+    // A touch on the shown control of a live scene that is wired to the handler of the N-th live
+    // object of that type, as NGUI delivers it: OnClick, or OnPress with the argument, sent to the
+    // control's object, or the argument as a slider's value. The device's own inputs
+    // (NativeToolkitManager) are called as they are.
     public static void Press(string handler, string argument)
     {
         Match name = Regex.Match(handler, @"^([\w.]+?)(?:#(\d{1,4}))?\.(\w+)$");
         Type type = name.Success ? FindType(name.Groups[1].Value) : null;
-        if (type == null)
+        if (type == null || !typeof(Component).IsAssignableFrom(type))
         {
             Console.WriteLine("Unknown type in " + handler);
             return;
         }
         int index = name.Groups[2].Success ? int.Parse(name.Groups[2].Value) : 1;
-        object target = typeof(UnityEngine.Object).IsAssignableFrom(type)
-            ? UnityEngine.Object.FindObjectsOfType(type).ElementAtOrDefault(index - 1)
-            : type.GetProperties(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(p => p.PropertyType == type)?.GetValue(null);
+        Component target = (Component)UnityEngine.Object.FindObjectsOfType(type).ElementAtOrDefault(index - 1);
         if (target == null)
         {
             Console.WriteLine("No live " + type.Name + " #" + index + " for " + handler);
             return;
         }
-        BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-        MethodInfo[] named = type.GetMethods(flags).Where(m => m.Name == name.Groups[3].Value).ToArray();
-        MethodInfo method = named.FirstOrDefault(m => m.GetParameters().Length == (argument == null ? 0 : 1));
-        if (method == null)
+        string method = name.Groups[3].Value;
+        NativeToolkitManager device = target as NativeToolkitManager;
+        if (device != null && method == "PressBackKey")
         {
-            Console.WriteLine(named.Length == 0 ? "Unknown method in " + handler : handler + (argument == null ? " needs an argument" : " takes no argument"));
+            device.PressBackKey();
             return;
         }
-        object[] values;
-        try
+        if (device != null && method == "AnswerAlert" && argument != null)
         {
-            values = argument == null ? new object[0] : new[] { Convert(argument, method.GetParameters()[0].ParameterType) };
-        }
-        catch (Exception)
-        {
-            Console.WriteLine("Cannot read " + argument + " as " + method.GetParameters()[0].ParameterType.Name + " for " + handler);
+            device.AnswerAlert(argument);
             return;
         }
-        UIButton.current = (target as Component)?.GetComponents<UIButton>().FirstOrDefault() ?? type.GetFields(flags)
-            .Where(f => f.FieldType == typeof(UIButton) && method.Name.Contains(f.Name, StringComparison.OrdinalIgnoreCase))
-            .Select(f => (UIButton)f.GetValue(target)).FirstOrDefault();
-        try
+        KeyValuePair<GameObject, string> control = Controls(target, method).FirstOrDefault(c => Shown(c.Key));
+        if (control.Key == null)
         {
-            method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, values, null);
+            Console.WriteLine("No button on the screen calls " + handler);
+            return;
         }
-        catch (Exception e)
+        bool pressed = false;
+        float position = 0f;
+        bool read = argument == null;
+        if (control.Value == "OnPress")
         {
-            Debug.LogException(e);
+            read = bool.TryParse(argument, out pressed);
         }
-        finally
+        else if (control.Value == "value")
         {
-            UIButton.current = null;
+            read = float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out position);
         }
+        if (!read)
+        {
+            Console.WriteLine(handler + (control.Value == "OnClick" ? " takes no argument" : " needs " + (control.Value == "OnPress" ? "True or False" : "a number")));
+        }
+        else if (control.Value == "value")
+        {
+            control.Key.GetComponent<UISlider>().value = position;
+        }
+        else
+        {
+            control.Key.SendMessage(control.Value, pressed, SendMessageOptions.DontRequireReceiver);
+        }
+    }
+
+    // The live controls wired to the target's method, each with the message its touch sends: the
+    // target itself when it is a control, buttons' On Click, UIAction's rules, and sliders' On Value
+    // Change ("value").
+    private static IEnumerable<KeyValuePair<GameObject, string>> Controls(Component target, string method)
+    {
+        if ((target is UIAction || target is UIButton) && (method == "OnClick" || method == "OnPress"))
+        {
+            yield return new KeyValuePair<GameObject, string>(target.gameObject, method);
+        }
+        foreach (UIButton button in UnityEngine.Object.FindObjectsOfType<UIButton>())
+        {
+            if (button.onClick.Any(d => d.target == target && d.methodName == method)) yield return new KeyValuePair<GameObject, string>(button.gameObject, "OnClick");
+        }
+        foreach (UIAction action in UnityEngine.Object.FindObjectsOfType<UIAction>())
+        {
+            List<UIActionConfigs> rules = (List<UIActionConfigs>)typeof(UIAction).GetField("actionConfigs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(action);
+            foreach (UIActionConfigs rule in rules.Where(r => r.target == target.gameObject && r.message == method))
+            {
+                yield return new KeyValuePair<GameObject, string>(action.gameObject, rule.eventCategory == UIAction.UIEventCategory.Press ? "OnPress" : "OnClick");
+            }
+        }
+        foreach (UISlider slider in UnityEngine.Object.FindObjectsOfType<UISlider>())
+        {
+            if (slider.onChange.Any(d => d.target == target && d.methodName == method)) yield return new KeyValuePair<GameObject, string>(slider.gameObject, "value");
+        }
+    }
+
+    // Shown as NGUI draws it: active in the hierarchy, under no widget or panel faded to alpha 0.
+    private static bool Shown(GameObject control)
+    {
+        for (Transform t = control == null ? null : control.transform; t != null; t = t.parent)
+        {
+            if (t.GetComponents<UIRect>().Any(r => r.alpha == 0f)) return false;
+        }
+        return control != null && control.activeInHierarchy;
     }
 
     private static Type FindType(string name)
     {
         return AppDomain.CurrentDomain.GetAssemblies()
             .Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
-    }
-
-    private static object Convert(string text, Type type)
-    {
-        if (type.IsEnum) return Enum.Parse(type, text);
-        return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
     }
 }

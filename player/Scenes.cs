@@ -348,6 +348,22 @@ public static partial class Scenes
         return child;
     }
 
+    // The control's On Click as the inspector wired it: the target's handler, on the control's UIButton.
+    private static GameObject OnClick(GameObject control, MonoBehaviour target, string handler)
+    {
+        UIButton button = control.GetComponent<UIButton>() ?? control.AddComponent<UIButton>();
+        button.onClick.Add(new EventDelegate(target, handler));
+        return control;
+    }
+
+    // A button under the parent, named after its handler, whose On Click calls the target's handler.
+    private static GameObject Button(GameObject parent, MonoBehaviour target, string handler)
+    {
+        GameObject button = new GameObject(handler);
+        button.transform.SetParent(parent.transform, false);
+        return OnClick(button, target, handler);
+    }
+
     // A prefab the scene refers to: a wired object that the game instantiates.
     private static GameObject Prefab(GameObject scene, params Type[] components)
     {

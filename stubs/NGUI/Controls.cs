@@ -1,4 +1,4 @@
-// Stand-in for NGUI's controls and layout (UIButton, UISlider, UIToggle, UILocalize, UIGrid, UITable, UIScrollView, UIDragScrollView, UICenterOnChild, SpringPanel): they keep their values; nothing scrolls.
+// Stand-in for NGUI's controls and layout (UIButton with its On Click, UISlider, UIToggle, UILocalize, UIGrid, UITable, UIScrollView, UIDragScrollView, UICenterOnChild, SpringPanel): they keep their values; nothing scrolls.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,7 +7,30 @@ public class UIButton : MonoBehaviour
     // The button whose click handler is running; whoever presses a button sets it.
     public static UIButton current;
 
-    public bool isEnabled = true;
+    private bool touchable = true;
+    public List<EventDelegate> onClick = new List<EventDelegate>();
+
+    // As NGUI's: a button takes touches while it is enabled and not switched off.
+    public bool isEnabled
+    {
+        get { return enabled && touchable; }
+        set { touchable = value; }
+    }
+
+    // A touch sends OnClick to the touched object: an enabled button runs its On Click, itself current meanwhile.
+    private void OnClick()
+    {
+        if (current != null || !isEnabled) return;
+        current = this;
+        try
+        {
+            foreach (EventDelegate clicked in new List<EventDelegate>(onClick)) clicked.Execute();
+        }
+        finally
+        {
+            current = null;
+        }
+    }
 }
 
 public class UISlider : MonoBehaviour
