@@ -12,8 +12,9 @@ public static partial class Scenes
         SceneManager.RegisterScene(GameConstants.MainConstants.TutorialSceneName, Tutorial);
     }
 
-    // The coordinator on the root, the hint controller with its steps and the phone model on
-    // children. Each step: balloon key, tilt axis the model follows, animator trigger.
+    // The coordinator on the root, the hint controller with its steps and its forward button (under
+    // the hint's root) and the phone model on children. Each step: balloon key, tilt axis the model
+    // follows, animator trigger.
     private static void Tutorial()
     {
         GameObject root = Build("Tutorial", null, typeof(TutorialUICoordinator),
@@ -37,6 +38,7 @@ public static partial class Scenes
         Set(coordinator, "analyticsTutorialEventSets", new List<AnalyticsMinorTutorialEventSet> { AnalyticsMinorTutorialEventSet.Opened,
             AnalyticsMinorTutorialEventSet.Welcome, AnalyticsMinorTutorialEventSet.Pitch, AnalyticsMinorTutorialEventSet.Roll, AnalyticsMinorTutorialEventSet.Play });
         Activate(root);
+        Button(Field(hints, "uiRoot"), hints, "OnButtonForwardPressed");
     }
 
     // A step that shows one blank object of its own.

@@ -140,7 +140,7 @@ public static partial class Scenes
             typeof(PilotRankUICoordinator), typeof(PilotRankUIController), typeof(ReloadMissionCoordinator),
             typeof(ReloadMissionUIController), typeof(ExtraMissionController), typeof(VersionCheckUICoordinator),
             typeof(VersionCheckUIController), typeof(ReleaseNotesUIController), typeof(PushNotificationUIController),
-            typeof(InternetUnreachableUIController), typeof(GenericTutorialHintController));
+            typeof(InternetUnreachableUIController));
         GameObject controlled = Build("Controlled Components", null, null, typeof(MainMenuCoordinator), typeof(MissionCoordinator),
             typeof(MissionPackCoordinator), typeof(ShopUICoordinator), typeof(OptionsMenuCoordinator),
             typeof(GameMain.PlayerProfileCoordinator));
@@ -151,27 +151,124 @@ public static partial class Scenes
         GameObject newMissions = Prefab(root, typeof(NewMissionsPackUIController), typeof(UIWidget));
         Set(newMissions.GetComponent<NewMissionsPackUIController>(), "storeButton", Child(newMissions, typeof(UIAction)).GetComponent<UIAction>());
         Set(In<MissionPackCoordinator>(root), "newMissionsPackPrefab", newMissions);
-        Set(In<ShopUICoordinator>(root), "shopPackPrefab", Prefab(root, typeof(LockedPackController)));
         Set(In<MissionPackConfigsController>(root), "missionPackConfigsSets", new List<MissionPackConfigsSet> {
             Pack(MissionPackSet.SanFrancisco), Pack(MissionPackSet.Thailand), Pack(MissionPackSet.Bundle) });
-        MissionBoard(root);
+        // The screens, one panel each, which the menu fades in and out.
+        MainMenuUIController menu = In<MainMenuUIController>(root);
+        GameObject main = Part(menu.gameObject, menu, "mainScreenPanel");
+        GameObject profile = Part(menu.gameObject, menu, "playerProfilePanel");
+        GameObject packs = Part(menu.gameObject, menu, "missionPackPanel");
+        GameObject store = Part(menu.gameObject, menu, "storePanel");
+        GameObject board = Part(menu.gameObject, menu, "missionBoardPanel");
+        foreach (string handler in new[] { "OnStartButtonClicked", "OnStoreButtonClicked", "OnPlayerProfileButtonClicked" }) Button(main, menu, handler);
+        OnClick(Part(main, menu, "soundToggle"), menu, "OnSoundToggled").AddComponent<UISprite>();
+        Button(main, In<OptionsMenuUIController>(root), "OpenOptionsMenu");
+        Button(profile, menu, "OnMainScreenButtonClicked");
+        In<PlayerProfileUIController>(root).transform.SetParent(profile.transform, false);
+        Button(store, menu, "OnMainScreenButtonClicked");
+        Button(store, menu, "OnMissionPackButtonClicked");
+        OnClick(Button(packs, menu, "OnMainScreenButtonClicked"), In<MissionPackCoordinator>(root), "OnMissionPackBoardCloseButtonClicked");
+        MissionBoard(root, board);
+        PackBoard(root, packs);
+        Shop(root, store);
         RechargePopup(root);
         Options(root);
         Balloons(root);
         Badge(In<PlayerProfileUIController>(root), "licenseLetterNext");
         Badge(In<LicenseUIController>(root), "labelLicenseRatingSmall");
         Activate(root);
+        Popups(root);
         // The popups and notices the scene held hidden.
         foreach (GameObject hidden in new[] { In<ReleaseNotesUIController>(root).gameObject, In<InternetUnreachableUIController>(root).gameObject,
             In<PushNotificationUIController>(root).gameObject, In<ReloadMissionUIController>(root).UIReloadMissionsRoot,
             In<VersionCheckUIController>(root).UIRoot, In<LicenseUIController>(root).LicenseUIRoot, In<PilotRankUIController>(root).RankUIRoot.gameObject,
             In<MainMenuController>(root).ValidationErrorRoot.gameObject, In<ShopUICoordinator>(root).PurchaseErrorUI.gameObject,
             In<GameMain.PlayerProfileCoordinator>(root).PurchaseErrorUI.gameObject, In<OptionsMenuCoordinator>(root).PurchaseErrorUI.gameObject,
-            In<OptionsMenuUIController>(root).RestoreHint, In<ScreenshotViewerController>(root).gameObject })
+            In<OptionsMenuUIController>(root).RestoreHint, In<ScreenshotViewerController>(root).gameObject, Field(In<ExtraMissionController>(root), "uiRoot") })
         {
             hidden.SetActive(false);
         }
         In<RatingUIController>(root).EnableRatingUI(false);
+    }
+
+    // The buttons of the profile and of the popups, under the roots that their controllers show.
+    private static void Popups(GameObject root)
+    {
+        MissionCoordinator missions = In<MissionCoordinator>(root);
+        Under(null, In<PlayerProfileUIController>(root), In<GameMain.PlayerProfileCoordinator>(root), "licenseBuyButton OnLicenseBuyButtonClicked",
+            "licensePlayButton OnLicensePlayButtonClicked", "forwardButton OnLicenseForwardButtonPressed", "backwardButton OnLicenseBackwardButtonPressed");
+        LicenseUIController license = In<LicenseUIController>(root);
+        Under(license.LicenseUIRoot, license, license, "btnPlay OnPlayButtonPress", "btnLater OnLaterButtonPress", "btnOK OnOKButtonPress");
+        Under(null, license, missions, "btnLater OnLicenseLockedLaterButtonClicked", "btnOK OnLicenseUnlockedOkButtonClicked");
+        OnClick(Button(In<PilotRankUIController>(root).RankUIRoot.gameObject, In<PilotRankUICoordinator>(root), "OnOKButtonClicked"), missions, "OnRankUnlockedOkButtonClicked");
+        RatingUIController rating = In<RatingUIController>(root);
+        Under(Field(rating, "ratingUI"), rating, rating, "rateButton OnRateButtonPressed", "laterButton OnLaterButtonPressed",
+            "neverButton OnNeverButtonPressed", "noButton OnNoButtonPressed");
+        VersionCheckUIController version = In<VersionCheckUIController>(root);
+        Under(version.UIRoot, version, version, "buttonUpdate OnUpdateButtonClicked", "buttonLater OnUpdateLaterButtonClicked",
+            "buttonMandatory OnUpdateMandatoryButtonClicked");
+        MainMenuController controller = root.GetComponent<MainMenuController>();
+        Button(controller.ValidationErrorRoot.gameObject, controller, "DismissValidationError");
+        ReleaseNotesUIController notes = In<ReleaseNotesUIController>(root);
+        Button(notes.gameObject, notes, "OnConfirmButtonClicked");
+        PushNotificationUIController push = In<PushNotificationUIController>(root);
+        Button(Field(push, "uiRoot"), push, "OnConfirmButtonClicked");
+        InternetUnreachableUIController offline = In<InternetUnreachableUIController>(root);
+        Under(null, offline, offline, "connectionButton OnConfirmButtonPressed");
+        ExtraMissionController extra = In<ExtraMissionController>(root);
+        Button(Field(extra, "uiRoot"), extra, "OnPlayButtonClicked");
+        ScreenshotViewerController viewer = In<ScreenshotViewerController>(root);
+        Button(viewer.gameObject, viewer, "OnBackButtonPressed");
+    }
+
+    // The owner's buttons ("field Handler"), moved under the root that shows them (if any), each
+    // calling the target's handler.
+    private static void Under(GameObject shown, MonoBehaviour owner, MonoBehaviour target, params string[] buttons)
+    {
+        foreach (string button in buttons)
+        {
+            string[] names = button.Split(' ');
+            GameObject control = Field(owner, names[0]);
+            if (shown != null) control.transform.SetParent(shown.transform, false);
+            OnClick(control, target, names[1]);
+        }
+    }
+
+    // A hint of the boards: its controller under the widget the game shows, a balloon text and a
+    // forward button, which also calls the coordinator's handler where the scene wired one.
+    private static void Hint(GameObject parent, object owner, string widget, MonoBehaviour coordinator, string field, string handler)
+    {
+        GameObject shown = Part(parent, owner, widget);
+        GenericTutorialHintController hint = Child(shown, typeof(GenericTutorialHintController)).GetComponent<GenericTutorialHintController>();
+        Set(hint, "uiRoot", shown.GetComponent<UIWidget>());
+        Set(hint, "balloonText", Child(hint.gameObject, typeof(UILabel), typeof(UILocalize)).GetComponent<UILabel>());
+        GameObject forward = Button(shown, hint, "OnButtonForwardPressed");
+        if (handler != null) OnClick(forward, coordinator, handler);
+        Set(coordinator, field, hint);
+        shown.SetActive(false);
+    }
+
+    // The pack board: the rows' table in its scroll panel, and the hint after the tutorial.
+    private static void PackBoard(GameObject root, GameObject packs)
+    {
+        MissionPackCoordinator coordinator = In<MissionPackCoordinator>(root);
+        Part(Part(packs, coordinator, "missionPacksScrollPanel"), coordinator, "missionPacksTable");
+        Hint(packs, coordinator, "tutorialPassedUI", coordinator, "tutorialPassedController", null);
+    }
+
+    // The shop: the cards' grid in its scroll view, each card with its buttons, and the extra
+    // mission hint.
+    private static void Shop(GameObject root, GameObject store)
+    {
+        ShopUICoordinator shop = In<ShopUICoordinator>(root);
+        Part(Part(store, shop, "packScrollView"), shop, "packGrid");
+        GameObject card = Prefab(root, typeof(LockedPackController));
+        LockedPackController pack = card.GetComponent<LockedPackController>();
+        Under(null, pack, pack, "buyButton OnBuyButtonPress", "screenshotButton OnScreenshotButtonPress", "replayButton OnReplayButtonPress");
+        Set(shop, "shopPackPrefab", card);
+        GameObject hint = Part(store, shop, "extraMissionHintRoot");
+        Button(hint, shop, "OnExtraMissionHintContinueButtonClicked");
+        hint.SetActive(false);
     }
 
     private static T In<T>(GameObject root) where T : Component
@@ -185,27 +282,47 @@ public static partial class Scenes
         Set(owner, label, Child(Child(owner.gameObject, typeof(UISprite)), typeof(UILabel)).GetComponent<UILabel>());
     }
 
-    // The options: a unit selector for each quantity (its first unit the default) and the
-    // autopilot switch, kept under its key.
+    // The options: the main buttons and the unit selectors (each quantity's first unit the
+    // default), two containers the menu fades in turn under its root; the autopilot switch, kept
+    // under its key; the calibration screen, with its save and back buttons.
     private static void Options(GameObject root)
     {
         OptionsMenuUIController options = In<OptionsMenuUIController>(root);
+        GameObject shown = Part(options.gameObject, options, "optionsRoot");
+        GameObject buttons = Part(shown, options, "mainOptionsMenuContainer");
+        GameObject units = Part(shown, options, "measurementUnitsMenuContainer");
+        foreach (string handler in new[] { "OnLeaderboardButtonClicked", "OnAchievementsButtonClicked", "OnCalibrationOptionButtonClicked",
+            "OnMeasurementUnitsButtonClicked", "CloseOptionsMenu" })
+        {
+            Button(buttons, options, handler);
+        }
+        OnClick(Part(buttons, options, "restoreButton"), options, "OnRestorePurchaseButtonClicked");
+        Button(units, options, "CloseOptionsMenu");
         List<UIOptionSelector> selectors = new List<UIOptionSelector>();
         foreach (MeasurementCategorySet category in new[] { MeasurementCategorySet.Speed, MeasurementCategorySet.Altitude, MeasurementCategorySet.Wind })
         {
-            UIOptionSelector selector = Child(options.gameObject, typeof(UIOptionSelector)).GetComponent<UIOptionSelector>();
-            List<MeasurementUnits> units = category == MeasurementCategorySet.Altitude
+            UIOptionSelector selector = Child(units, typeof(UIOptionSelector)).GetComponent<UIOptionSelector>();
+            List<MeasurementUnits> choices = category == MeasurementCategorySet.Altitude
                 ? new List<MeasurementUnits> { MeasurementUnits.M, MeasurementUnits.FT }
                 : new List<MeasurementUnits> { MeasurementUnits.KMH, MeasurementUnits.MPH, MeasurementUnits.KN };
             Set(selector, "measurementCategorySet", category);
-            Set(selector, "options", units);
-            Set(selector, "defaultValue", units[0]);
+            Set(selector, "options", choices);
+            Set(selector, "defaultValue", choices[0]);
+            OnClick(selector.gameObject, selector, "OptionButtonWasPressed");
             selectors.Add(selector);
         }
         Set(options, "optionSelectors", selectors);
-        UICustomButtonToggle autopilot = Child(options.gameObject, typeof(UICustomButtonToggle)).GetComponent<UICustomButtonToggle>();
+        UICustomButtonToggle autopilot = Child(buttons, typeof(UICustomButtonToggle)).GetComponent<UICustomButtonToggle>();
         Set(autopilot, "disabledKey", "autopilotDisabled");
         Set(autopilot, "startingActive", true);
+        OnClick(autopilot.gameObject, autopilot, "OnButtonToggleClicked");
+        GameObject calibration = Part(options.gameObject, options, "inputCalibrationRoot");
+        InputCalibrationUIController calibrate = In<InputCalibrationUIController>(root);
+        calibrate.transform.SetParent(calibration.transform, false);
+        MainMenuUIController menu = In<MainMenuUIController>(root);
+        OnClick(Button(calibration, calibrate, "OnInputCalibrationButtonClicked"), menu, "OnMainMenuCalibrateSaveButtonClicked");
+        OnClick(Button(calibration, calibrate, "OnBackButtonPressed"), menu, "OnMainMenuCalibrateExitButtonClicked");
+        calibration.SetActive(false);
     }
 
     // The board's news balloons: three of each mood, each text writer marking a smiley, a key for
@@ -248,7 +365,8 @@ public static partial class Scenes
         Set(spawner, "balloonWidth", 320f);
     }
 
-    // A pack row of the pack board: its own status bar, and Play and Reload buttons that tell their pack.
+    // A pack row of the pack board: its own status bar, Play and Reload buttons that tell their pack,
+    // and its replay and leaderboard buttons.
     private static GameObject PackRow(GameObject scene)
     {
         GameObject row = Child(scene, typeof(MissionPackUIController), typeof(UIWidget));
@@ -260,38 +378,55 @@ public static partial class Scenes
         Set(controller, "reloadMissionButton", reload.GetComponent<UIAction>());
         Set(controller, "reloadMissionPackID", reload.GetComponent<MissionPackID>());
         Set(controller, "missionPackStatusBarController", Child(row, typeof(MissionPackStatusBarController)).GetComponent<MissionPackStatusBarController>());
+        Button(row, controller, "OnReplayButtonClicked");
+        Button(row, controller, "OnLeaderboardsButtonClicked");
         Engine.Wire(row);
         return Engine.Prefab(row);
     }
 
     // The recharge popup: each offer layout (buy, video, Facebook, change airport) has its own
-    // buttons; the message tells when the next landing comes.
+    // buttons under the popup's root, beside its close; the message tells when the next landing comes.
     private static void RechargePopup(GameObject root)
     {
         ReloadMissionUIController popup = In<ReloadMissionUIController>(root);
+        ReloadMissionCoordinator recharge = In<ReloadMissionCoordinator>(root);
+        GameObject shown = Part(popup.gameObject, popup, "uiReloadMissionsRoot");
+        Button(shown, recharge, "OnCloseButtonClicked");
         foreach (string layout in new[] { "buyVidFb BuyVidFb", "buyVid BuyNVid", "buyFb BuyNFb", "buy Buy", "buyVidChange BuyVidChange",
             "buyFbChange BuyFbChange", "buyChange BuyNChange", "vidFb VidNFb", "fb Fb", "vid Vid", "vidFbChange VidFbChange",
             "fbChange FbNChange", "vidChange VidNChange", "change Change" })
         {
             string[] names = layout.Split(' ');
-            GameObject buttons = Child(popup.gameObject, typeof(ReloadButtonConfig));
+            GameObject buttons = Child(shown, typeof(ReloadButtonConfig));
             Set(buttons.GetComponent<ReloadButtonConfig>(), "buttonsGameObject", buttons);
             Set(popup, names[0] + "Config", buttons.GetComponent<ReloadButtonConfig>());
             Set(popup, "buttons" + names[1], buttons);
+            foreach (string offer in new[] { "Buy Buy", "Vid Video", "Fb Facebook", "Change ChangeAirport" })
+            {
+                if (names[1].Contains(offer.Split(' ')[0])) Button(buttons, recharge, "On" + offer.Split(' ')[1] + "ButtonClicked");
+            }
         }
-        Set(In<ReloadMissionCoordinator>(root), "messageKey", "ReloadNextLanding");
-        ContentProductEntry recharge = new ContentProductEntry();
-        Set(recharge, "productId", ContentStoreCoordinator.RechargeProductId);
-        Set(In<ReloadMissionCoordinator>(root), "contentProductEntry", recharge);
+        Set(recharge, "messageKey", "ReloadNextLanding");
+        ContentProductEntry product = new ContentProductEntry();
+        Set(product, "productId", ContentStoreCoordinator.RechargeProductId);
+        Set(recharge, "contentProductEntry", product);
     }
 
-    // The departure board: its slots, each with a play button that tells the board its index, and
-    // the random delays (seconds) between the slots' status changes.
-    private static void MissionBoard(GameObject root)
+    // The departure board on its panel: its slots on the board sprite, each with a play button that
+    // tells the board its index; the back button and the board's three hints; the random delays
+    // (seconds) between the slots' status changes.
+    private static void MissionBoard(GameObject root, GameObject panel)
     {
         MissionCoordinator coordinator = In<MissionCoordinator>(root);
         MissionGridUIController grid = In<MissionGridUIController>(root);
-        GameObject board = In<MissionBoardUIController>(root).gameObject;
+        MissionBoardUIController boardUI = In<MissionBoardUIController>(root);
+        GameObject board = boardUI.gameObject;
+        board.transform.SetParent(panel.transform, false);
+        grid.transform.SetParent(Part(board, boardUI, "missionBoard").transform, false);
+        Button(Part(board, boardUI, "back"), In<MainMenuUIController>(root), "OnMissionPackFromMissionBoardButtonClicked");
+        Hint(board, boardUI, "tutorialMissions", coordinator, "tutorialMissionsController", null);
+        Hint(board, boardUI, "tutorialRank", coordinator, "tutorialRankController", "OnRankCongratsButtonClicked");
+        Hint(board, boardUI, "tutorialLicense", coordinator, "tutorialLicenseController", "OnLicenzeCongratsButtonClicked");
         List<MissionSlotUIController> slots = new List<MissionSlotUIController>();
         for (int i = 0; i < 6; i++)
         {
@@ -377,6 +512,24 @@ public static partial class Scenes
         Engine.Wire(root);
         root.SetActive(true);
         return root;
+    }
+
+    // The object a serialized field refers to: the scene's, else the placeholder Engine.Wire made.
+    private static GameObject Field(object owner, string field)
+    {
+        object value = owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner);
+        return value as GameObject ?? ((Component)value).gameObject;
+    }
+
+    // A new object under the parent that the owner's field refers to: the object itself, or its
+    // component of the field's type.
+    private static GameObject Part(GameObject parent, object owner, string field)
+    {
+        FieldInfo info = owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        GameObject part = new GameObject(field);
+        part.transform.SetParent(parent.transform, false);
+        info.SetValue(owner, info.FieldType == typeof(GameObject) ? part : (object)part.AddComponent(info.FieldType));
+        return part;
     }
 
     // Sets a serialized field as the scene's inspector did.

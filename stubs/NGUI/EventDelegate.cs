@@ -1,6 +1,7 @@
 // Stand-in for NGUI's EventDelegate: a callback that tweens call when they finish, or a method of a target that a control's On Click or On Value Change calls, as the inspector wires it.
 using UnityEngine;
 
+[System.Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
@@ -8,6 +9,10 @@ public class EventDelegate
     private readonly Callback callback;
     public readonly MonoBehaviour target;
     public readonly string methodName;
+
+    public EventDelegate()
+    {
+    }
 
     public EventDelegate(Callback call)
     {
