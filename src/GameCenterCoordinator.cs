@@ -65,6 +65,10 @@ public class GameCenterCoordinator : MonoBehaviour
 		{
 			DebugLog.Log("GameCenterCoordinator.ShowLeaderboards: not signed in");
 		}
+		else
+		{
+			GameService.ShowLeaderboards();
+		}
 	}
 
 	public void ShowLeaderboardsWithId(string leaderboardId)
@@ -72,6 +76,10 @@ public class GameCenterCoordinator : MonoBehaviour
 		if (!isLoggedIn)
 		{
 			DebugLog.Log("GameCenterCoordinator.ShowLeaderboardsWithId(" + leaderboardId + "): not signed in");
+		}
+		else
+		{
+			GameService.ShowLeaderboard(leaderboardId);
 		}
 	}
 
@@ -81,6 +89,10 @@ public class GameCenterCoordinator : MonoBehaviour
 		{
 			DebugLog.Log("GameCenterCoordinator.ShowAchievements: not signed in");
 		}
+		else
+		{
+			GameService.ShowAchievements();
+		}
 	}
 
 	public void ReportLeaderboardScore(int score, string leaderboardId, string googlePlayLeaderboardId)
@@ -89,6 +101,11 @@ public class GameCenterCoordinator : MonoBehaviour
 		{
 			DebugLog.Log("GameCenterCoordinator.ReportLeaderboardScore(" + score + ", " + leaderboardId + "): not signed in");
 		}
+		else
+		{
+			// The id that the pack row's leaderboard view opens.
+			GameService.ReportScore(score, googlePlayLeaderboardId);
+		}
 	}
 
 	public void ResetAchievementsData()
@@ -96,6 +113,10 @@ public class GameCenterCoordinator : MonoBehaviour
 		if (!isLoggedIn)
 		{
 			DebugLog.Log("GameCenterCoordinator.ResetAchievementsData: not signed in");
+		}
+		else
+		{
+			GameService.ResetAchievements();
 		}
 	}
 

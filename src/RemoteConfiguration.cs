@@ -105,7 +105,7 @@ public class RemoteConfiguration : MonoBehaviour
 	/// <summary>
 	/// Online, the server's answer sets the clock and is kept; offline, the last answer kept (none:
 	/// the defaults) applies and the clock stays unset. A value is named as the property it sets,
-	/// here or in the business model.
+	/// here or in the business model; a key naming neither is skipped.
 	/// </summary>
 	public void RetryInternetConnectivity()
 	{
@@ -120,6 +120,11 @@ public class RemoteConfiguration : MonoBehaviour
 		{
 			object target = GetType().GetProperty(value.Key) != null ? (object)this : currentConfig;
 			PropertyInfo property = target.GetType().GetProperty(value.Key);
+			// A key of another version of the game names no property here and is skipped.
+			if (property == null)
+			{
+				continue;
+			}
 			property.SetValue(target, property.PropertyType.IsEnum ? System.Enum.Parse(property.PropertyType, value.Value.ToString()) : System.Convert.ChangeType(value.Value, property.PropertyType), null);
 		}
 	}

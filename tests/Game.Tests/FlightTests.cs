@@ -4,7 +4,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// J18-J30, J34: a mission loaded from the menu, briefed, flown, landed or lost, reported and left.
+// J18-J30, J34: a mission loaded from the menu, briefed, flown, landed or lost, reported and left;
+// J36: signed in, the landing's score on the pack's leaderboard.
 public class FlightTests : World
 {
     // The phone held at the calibrated angle (135 degrees): level flight.
@@ -285,6 +286,22 @@ public class FlightTests : World
         Assert.Equal(1, Player.Mission3StarsCount);
         Assert.Equal(score.ScorePoints, Player.TotalScorePoints);
         Assert.Equal(MissionStatusSet.Completed, MissionBuildingController.MainController.MissionSelected.Status);
+    }
+
+    [Fact]
+    public void SignedInALandingsScoreReachesThePacksLeaderboardThatTheOptionsShow()
+    {
+        SignInService.SignInNextStart();
+        Load();
+        Start();
+        FlyToTouchdown(true);
+        int points = Gameplay.ScoreCoordinator.ScorePoints;
+        Live<BrakesCommandController>().OnActionPressed(true);
+        RunUntilEndGame();
+        Gameplay.EndGameUIController.OnMissionCompletedContinueButtonClicked();
+        Engine.RunFrames(300);
+        string log = Log(() => Live<OptionsMenuUIController>().OnLeaderboardButtonClicked());
+        Assert.Contains("Leaderboards: SanFrancisco " + points, log);
     }
 
     [Fact]

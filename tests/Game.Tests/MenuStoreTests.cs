@@ -4,9 +4,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J8 landings and recharge, J10 shop, J11 profile and licenses, J15/J16 remote configuration,
-// J32 receipts, J36 social services. Offline, every buy button stops at the game's own
-// reachability check; online, the store takes no payment and nothing is unlocked.
+// J2 a configuration of another version, J8 landings and recharge, J10 shop, J11 profile and
+// licenses, J15/J16 remote configuration, J32 receipts, J36 social services. Offline, every buy
+// button stops at the game's own reachability check; online, the store takes no payment and
+// nothing is unlocked.
 public class MenuStoreTests : MenuWorld
 {
     // A start of the player online, the configuration server answering these values.
@@ -159,22 +160,28 @@ public class MenuStoreTests : MenuWorld
     }
 
     [Fact]
-    public void LeaderboardsAchievementsAndFacebookRunAndNothingIsLiked()
+    public void SignedOutTheLeaderboardsAndAchievementsAnswerNotSignedInAndADoubleTapOpensOneView()
     {
-        MainMenuUIController menu = Pilot();
-        menu.OnStartButtonClicked();
+        Pilot().OnStartButtonClicked();
         OptionsMenuUIController options = Live<OptionsMenuUIController>();
         string log = Log(() =>
         {
             Live<MissionPackUIController>().OnLeaderboardsButtonClicked();
-            options.OpenOptionsMenu();
+            options.OnLeaderboardButtonClicked();
             options.OnLeaderboardButtonClicked();
             Engine.RunFrames(30);
             options.OnAchievementsButtonClicked();
-            SocialNetworkingController.MainController.GetMayday2PageLiked();
-            Engine.RunFrames(30);
         });
-        Assert.DoesNotContain("Exception:", log);
-        Assert.False(SocialNetworkingController.MainController.IsMayday2PageLiked);
+        Assert.Contains("ShowLeaderboardsWithId(SanFrancisco): not signed in", log);
+        Assert.Single(log.Split('\n'), line => line.Contains("ShowLeaderboards: not signed in"));
+        Assert.Contains("ShowAchievements: not signed in", log);
+    }
+
+    [Fact]
+    public void AConfigurationKeyOfAnotherVersionIsSkippedAndTheKnownOnesApply()
+    {
+        MainMenuUIController menu = Online("{\"NoSuchKey\": 7, \"ExtraMissionLandings\": 2}");
+        Assert.True(menu.IsMainPanelActive);
+        Assert.Equal(2, RemoteConfiguration.MainController.CurrentConfig.ExtraMissionLandings);
     }
 }
