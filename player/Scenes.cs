@@ -164,7 +164,7 @@ public static partial class Scenes
         OnClick(Part(main, menu, "soundToggle"), menu, "OnSoundToggled").AddComponent<UISprite>();
         Button(main, In<OptionsMenuUIController>(root), "OpenOptionsMenu");
         Button(profile, menu, "OnMainScreenButtonClicked");
-        In<PlayerProfileUIController>(root).transform.SetParent(profile.transform, false);
+        Profile(In<PlayerProfileUIController>(root), profile);
         Button(store, menu, "OnMainScreenButtonClicked");
         Button(store, menu, "OnMissionPackButtonClicked");
         OnClick(Button(packs, menu, "OnMainScreenButtonClicked"), In<MissionPackCoordinator>(root), "OnMissionPackBoardCloseButtonClicked");
@@ -189,6 +189,24 @@ public static partial class Scenes
             hidden.SetActive(false);
         }
         In<RatingUIController>(root).EnableRatingUI(false);
+    }
+
+    // The pilot's profile on its panel: a key for each rank, the license's buy description (its
+    // price) on a localized label.
+    private static void Profile(PlayerProfileUIController profile, GameObject panel)
+    {
+        profile.transform.SetParent(panel.transform, false);
+        List<DriverClassLocalizationSet> ranks = new List<DriverClassLocalizationSet>();
+        foreach (DriverClassSet rank in Enum.GetValues(typeof(DriverClassSet)))
+        {
+            DriverClassLocalizationSet key = new DriverClassLocalizationSet();
+            key.driverClassSet = rank;
+            key.driverClassKey = "DriverClass" + rank;
+            ranks.Add(key);
+        }
+        Set(profile, "driverClassLocalizationSets", ranks);
+        Set(profile, "licenseBuyDescriptionKey", "LicenseBuyPrice");
+        Set(profile, "licenseBuyPrice", Child(profile.gameObject, typeof(UILabel), typeof(UILocalize)).GetComponent<UILabel>());
     }
 
     // The buttons of the profile and of the popups, under the roots that their controllers show.
@@ -252,7 +270,8 @@ public static partial class Scenes
     private static void PackBoard(GameObject root, GameObject packs)
     {
         MissionPackCoordinator coordinator = In<MissionPackCoordinator>(root);
-        Part(Part(packs, coordinator, "missionPacksScrollPanel"), coordinator, "missionPacksTable");
+        GameObject table = Part(Part(packs, coordinator, "missionPacksScrollPanel"), coordinator, "missionPacksTable");
+        Set(coordinator, "missionPacksScrollTable", table.GetComponent<UITable>());
         Hint(packs, coordinator, "tutorialPassedUI", coordinator, "tutorialPassedController", null);
     }
 
@@ -401,6 +420,7 @@ public static partial class Scenes
             Set(buttons.GetComponent<ReloadButtonConfig>(), "buttonsGameObject", buttons);
             Set(popup, names[0] + "Config", buttons.GetComponent<ReloadButtonConfig>());
             Set(popup, "buttons" + names[1], buttons);
+            Set(buttons.GetComponent<ReloadButtonConfig>(), "analyticsType", AnalyticsMinorUnlockSceneryEventSet.AllPopup);
             foreach (string offer in new[] { "Buy Buy", "Vid Video", "Fb Facebook", "Change ChangeAirport" })
             {
                 if (names[1].Contains(offer.Split(' ')[0])) Button(buttons, recharge, "On" + offer.Split(' ')[1] + "ButtonClicked");

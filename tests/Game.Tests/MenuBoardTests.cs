@@ -121,6 +121,18 @@ public class MenuBoardTests : MenuWorld
     }
 
     [Fact]
+    public void AfterTheTutorialThePackBoardsHintClosesOnItsForwardAndThePackBoardStays()
+    {
+        MainMenuUIController menu = Pilot();
+        MissionBuildingController.MainController.MissionSelected = MissionBuildingController.MainController.ConfigureLicenseMission(MissionPackSet.SanFrancisco, LicenseSet.LicenseE);
+        Live<MissionCoordinator>().OnLicenseUnlockedOkButtonClicked();
+        GenericTutorialHintController hint = Live<GenericTutorialHintController>();
+        Assert.DoesNotContain("Exception", Log(hint.OnButtonForwardPressed));
+        Assert.Null(Live<GenericTutorialHintController>());
+        Assert.True(menu.IsMissionPackPanelActive);
+    }
+
+    [Fact]
     public void PopupsComeRatingThenRankThenExamThenBoard()
     {
         MissionConfigs flown = Fly(MissionStatusSet.Completed);

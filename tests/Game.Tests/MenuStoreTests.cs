@@ -110,6 +110,27 @@ public class MenuStoreTests : MenuWorld
     }
 
     [Fact]
+    public void AShopPurchaseTheStoreTakesAndTheServerAcceptsUnlocksThePackAndOpensItsBoard()
+    {
+        MainMenuUIController menu = Online("{}");
+        menu.OnStoreButtonClicked();
+        StoreService.PayNextPurchase("Thailand");
+        ReceiptServer.AcceptNextReceipt("Thailand");
+        UnityEngine.Object.FindObjectsOfType<LockedPackController>().First(c => c.LockedPack == MissionPackSet.Thailand).OnBuyButtonPress();
+        Engine.RunFrames(30);
+        Assert.True(Statistics(MissionPackSet.Thailand).IsBought);
+        Assert.True(menu.IsMissionPackPanelActive);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<MissionPackID>(), id => id.MissionPackSet == MissionPackSet.Thailand);
+    }
+
+    [Fact]
+    public void TheProfileShowsTheStoresPriceOfTheShownLicense()
+    {
+        Online("{}").OnPlayerProfileButtonClicked();
+        Assert.Equal("Buy " + StoreService.FormattedPrice("LicenseD"), Live<PlayerProfileUIController>().LicenseBuyPrice.text);
+    }
+
+    [Fact]
     public void ProfileCarouselSkipsTheFirstEntryAndBuyingALicenseUnlocksNothing()
     {
         MainMenuUIController menu = Pilot();
