@@ -72,7 +72,12 @@ public static partial class Scenes
             Set(briefing, "top" + text + "LabelKey", "Briefing" + text + "Top");
             Set(briefing, "bottom" + text + "LabelKey", "Briefing" + text + "Bottom");
         }
-        Child(Child(root, typeof(StartMissionCommandController)), typeof(UIActionInputHandler));
+        GameObject start = Child(Child(root, typeof(StartMissionCommandController)), typeof(UIActionInputHandler));
+        // The Start button, shown once the mission is loaded: a click or a press reaches the start command.
+        UIAction button = Child(root, typeof(UIButton), typeof(UIAction)).GetComponent<UIAction>();
+        Set(briefing, "startButton", button.GetComponent<UIButton>());
+        button.AddTarget(start, "OnUIActionClicked", UIAction.UIEventCategory.Click);
+        button.AddTarget(start, "OnUIActionPressed", UIAction.UIEventCategory.Press);
         Activate(root);
     }
 
@@ -90,11 +95,12 @@ public static partial class Scenes
             typeof(CameraShake), typeof(CameraBump), typeof(FollowMe), typeof(CameraSpeedEffect));
         GameObject commands = Build("Commands", null, null);
         Child(Child(commands, typeof(AirplaneMovementCommandController)), typeof(AccelerationAxisInputHandler));
+        List<GameObject> handlers = new List<GameObject>();
         foreach (Type command in new[] { typeof(ThrottleCommandController), typeof(FlapsOutCommandController),
             typeof(GearDownCommandController), typeof(BrakesCommandController), typeof(ReverseThrottleCommandController),
             typeof(PauseCommandController), typeof(ViewCommandController) })
         {
-            Child(Child(commands, command), typeof(UIActionInputHandler));
+            handlers.Add(Child(Child(commands, command), typeof(UIActionInputHandler)));
         }
 
         Set(In<LandingCoordinator>(root), "idealHeightOffset", 10);
@@ -138,6 +144,19 @@ public static partial class Scenes
         GameObject slider = Child(inGameUI.gameObject, typeof(UICustomSlider), typeof(BoxCollider), typeof(UIAction));
         Set(inGameUI, "throttleSlider", slider.GetComponent<UICustomSlider>());
         Set(inGameUI, "throttleSliderCollider", slider.GetComponent<BoxCollider>());
+        // The HUD's command controls in the commands' order: the throttle slider, the flaps and gear
+        // buttons, then the brakes, reverse, pause and view buttons; a click or a press reaches the command.
+        GameObject flaps = Child(inGameUI.gameObject, typeof(UIButton), typeof(UIAction));
+        GameObject gear = Child(inGameUI.gameObject, typeof(UIButton), typeof(UIAction));
+        Set(inGameUI, "flapsButton", flaps.GetComponent<UIButton>());
+        Set(inGameUI, "gearButton", gear.GetComponent<UIButton>());
+        GameObject[] controls = { slider, flaps, gear };
+        for (int i = 0; i < handlers.Count; i++)
+        {
+            UIAction action = (i < controls.Length ? controls[i] : Child(inGameUI.gameObject, typeof(UIAction))).GetComponent<UIAction>();
+            action.AddTarget(handlers[i], "OnUIActionClicked", UIAction.UIEventCategory.Click);
+            action.AddTarget(handlers[i], "OnUIActionPressed", UIAction.UIEventCategory.Press);
+        }
         Set(inGameUI, "ingameMsgKeys", messages);
         Set(inGameUI, "persistentOrders", new List<InGameMessageSet> { InGameMessageSet.OrderFollowFlightPath,
             InGameMessageSet.OrderReturnToFlightPath, InGameMessageSet.OrderStall, InGameMessageSet.OrderBrakes,
@@ -154,25 +173,41 @@ public static partial class Scenes
         {
             Set(inGameUI, quantity.ToLower() + "MeasurementUnitKey", quantity + "Unit");
         }
-        // The pause menu, hidden in flight: the autopilot switch, kept under the Options' key.
-        UICustomButtonToggle autopilot = Child(inGameUI.gameObject, typeof(UICustomButtonToggle)).GetComponent<UICustomButtonToggle>();
+        // The pause menu, hidden in flight: retry, exit, calibration and the autopilot switch, kept
+        // under the Options' key.
+        GameObject pause = HiddenIn(inGameUI.gameObject, inGameUI, "pauseControlRoot");
+        foreach (string handler in new[] { "OnRetryButtonPressed", "OnExitButtonPressed", "OnCalibrationButtonPressed" }) Button(pause, inGameUI, handler);
+        UICustomButtonToggle autopilot = Child(pause, typeof(UICustomButtonToggle)).GetComponent<UICustomButtonToggle>();
+        OnClick(autopilot.gameObject, autopilot, "OnButtonToggleClicked");
         Set(autopilot, "disabledKey", "autopilotDisabled");
         Set(autopilot, "startingActive", true);
         Set(inGameUI, "autopilotToggle", autopilot);
-        Set(inGameUI, "pauseControlRoot", autopilot.gameObject);
-        autopilot.gameObject.SetActive(false);
+        // The calibration that the pause menu opens: its save and back buttons.
+        GameObject calibration = HiddenIn(inGameUI.gameObject, inGameUI, "inputCalibrationRoot");
+        OnClick(Button(calibration, In<InputCalibrationUIController>(ui), "OnInputCalibrationButtonClicked"), In<InGameUICoordinator>(root), "OnInGameCalibrateSaveButtonClicked");
+        OnClick(Button(calibration, In<InputCalibrationUIController>(ui), "OnBackButtonPressed"), In<InGameUICoordinator>(root), "OnInGameCalibrateExitButtonClicked");
+        // The cheat and debug buttons, which the game hides, and the debug panel with its buttons.
+        DebugUIController debug = In<DebugUIController>(root);
+        HiddenIn(inGameUI.gameObject, inGameUI, "cheatButton", inGameUI, "OnCheatButtonPressed");
+        HiddenIn(inGameUI.gameObject, inGameUI, "debugUIButton", debug, "OnDebugButtonPressed");
+        HiddenIn(debug.gameObject, debug, "debugButton", debug, "OnDebugButtonPressed");
+        HiddenIn(debug.gameObject, debug, "cheatButton", inGameUI, "OnCheatButtonPressed");
+        GameObject panel = HiddenIn(debug.gameObject, debug, "debugRoot");
+        foreach (string handler in new[] { "Back", "Reload" }) Button(panel, debug, "On" + handler + "ButtonPressed");
+        foreach (string part in new[] { "Position", "Lookat" })
+        {
+            foreach (string way in new[] { "Up", "Down", "Left", "Right", "Forward", "Backward" }) Button(panel, debug, "OnCamera" + part + way + "ButtonPressed");
+        }
         Set(In<InputController>(ui), "accelerationLowPass", 0.2f);
         Weather(In<WeatherController>(ui));
-        EndGameReport(In<EndGameUIController>(ui));
+        EndGameReport(In<EndGameUIController>(ui), endGame, In<RecorderCoordinator>(root));
 
         foreach (GameObject part in new[] { ui, camera, commands }) Engine.Wire(part);
         CameraEffects(camera.GetComponent<InGameCameraController>());
         Activate(root);
         foreach (GameObject part in new[] { ui, camera, commands }) part.SetActive(true);
         // Dragging the throttle slider reaches its command, as the slider's On Value Change did.
-        UIActionInputHandler throttle = commands.GetComponentsInChildren<ThrottleCommandController>(true)[0]
-            .GetComponentsInChildren<UIActionInputHandler>(true)[0];
-        inGameUI.ThrottleSlider.onChange.Add(new EventDelegate(throttle.OnUIActionValueChanged));
+        inGameUI.ThrottleSlider.onChange.Add(new EventDelegate(handlers[0].GetComponent<UIActionInputHandler>().OnUIActionValueChanged));
     }
 
     // The touchdown shake and the rolling bump on each terrain.
@@ -270,8 +305,10 @@ public static partial class Scenes
         Set(weather, "turbulenceRandomForceScale", 1f);
     }
 
-    // The end report's rows: a passenger report of each kind, three stars and the six score rows.
-    private static void EndGameReport(EndGameUIController endGame)
+    // The end report's rows: a passenger report of each kind, three stars and the six score rows;
+    // its two views, each with Continue, Retry and replay (shown when recording is on) buttons, the
+    // completed one's passenger and score pages each with its skip button.
+    private static void EndGameReport(EndGameUIController endGame, EndGameCoordinator coordinator, RecorderCoordinator recorder)
     {
         Set(endGame, "safeReports", Children<PassengerUIReport>(endGame.gameObject, 1));
         Set(endGame, "hurtedReports", Children<PassengerUIReport>(endGame.gameObject, 1));
@@ -283,6 +320,28 @@ public static partial class Scenes
         {
             Set(table, row, Children<ScorePointUIReport>(table.gameObject, 1)[0]);
         }
+        GameObject complete = HiddenIn(endGame.gameObject, endGame, "completeControlRoot");
+        Button(HiddenIn(complete, endGame, "completeControlPassengersReport"), coordinator, "OnSkipPassengerReportButtonClicked");
+        Button(HiddenIn(complete, endGame, "completeControlScoreReport"), coordinator, "OnSkipScoreReportButtonClicked");
+        foreach (string view in new[] { "Completed Complete", "Failed Fail" })
+        {
+            string[] names = view.Split(' ');
+            GameObject shown = names[1] == "Complete" ? complete : HiddenIn(endGame.gameObject, endGame, "failControlRoot");
+            Button(shown, endGame, "OnMission" + names[0] + "ContinueButtonClicked");
+            Button(shown, endGame, "OnMission" + names[0] + "RetryButtonClicked");
+            HiddenIn(shown, endGame, "replayButton" + names[1], recorder, "OnMission" + names[0] + "ShowKamcordButtonClicked");
+        }
+    }
+
+    // An object under the parent that the game shows and hides, hidden until it does, in the
+    // owner's field: a button, when it has a handler, whose On Click calls the target's handler.
+    private static GameObject HiddenIn(GameObject parent, Component owner, string field, MonoBehaviour target = null, string handler = null)
+    {
+        GameObject shown = new GameObject(field);
+        shown.SetActive(false);
+        shown.transform.SetParent(parent.transform, false);
+        Set(owner, field, target == null ? shown : (object)OnClick(shown, target, handler).GetComponent<UIButton>());
+        return shown;
     }
 
     private static List<T> Children<T>(GameObject parent, int count) where T : Component
