@@ -1,14 +1,19 @@
 // The start: does the Unity player's part. It builds the boot scene, runs frames, and reads the
 // touch screen and the tilt sensor from standard input, one a line:
-//   Type.Method [argument]   a press on a button wired to that handler of the first live Type;
-//   Type#N.Method [argument] of the N-th (1, 2, ...) live Type, in the order the scene or the game
-//                            created them. Only objects active in the hierarchy are live. During
-//                            the press UIButton.current is the pressed button: the target's own, else
-//                            its button named in the handler (screenshotButton: OnScreenshotButtonPress).
+//   Type.Method [argument]   a touch on a control (button, toggle, slider) that a live scene wired
+//                            to that handler of the first live Type, as NGUI delivers it: only
+//                            while the control is shown (active in the hierarchy, under no widget
+//                            or panel faded to alpha 0). A press is OnClick, OnPress with True or
+//                            False, or a slider's value; NGUI's UIButton sets UIButton.current.
+//   Type#N.Method [argument] the same on the N-th (1, 2, ...) live Type, in the order the scene or
+//                            the game created them. Only objects active in the hierarchy are live.
+//   NativeToolkitManager.PressBackKey, NativeToolkitManager.AnswerAlert N
+//                            the device's back key and its answer to an alert
 //   tilt x y z               sets Input.acceleration
 //   frames N                 runs N frames
-// A line naming an unknown type or method, or lacking its argument, prints one line; what a
-// handler throws is printed with its stack; the program goes on. The end of input ends it.
+// Any other line (an unknown type, no live object, no shown control wired to the handler, an
+// argument it cannot take) prints one line and changes nothing; what a handler throws is printed
+// with its stack; the program goes on. The end of input ends it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

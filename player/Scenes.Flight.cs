@@ -337,10 +337,9 @@ public static partial class Scenes
     // owner's field: a button, when it has a handler, whose On Click calls the target's handler.
     private static GameObject HiddenIn(GameObject parent, Component owner, string field, MonoBehaviour target = null, string handler = null)
     {
-        GameObject shown = new GameObject(field);
+        GameObject shown = Part(parent, owner, field);
+        if (target != null) OnClick(shown, target, handler);
         shown.SetActive(false);
-        shown.transform.SetParent(parent.transform, false);
-        Set(owner, field, target == null ? shown : (object)OnClick(shown, target, handler).GetComponent<UIButton>());
         return shown;
     }
 

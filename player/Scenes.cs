@@ -4,6 +4,7 @@
 // placeholder); values a job needs (tags, delays, scene names) are set here as the scene did.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -163,11 +164,16 @@ public static partial class Scenes
         foreach (string handler in new[] { "OnStartButtonClicked", "OnStoreButtonClicked", "OnPlayerProfileButtonClicked" }) Button(main, menu, handler);
         OnClick(Part(main, menu, "soundToggle"), menu, "OnSoundToggled").AddComponent<UISprite>();
         Button(main, In<OptionsMenuUIController>(root), "OpenOptionsMenu");
-        Button(profile, menu, "OnMainScreenButtonClicked");
+        // Each board's bar: home and the other boards (the mission board goes back to the packs by its own button).
+        GameObject[] bars = { profile, packs, store, board };
+        string[] boards = { "OnPlayerProfileButtonClicked", "OnMissionPackButtonClicked", "OnStoreButtonClicked" };
+        for (int i = 0; i < bars.Length; i++)
+        {
+            GameObject home = Button(bars[i], menu, "OnMainScreenButtonClicked");
+            if (bars[i] == packs) OnClick(home, In<MissionPackCoordinator>(root), "OnMissionPackBoardCloseButtonClicked");
+            foreach (string other in boards.Where((handler, j) => j != i && (bars[i] != board || j != 1))) Button(bars[i], menu, other);
+        }
         Profile(In<PlayerProfileUIController>(root), profile);
-        Button(store, menu, "OnMainScreenButtonClicked");
-        Button(store, menu, "OnMissionPackButtonClicked");
-        OnClick(Button(packs, menu, "OnMainScreenButtonClicked"), In<MissionPackCoordinator>(root), "OnMissionPackBoardCloseButtonClicked");
         MissionBoard(root, board);
         PackBoard(root, packs);
         Shop(root, store);
