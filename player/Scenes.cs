@@ -1,7 +1,8 @@
 // What the scenes hold, built when the game loads them: the player keeps, per scene name, the
 // shortest code that creates the root objects the game looks up there. References the scene
 // would wire are wired by Engine.Wire (the scene's own object of a game type, else a blank
-// placeholder); values a job needs (tags, delays, scene names) are set here as the scene did.
+// placeholder); values a job needs (tags, delays, scene names) are set here as the scene did, and
+// each control's On Click is wired to its handlers under the object that the game shows and hides.
 using System;
 using System.Collections.Generic;
 using System.Linq;
