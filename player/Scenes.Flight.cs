@@ -74,10 +74,7 @@ public static partial class Scenes
         }
         GameObject start = Child(Child(root, typeof(StartMissionCommandController)), typeof(UIActionInputHandler));
         // The Start button, shown once the mission is loaded: a click or a press reaches the start command.
-        UIAction button = Child(root, typeof(UIButton), typeof(UIAction)).GetComponent<UIAction>();
-        Set(briefing, "startButton", button.GetComponent<UIButton>());
-        button.AddTarget(start, "OnUIActionClicked", UIAction.UIEventCategory.Click);
-        button.AddTarget(start, "OnUIActionPressed", UIAction.UIEventCategory.Press);
+        Set(briefing, "startButton", Touches(Child(root, typeof(UIButton), typeof(UIAction)), start).GetComponent<UIButton>());
         Activate(root);
     }
 
@@ -153,9 +150,7 @@ public static partial class Scenes
         GameObject[] controls = { slider, flaps, gear };
         for (int i = 0; i < handlers.Count; i++)
         {
-            UIAction action = (i < controls.Length ? controls[i] : Child(inGameUI.gameObject, typeof(UIAction))).GetComponent<UIAction>();
-            action.AddTarget(handlers[i], "OnUIActionClicked", UIAction.UIEventCategory.Click);
-            action.AddTarget(handlers[i], "OnUIActionPressed", UIAction.UIEventCategory.Press);
+            Touches(i < controls.Length ? controls[i] : Child(inGameUI.gameObject, typeof(UIAction)), handlers[i]);
         }
         Set(inGameUI, "ingameMsgKeys", messages);
         Set(inGameUI, "persistentOrders", new List<InGameMessageSet> { InGameMessageSet.OrderFollowFlightPath,
@@ -208,6 +203,15 @@ public static partial class Scenes
         foreach (GameObject part in new[] { ui, camera, commands }) part.SetActive(true);
         // Dragging the throttle slider reaches its command, as the slider's On Value Change did.
         inGameUI.ThrottleSlider.onChange.Add(new EventDelegate(handlers[0].GetComponent<UIActionInputHandler>().OnUIActionValueChanged));
+    }
+
+    // A command's control: its UIAction sends a click and a press to the command's input handler.
+    private static GameObject Touches(GameObject control, GameObject handler)
+    {
+        UIAction action = control.GetComponent<UIAction>();
+        action.AddTarget(handler, "OnUIActionClicked", UIAction.UIEventCategory.Click);
+        action.AddTarget(handler, "OnUIActionPressed", UIAction.UIEventCategory.Press);
+        return control;
     }
 
     // The touchdown shake and the rolling bump on each terrain.
@@ -333,15 +337,6 @@ public static partial class Scenes
         }
     }
 
-    // An object under the parent that the game shows and hides, hidden until it does, in the
-    // owner's field: a button, when it has a handler, whose On Click calls the target's handler.
-    private static GameObject HiddenIn(GameObject parent, Component owner, string field, MonoBehaviour target = null, string handler = null)
-    {
-        GameObject shown = Part(parent, owner, field);
-        if (target != null) OnClick(shown, target, handler);
-        shown.SetActive(false);
-        return shown;
-    }
 
     private static List<T> Children<T>(GameObject parent, int count) where T : Component
     {

@@ -263,14 +263,13 @@ public static partial class Scenes
     // forward button, which also calls the coordinator's handler where the scene wired one.
     private static void Hint(GameObject parent, object owner, string widget, MonoBehaviour coordinator, string field, string handler)
     {
-        GameObject shown = Part(parent, owner, widget);
+        GameObject shown = HiddenIn(parent, owner, widget);
         GenericTutorialHintController hint = Child(shown, typeof(GenericTutorialHintController)).GetComponent<GenericTutorialHintController>();
         Set(hint, "uiRoot", shown.GetComponent<UIWidget>());
         Set(hint, "balloonText", Child(hint.gameObject, typeof(UILabel), typeof(UILocalize)).GetComponent<UILabel>());
         GameObject forward = Button(shown, hint, "OnButtonForwardPressed");
         if (handler != null) OnClick(forward, coordinator, handler);
         Set(coordinator, field, hint);
-        shown.SetActive(false);
     }
 
     // The pack board: the rows' table in its scroll panel, and the hint after the tutorial.
@@ -292,9 +291,7 @@ public static partial class Scenes
         LockedPackController pack = card.GetComponent<LockedPackController>();
         Under(null, pack, pack, "buyButton OnBuyButtonPress", "screenshotButton OnScreenshotButtonPress", "replayButton OnReplayButtonPress");
         Set(shop, "shopPackPrefab", card);
-        GameObject hint = Part(store, shop, "extraMissionHintRoot");
-        Button(hint, shop, "OnExtraMissionHintContinueButtonClicked");
-        hint.SetActive(false);
+        Button(HiddenIn(store, shop, "extraMissionHintRoot"), shop, "OnExtraMissionHintContinueButtonClicked");
     }
 
     private static T In<T>(GameObject root) where T : Component
@@ -342,13 +339,12 @@ public static partial class Scenes
         Set(autopilot, "disabledKey", "autopilotDisabled");
         Set(autopilot, "startingActive", true);
         OnClick(autopilot.gameObject, autopilot, "OnButtonToggleClicked");
-        GameObject calibration = Part(options.gameObject, options, "inputCalibrationRoot");
+        GameObject calibration = HiddenIn(options.gameObject, options, "inputCalibrationRoot");
         InputCalibrationUIController calibrate = In<InputCalibrationUIController>(root);
         calibrate.transform.SetParent(calibration.transform, false);
         MainMenuUIController menu = In<MainMenuUIController>(root);
         OnClick(Button(calibration, calibrate, "OnInputCalibrationButtonClicked"), menu, "OnMainMenuCalibrateSaveButtonClicked");
         OnClick(Button(calibration, calibrate, "OnBackButtonPressed"), menu, "OnMainMenuCalibrateExitButtonClicked");
-        calibration.SetActive(false);
     }
 
     // The board's news balloons: three of each mood, each text writer marking a smiley, a key for
@@ -557,6 +553,16 @@ public static partial class Scenes
         part.transform.SetParent(parent.transform, false);
         info.SetValue(owner, info.FieldType == typeof(GameObject) ? part : (object)part.AddComponent(info.FieldType));
         return part;
+    }
+
+    // An object under the parent that the game shows and hides, hidden until it does, in the
+    // owner's field: a button, when it has a handler, whose On Click calls the target's handler.
+    private static GameObject HiddenIn(GameObject parent, object owner, string field, MonoBehaviour target = null, string handler = null)
+    {
+        GameObject shown = Part(parent, owner, field);
+        if (target != null) OnClick(shown, target, handler);
+        shown.SetActive(false);
+        return shown;
     }
 
     // Sets a serialized field as the scene's inspector did.
