@@ -199,7 +199,7 @@ public static partial class Scenes
     }
 
     // The pilot's profile on its panel: a key for each rank, the license's buy description (its
-    // price) on a localized label.
+    // price) and play description on a localized label, the opaque colours of the buttons' skin.
     private static void Profile(PlayerProfileUIController profile, GameObject panel)
     {
         profile.transform.SetParent(panel.transform, false);
@@ -213,15 +213,21 @@ public static partial class Scenes
         }
         Set(profile, "driverClassLocalizationSets", ranks);
         Set(profile, "licenseBuyDescriptionKey", "LicenseBuyPrice");
+        Set(profile, "licensePlayDescriptionKey", "LicensePlay");
+        Set(profile, "buyLicenseButtonColor", new Color(0.2f, 0.7f, 0.2f, 1f));
+        Set(profile, "playLicenseButtonColor", new Color(0.2f, 0.5f, 0.9f, 1f));
         Set(profile, "licenseBuyPrice", Child(profile.gameObject, typeof(UILabel), typeof(UILocalize)).GetComponent<UILabel>());
     }
 
-    // The buttons of the profile and of the popups, under the roots that their controllers show.
+    // The buttons of the profile (buy and play under their skin) and of the popups, under the
+    // roots that their controllers show.
     private static void Popups(GameObject root)
     {
         MissionCoordinator missions = In<MissionCoordinator>(root);
-        Under(null, In<PlayerProfileUIController>(root), In<GameMain.PlayerProfileCoordinator>(root), "licenseBuyButton OnLicenseBuyButtonClicked",
-            "licensePlayButton OnLicensePlayButtonClicked", "forwardButton OnLicenseForwardButtonPressed", "backwardButton OnLicenseBackwardButtonPressed");
+        PlayerProfileUIController profile = In<PlayerProfileUIController>(root);
+        GameMain.PlayerProfileCoordinator pilot = In<GameMain.PlayerProfileCoordinator>(root);
+        Under(profile.LicenseBuyButtonSkin.gameObject, profile, pilot, "licenseBuyButton OnLicenseBuyButtonClicked", "licensePlayButton OnLicensePlayButtonClicked");
+        Under(null, profile, pilot, "forwardButton OnLicenseForwardButtonPressed", "backwardButton OnLicenseBackwardButtonPressed");
         LicenseUIController license = In<LicenseUIController>(root);
         Under(license.LicenseUIRoot, license, license, "btnPlay OnPlayButtonPress", "btnLater OnLaterButtonPress", "btnOK OnOKButtonPress");
         Under(null, license, missions, "btnLater OnLicenseLockedLaterButtonClicked", "btnOK OnLicenseUnlockedOkButtonClicked");

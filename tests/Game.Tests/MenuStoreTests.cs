@@ -130,6 +130,23 @@ public class MenuStoreTests : MenuWorld
         Assert.Equal("Buy " + StoreService.FormattedPrice("LicenseD"), Live<PlayerProfileUIController>().LicenseBuyPrice.text);
     }
 
+    // Buy and Play sit under their skin, which the profile shows only for a license for sale or ready to play.
+    [Fact]
+    public void TheProfileShowsBuyOnTheLicenseForSaleAndNeitherButtonOnALockedOne()
+    {
+        Online("{}").OnPlayerProfileButtonClicked();
+        Engine.RunFrames(10);
+        Assert.Contains("Purchase of LicenseD failed", Log(() => Program.Press("GameMain.PlayerProfileCoordinator.OnLicenseBuyButtonClicked", null)));
+        Live<GameMain.PlayerProfileCoordinator>().OnLicenseForwardButtonPressed();
+        string log = Log(() =>
+        {
+            Program.Press("GameMain.PlayerProfileCoordinator.OnLicenseBuyButtonClicked", null);
+            Program.Press("GameMain.PlayerProfileCoordinator.OnLicensePlayButtonClicked", null);
+        });
+        Assert.Equal(2, log.Split("No button on the screen calls").Length - 1);
+        Assert.DoesNotContain("Pilot:", log);
+    }
+
     [Fact]
     public void ProfileCarouselSkipsTheFirstEntryAndBuyingALicenseUnlocksNothing()
     {
