@@ -172,11 +172,7 @@ public static partial class Scenes
         // under the Options' key.
         GameObject pause = HiddenIn(inGameUI.gameObject, inGameUI, "pauseControlRoot");
         foreach (string handler in new[] { "OnRetryButtonPressed", "OnExitButtonPressed", "OnCalibrationButtonPressed" }) Button(pause, inGameUI, handler);
-        UICustomButtonToggle autopilot = Child(pause, typeof(UICustomButtonToggle)).GetComponent<UICustomButtonToggle>();
-        OnClick(autopilot.gameObject, autopilot, "OnButtonToggleClicked");
-        Set(autopilot, "disabledKey", "autopilotDisabled");
-        Set(autopilot, "startingActive", true);
-        Set(inGameUI, "autopilotToggle", autopilot);
+        Set(inGameUI, "autopilotToggle", AutopilotSwitch(pause));
         // The calibration that the pause menu opens: its save and back buttons.
         GameObject calibration = HiddenIn(inGameUI.gameObject, inGameUI, "inputCalibrationRoot");
         OnClick(Button(calibration, In<InputCalibrationUIController>(ui), "OnInputCalibrationButtonClicked"), In<InGameUICoordinator>(root), "OnInGameCalibrateSaveButtonClicked");
@@ -336,7 +332,6 @@ public static partial class Scenes
             HiddenIn(shown, endGame, "replayButton" + names[1], recorder, "OnMission" + names[0] + "ShowKamcordButtonClicked");
         }
     }
-
 
     private static List<T> Children<T>(GameObject parent, int count) where T : Component
     {

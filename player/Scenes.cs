@@ -341,16 +341,23 @@ public static partial class Scenes
             selectors.Add(selector);
         }
         Set(options, "optionSelectors", selectors);
-        UICustomButtonToggle autopilot = Child(buttons, typeof(UICustomButtonToggle)).GetComponent<UICustomButtonToggle>();
-        Set(autopilot, "disabledKey", "autopilotDisabled");
-        Set(autopilot, "startingActive", true);
-        OnClick(autopilot.gameObject, autopilot, "OnButtonToggleClicked");
+        AutopilotSwitch(buttons);
         GameObject calibration = HiddenIn(options.gameObject, options, "inputCalibrationRoot");
         InputCalibrationUIController calibrate = In<InputCalibrationUIController>(root);
         calibrate.transform.SetParent(calibration.transform, false);
         MainMenuUIController menu = In<MainMenuUIController>(root);
         OnClick(Button(calibration, calibrate, "OnInputCalibrationButtonClicked"), menu, "OnMainMenuCalibrateSaveButtonClicked");
         OnClick(Button(calibration, calibrate, "OnBackButtonPressed"), menu, "OnMainMenuCalibrateExitButtonClicked");
+    }
+
+    // The autopilot switch under the parent, on at first, kept under the options' key.
+    private static UICustomButtonToggle AutopilotSwitch(GameObject parent)
+    {
+        UICustomButtonToggle autopilot = Child(parent, typeof(UICustomButtonToggle)).GetComponent<UICustomButtonToggle>();
+        Set(autopilot, "disabledKey", "autopilotDisabled");
+        Set(autopilot, "startingActive", true);
+        OnClick(autopilot.gameObject, autopilot, "OnButtonToggleClicked");
+        return autopilot;
     }
 
     // The board's news balloons: three of each mood, each text writer marking a smiley, a key for
