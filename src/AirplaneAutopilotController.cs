@@ -470,7 +470,7 @@ public class AirplaneAutopilotController : GameplayComponent {
 
 			var inverseRotation = Quaternion.Inverse(this.AirplaneController.transform.rotation);
 			transform.LookAt(desiredPositionHorizontal);
-			var forwardNoRoll = transform.rotation * inverseRotation * Vector3.forward;
+			var forwardNoRoll = inverseRotation * transform.rotation * Vector3.forward;
 			inputValueDesired = this.AirplaneController.transform.InverseTransformPoint(desiredPositionVertical);
 			// Vertical target in plane space, scaled by the t-dependent factors and biased by the
 			// base vector; x is then replaced by the roll-free heading component.
