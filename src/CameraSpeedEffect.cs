@@ -105,9 +105,9 @@ public class CameraSpeedEffect : MonoBehaviour
 
 	private void MoveFirstStep()
     {
-		// A zero duration gives infinity or NaN before clamping; Clamp01 keeps the ratio within 0
-		// to 1.
-		float elapsedRatio = Mathf.Clamp01(elapsedDuration / firstDuration);
+		// A zero duration counts as already complete, since Clamp01 does not remove NaN; otherwise
+		// Clamp01 keeps the ratio within 0 to 1.
+		float elapsedRatio = firstDuration > 0f ? Mathf.Clamp01(elapsedDuration / firstDuration) : 1.0f;
 
 		float distanceToCover = Mathf.Lerp(0.0f, movementOffset, elapsedRatio);
 		Vector3 offsetFromOriginalPosition = distanceToCover * direction;
@@ -126,7 +126,7 @@ public class CameraSpeedEffect : MonoBehaviour
     
 	private void MoveSecondStep()
     {
-		float elapsedRatio = Mathf.Clamp01(elapsedDuration / secondDuration);
+		float elapsedRatio = secondDuration > 0f ? Mathf.Clamp01(elapsedDuration / secondDuration) : 1.0f;
 
         transform.localPosition = Vector3.Lerp(lastPosition, defaultPosition, elapsedRatio);
 
