@@ -185,8 +185,8 @@ public class GameplayLoader : MonoBehaviour {
 			yield return 0;
 		}
 
-		// Can be null if the scenario scene has no ScenarioController; the build step then skips,
-		// but SetupSkydome below still uses it.
+		// Can be null if the scenario scene has no ScenarioController; the build step and the
+		// skydome setup below then skip.
 		var scenario = GameObject.FindObjectOfType<ScenarioController>();
 
 		//Build Scenario GameObjects
@@ -209,7 +209,9 @@ public class GameplayLoader : MonoBehaviour {
 		// The skydome is looked up only after the aircraft scene has loaded, since it may come
 		// from any of the added scenes.
 		var skydome = FindObjectOfType<SkydomeController> ();
-		scenario.SetupSkydome (skydome.transform);
+		if (scenario != null) {
+			scenario.SetupSkydome (skydome.transform);
+		}
 
 		yield return new WaitForSeconds (0.1f);
 
