@@ -581,6 +581,22 @@ public class GlidepathController : MonoBehaviour
         // hides it again.
         CancelInvoke("ToggleGlidepathHint");
         HintsRoot.SetActive(true);
+        // Turns the hint renderers back on if a disable phase or an odd number of blinks left them off.
+        if (hintsEnabled == ((10 - hintsBlinkingTimes) % 2 == 1))
+        {
+            foreach (GameObject hint in CircleHints)
+            {
+                hint.GetComponent<GlidepathHintController>().ToggleHint();
+            }
+
+            foreach (GameObject hint in TriangleHints)
+            {
+                hint.GetComponent<GlidepathHintController>().ToggleHint();
+            }
+        }
+
+        hintsEnabled = true;
+        hintsBlinkingTimes = 10;
         pathFailureCount = 0;
         pathFailureDurationRangeMin = 0;
         pathFailureDurationRangeMax = 0;
