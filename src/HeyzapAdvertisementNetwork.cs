@@ -117,7 +117,7 @@ public class HeyzapAdvertisementNetwork : AdvertisementNetwork
 
         var showOptions = new HZShowOptions()
         {
-            Tag = adZoneSet.ToString(),
+            Tag = adZoneSet.ToString().ToLower(),
         };
         HZInterstitialAd.ShowWithOptions(showOptions);
     }
@@ -128,7 +128,7 @@ public class HeyzapAdvertisementNetwork : AdvertisementNetwork
         DebugLog.Log(this.name + ".ShowVideoAd(" + adZoneSet + ")");
         var showOptions = new HZIncentivizedShowOptions()
         {
-            Tag = adZoneSet.ToString(),
+            Tag = adZoneSet.ToString().ToLower(),
         };
         HZIncentivizedAd.ShowWithOptions(showOptions);
     }
