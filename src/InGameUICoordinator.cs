@@ -252,6 +252,7 @@ public class InGameUICoordinator : GameplayComponent
 		rollFailureEnabled = false;
 		altitudeFailureEnabled = false;
 		windFailureEnabled = false;
+		engineFailureEnabled = false;
 
 		// Failure delays and distances are read again each session, so a new mission's settings
 		// apply after a retry.
