@@ -69,7 +69,6 @@ public class IngameTutorialCoordinator : GameplayComponent
 	public void StartTutorial()
 	{
         tutorialStarted = true;
-        TutorialController.ResetTutorial();
 	}
 	
 	private void BeginListeningToTutorialEvents()
