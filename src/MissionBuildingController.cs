@@ -431,6 +431,8 @@ public class MissionBuildingController : MonoBehaviour
         }
 
         AirstripConfigs airstripChoosen = GetRandomConfigs<AirstripConfigs>(playerLevel, difficulty, airstripsCompatible, airstripParameter);
+        if (airstripChoosen == null)
+            return null;
 
         List<GlidepathConfigs> glidepathsCompatible = new List<GlidepathConfigs>();
         foreach (GlidepathConfigs glidepath in Glidepaths)
@@ -777,12 +779,12 @@ public class MissionBuildingController : MonoBehaviour
     /// Picks one config in three stages. First, a random config rated inside the range for the
     /// requested difficulty. Failing that, the nearest-rated config from the first listed fallback
     /// difficulty that has any. Failing that, a random config from the whole list, whatever its
-    /// rating. A null list returns null; an empty list is not guarded here.
+    /// rating. A null or empty list returns null.
     /// </summary>
     private CommonConfigs GetRandomConfigs<CommonConfigs>(int playerLevel, DifficultyLevelSet difficulty, List<CommonConfigs> completeConfigs, string parameterName)
         where CommonConfigs : RatingConfigs
     {
-        if (completeConfigs == null)
+        if (completeConfigs == null || completeConfigs.Count == 0)
             return null;
         
         // Treat null, meaning no difficulty config was found for this level, the same as an empty
