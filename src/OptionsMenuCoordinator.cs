@@ -60,6 +60,10 @@ public class OptionsMenuCoordinator : LifecycleHandler
 	{
         this.CancelInvoke("OnRestoreCompleted");
         this.EndListeningToMainScreenEvents();
+        this.EndListeningToOptionButtonEvents();
+        this.EndListeningToContentStoreEvents();
+        this.EndListeningToUIEvents();
+        this.EndListeningToCalibrationEvents();
 	}
 		
 	#endregion	
