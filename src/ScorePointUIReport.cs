@@ -90,6 +90,7 @@ public class ScorePointUIReport : MonoBehaviour
     { 
         CancelInvoke ("StartAppearingTweenAnimation");
         CancelInvoke ("StartMovingInTweenAnimation");
+        CancelInvoke ("NotifyMoveInEnded");
         descriptionLabel.text = string.Empty;
         pointsLabel.text = string.Empty;
         widget.transform.localPosition = startPosition;
@@ -104,6 +105,8 @@ public class ScorePointUIReport : MonoBehaviour
     { 
         CancelInvoke ("StartAppearingTweenAnimation");
         CancelInvoke ("StartMovingInTweenAnimation");
+        CancelInvoke ("NotifyMoveInEnded");
+        tweenPosition.enabled = false;
         widget.transform.localPosition = startPosition;
     }
 
@@ -170,6 +173,11 @@ public class ScorePointUIReport : MonoBehaviour
     /// </summary>
     public void SetupFinalViewImmediatly ()
     {
+        CancelInvoke ("StartAppearingTweenAnimation");
+        CancelInvoke ("StartMovingInTweenAnimation");
+        CancelInvoke ("NotifyMoveInEnded");
+        tweenPosition.enabled = false;
+        tweenAlpha.enabled = false;
         tweenPosition.transform.localPosition = endPosition;
         tweenAlpha.GetComponent<UIWidget> ().alpha = 1f;
     }

@@ -14,10 +14,16 @@ public class FlightTests : World
     private static GameplayController Gameplay { get { return Live<GameplayController>(); } }
     private static AirplaneController Airplane { get { return Gameplay.AirplaneController; } }
 
+    // A part a scene wired into a controller.
+    private static T Field<T>(object owner, string name)
+    {
+        return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+    }
+
     // A UI text of a controller, as the screen shows it.
     private static string Text(object owner, string label)
     {
-        return ((UILabel)owner.GetType().GetField(label, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner)).text;
+        return Field<UILabel>(owner, label).text;
     }
 
     // The player past the tutorial picks an easy SanFrancisco mission (or the one given) and the
@@ -286,6 +292,21 @@ public class FlightTests : World
         Assert.Equal(1, Player.Mission3StarsCount);
         Assert.Equal(score.ScorePoints, Player.TotalScorePoints);
         Assert.Equal(MissionStatusSet.Completed, MissionBuildingController.MainController.MissionSelected.Status);
+    }
+
+    [Fact]
+    public void SkippingTheScoreReportWhileARowFadesInShowsEveryRowWhole()
+    {
+        Load();
+        Start();
+        FlyToTouchdown(true);
+        Live<BrakesCommandController>().OnActionPressed(true);
+        ScorePointUIReport[] rows = UnityEngine.Object.FindObjectsOfType<ScorePointUIReport>();
+        Func<ScorePointUIReport, TweenAlpha> fade = row => Field<TweenAlpha>(row, "tweenAlpha");
+        for (int frame = 0; frame < 3000 && !rows.Any(row => fade(row).enabled && fade(row).to == 0.5f); frame++) Engine.RunFrame();
+        Live<EndGameCoordinator>().OnSkipScoreReportButtonClicked();
+        Engine.RunFrames(60);
+        Assert.All(rows, row => Assert.Equal(1f, fade(row).GetComponent<UIWidget>().alpha));
     }
 
     [Fact]
