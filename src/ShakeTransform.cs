@@ -12,6 +12,11 @@ public class ShakeTransform : MonoBehaviour
 		originalPosition = Target.localPosition;
 	}
 
+	void OnDisable()
+	{
+		Target.localPosition = originalPosition;
+	}
+
 	/// <summary>
 	/// Offsets are integers 0 to 9 on x and y only, so the element jitters right and up of its
 	/// start; z is reset to 0.
