@@ -106,7 +106,7 @@ public class Swinging : MonoBehaviour
 		float angle = gameObject.transform.localRotation.eulerAngles.x;
 		angle = FunctionUtilities.GetAngleIn180(angle);
 		// A limit of 0 makes every frame count as reaching it, so the direction flips each frame.
-		bool isSignChanging = angle >= maxAngleX || angle <= -maxAngleX;
+		bool isSignChanging = signX > 0 ? angle >= maxAngleX : angle <= -maxAngleX;
 		signX = isSignChanging ? -signX : signX;
 		// On reaching a limit the angle is clamped to it before stepping back the other way.
 		angle = isSignChanging ? -signX * maxAngleX : angle;
@@ -118,10 +118,10 @@ public class Swinging : MonoBehaviour
 		// A new limit is drawn only when the direction flips.
 		maxAngleX = isSignChanging ? UnityEngine.Random.value * (maxAngleXMax - maxAngleXMin) + maxAngleXMin : maxAngleX;
 		//if changed and angle is hugely less
-		if(isSignChanging && maxAngleX <= Mathf.Abs(angle))
+		if(isSignChanging && maxAngleX <= signX * angle)
 		{
-			// If the new limit is not beyond the current angle, it is raised just past it so the
-			// next frame does not flip again at once.
+			// If the new limit is not beyond the current angle in the direction of travel, it is
+			// raised just past it so the next frame does not flip again at once.
 			maxAngleX = maxAngleX + (Mathf.Abs(angle) - maxAngleX) + 0.01f;
 		}
 		return result;
@@ -131,14 +131,14 @@ public class Swinging : MonoBehaviour
 	{
 		float angle = gameObject.transform.localRotation.eulerAngles.y;
 		angle = FunctionUtilities.GetAngleIn180(angle);
-		bool isSignChanging = angle >= maxAngleY || angle <= -maxAngleY;
+		bool isSignChanging = signY > 0 ? angle >= maxAngleY : angle <= -maxAngleY;
 		signY = isSignChanging ? -signY : signY;
 		angle = isSignChanging ? -signY * maxAngleY : angle;
 		float degreesPerSecond = UnityEngine.Random.value * (degreesPerSecondYMax - degreesPerSecondYMin) + degreesPerSecondYMin;
 		float result = angle + signY * Time.deltaTime * degreesPerSecond * globalScale ;
 		maxAngleY = isSignChanging ? UnityEngine.Random.value * (maxAngleYMax - maxAngleYMin) + maxAngleYMin : maxAngleY;
 		//if changed and angle is hugely less
-		if(isSignChanging && maxAngleY <= Mathf.Abs(angle))
+		if(isSignChanging && maxAngleY <= signY * angle)
 		{
 			maxAngleY = maxAngleY + (Mathf.Abs(angle) - maxAngleY) + 0.01f;
 		}
@@ -149,14 +149,14 @@ public class Swinging : MonoBehaviour
 	{
 		float angle = gameObject.transform.localRotation.eulerAngles.z;
 		angle = FunctionUtilities.GetAngleIn180(angle);
-		bool isSignChanging = angle >= maxAngleZ || angle <= -maxAngleZ;
+		bool isSignChanging = signZ > 0 ? angle >= maxAngleZ : angle <= -maxAngleZ;
 		signZ = isSignChanging ? -signZ : signZ;
 		angle = isSignChanging ? -signZ * maxAngleZ : angle;
 		float degreesPerSecond = UnityEngine.Random.value * (degreesPerSecondZMax - degreesPerSecondZMin) + degreesPerSecondZMin;
 		float result = angle + signZ * Time.deltaTime * degreesPerSecond * globalScale ;
 		maxAngleZ = isSignChanging ? UnityEngine.Random.value * (maxAngleZMax - maxAngleZMin) + maxAngleZMin : maxAngleZ;
 		//if changed and angle is hugely less
-		if(isSignChanging && maxAngleZ <= Mathf.Abs(angle))
+		if(isSignChanging && maxAngleZ <= signZ * angle)
 		{
 			maxAngleZ = maxAngleZ + (Mathf.Abs(angle) - maxAngleZ) + 0.01f;
 		}
