@@ -177,7 +177,7 @@ namespace Utility
 
         public void Add(string val)
         {
-            Add(new JSONObject(val));
+            Add(new JSONObject((object)val));
         }
 
         /// <summary>
