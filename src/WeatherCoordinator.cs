@@ -5,6 +5,8 @@ using UnityEngine;
 /// </summary>
 public class WeatherCoordinator : GameplayComponent
 {
+	private bool isWindLoopStopped;
+	
 	public override void OnGameplayStarted()
 	{
 		base.OnGameplayStarted();
@@ -80,6 +82,12 @@ public class WeatherCoordinator : GameplayComponent
 		if (Controller.WeatherController.BadWeatherFactor <= 0)
 		{
 			AudioController.MainController.StopAudioSource(Controller.WeatherController.WindAudioSource);
+			this.isWindLoopStopped = true;
+		}
+		else if (this.isWindLoopStopped)
+		{
+			AudioController.MainController.PlayAudioSample(AudioSampleSet.WindLoop, Controller.WeatherController.WindAudioSource, true);
+			this.isWindLoopStopped = false;
 		}
 	}
 }
