@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// J1: the boot scene chooses the language and runs the selected scene.
+// The boot scene chooses the language and runs the selected scene.
 public class BootTests : World
 {
     [Fact]

@@ -4,8 +4,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// J18-J30, J34: a mission loaded from the menu, briefed, flown, landed or lost, reported and left;
-// J36: signed in, the landing's score on the pack's leaderboard.
+// A mission loaded from the menu, briefed, flown, landed or lost, reported and left; signed in,
+// the landing's score on the pack's leaderboard.
 public class FlightTests : World
 {
     // The phone held at the calibrated angle (135 degrees): level flight.

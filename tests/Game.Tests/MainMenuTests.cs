@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// J2: start-up loading and services; J3: main menu navigation, sound toggle, back key.
+// Start-up loading and services; main menu navigation, sound toggle, back key.
 public class MainMenuTests : World
 {
     [Fact]

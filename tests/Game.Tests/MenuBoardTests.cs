@@ -48,8 +48,7 @@ public abstract class MenuWorld : World
     }
 }
 
-// J5 pack board, J6 mission board, J9 extra mission, J10 the shop's bundle, J12 exam, J13 rank, J14 rating,
-// J15 offline gate.
+// Pack board, mission board, extra mission, the shop's bundle, exam, rank, rating, offline gate.
 public class MenuBoardTests : MenuWorld
 {
     [Fact]

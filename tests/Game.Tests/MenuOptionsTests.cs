@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J16 version notice and validation error, J17 options, J31 ads, J35 push.
+// Version notice and validation error, options, ads, push.
 public class MenuOptionsTests : MenuWorld
 {
     [Fact]

@@ -4,10 +4,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J2 a configuration of another version, J8 landings and recharge, J10 shop, J11 profile and
-// licenses, J15/J16 remote configuration, J32 receipts, J36 social services. Offline, every buy
-// button stops at the game's own reachability check; online, the store takes no payment and
-// nothing is unlocked.
+// A configuration of another version, landings and recharge, shop, profile and licenses, remote
+// configuration, receipts, social services. Offline, every buy button stops at the game's own
+// reachability check; online, the store takes no payment and nothing is unlocked.
 public class MenuStoreTests : MenuWorld
 {
     // A start of the player online, the configuration server answering these values.

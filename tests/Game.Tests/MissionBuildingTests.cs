@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J7: missions are built from the shipped data.
+// Missions are built from the shipped data.
 public class MissionBuildingTests : World
 {
     private MissionBuildingController Initialized()

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// J33: player and pack statistics saved across runs.
+// Player and pack statistics saved across runs.
 public class StatisticsTests : World
 {
     [Fact]

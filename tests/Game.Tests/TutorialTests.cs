@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// J4: the intro tutorial from the menu's start button to the tutorial flight handed to the loader.
+// The intro tutorial from the menu's start button to the tutorial flight handed to the loader.
 public class TutorialTests : World
 {
     private GenericTutorialHintController OpenTutorial()
