@@ -88,7 +88,7 @@ public class PlayerStatisticsJSONHandler
         JSONObject licensesJson = new JSONObject(JSONObject.Type.ARRAY);
         foreach (LicenseSet license in licenses)
         {
-            licensesJson.Add(new JSONObject((object)license.ToString()));
+            licensesJson.Add(license.ToString());
         }
         return licensesJson;
     }
