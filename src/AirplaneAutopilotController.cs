@@ -209,8 +209,7 @@ public class AirplaneAutopilotController : GameplayComponent {
 
 			// At or beyond the validity distance the autopilot always takes over, whatever its
 			// previous state.
-			var isValid1 = distanceFromIdealPosition >= validityDistance;
-			if(isValid1)
+			if(distanceFromIdealPosition >= validityDistance)
 				return true;
 
 			// Inside the validity distance, an autopilot that is not already engaged stays off;
@@ -218,17 +217,17 @@ public class AirplaneAutopilotController : GameplayComponent {
 			if(!Valid)
 				return false;
 
-			var isValid2 = distanceFromIdealPosition < invalidityDistance;
+			var isNearIdealPosition = distanceFromIdealPosition < invalidityDistance;
 			var toDesired = Vector3.forward;
 			var toDesiredLocal = this.AirplaneController.transform.InverseTransformPoint(desiredPositionVertical).normalized;
 			// Chord length between unit vectors, not an angle: 0 when the target is dead ahead, up
 			// to 2 when it is behind.
 			var angle = Vector3.Distance(toDesired, toDesiredLocal);
-			var isValid3 = angle < InvalidityRotationThreshold || RotationThresholdInactive;
+			var isAlignedWithTarget = angle < InvalidityRotationThreshold || RotationThresholdInactive;
 
 			// Hand-back needs both closeness and alignment, then a one-second warning; the
 			// autopilot stays valid until EndPreparingInvalidity sets preparedForInvalidity.
-			var hasReachedInvalidity = isValid2 && isValid3;
+			var hasReachedInvalidity = isNearIdealPosition && isAlignedWithTarget;
 			if(hasReachedInvalidity && !preparedForInvalidity && !IsPreparingForInvalidity())
 				BeginPreparingInvalidity();
 
