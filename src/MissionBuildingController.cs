@@ -716,12 +716,12 @@ public class MissionBuildingController : MonoBehaviour
     /// </summary>
     private WeatherTagSet GetRandomWeatherTagFromScenario(MissionPackSet selectedPackSet)
     {
-        foreach (ScenarioWeatherConfigs scenarioWeatherConfigsTemp in scenarioWeatherConfigs)
+        foreach (ScenarioWeatherConfigs scenarioWeather in scenarioWeatherConfigs)
         {
-            if (scenarioWeatherConfigsTemp.missionPackSet.Equals(selectedPackSet))
+            if (scenarioWeather.missionPackSet.Equals(selectedPackSet))
             {
                 float random = UnityEngine.Random.value;
-                foreach (WeatherTagConfigs weatherConfigs in scenarioWeatherConfigsTemp.weatherTagConfigs)
+                foreach (WeatherTagConfigs weatherConfigs in scenarioWeather.weatherTagConfigs)
                 {
                     // The comparison is strict, so an entry with weight 0 is never chosen. Entry
                     // order decides which tag covers which slice of the roll.
@@ -799,23 +799,21 @@ public class MissionBuildingController : MonoBehaviour
         // Fallback difficulties are tried in the order they are listed for the requested
         // difficulty, and the first one that yields any config wins.
         DifficultyLevelConfigsSet difficultyLevelConfigsSet = GetDifficultyConfigsFromSet(difficulty);
-        foreach (DifficultyLevelSet difficultyAux in difficultyLevelConfigsSet.difficultiesWhereChoose)
+        foreach (DifficultyLevelSet fallbackDifficulty in difficultyLevelConfigsSet.difficultiesWhereChoose)
         {
-            configsChoosable = SearchConfigsByDifficulty<CommonConfigs>(playerLevel, difficultyAux, completeConfigs, parameterName);
+            configsChoosable = SearchConfigsByDifficulty<CommonConfigs>(playerLevel, fallbackDifficulty, completeConfigs, parameterName);
             if (configsChoosable != null && configsChoosable.Count > 0)
             {
                 // Sorted by ascending rating so the two ends of the list are the easiest and the
                 // hardest.
                 configsChoosable.Sort((CommonConfigs cc1, CommonConfigs cc2) => { return cc1.Rating.CompareTo(cc2.Rating); });
-                int difficult = (int)difficultyAux;
-                int difficulty2 = (int)difficulty;
                 int index = 0;
                 // The comparison uses the enum's numeric order. When the fallback is easier than
                 // the requested difficulty, the highest-rated config is taken, and when it is
                 // harder, the lowest. Either way the pick lands as close as that band allows to
                 // what was asked for. For example, with Hard requested and Normal matching ratings
                 // 3, 5 and 7, the result is 7.
-                if (difficult < difficulty2)
+                if (fallbackDifficulty < difficulty)
                 {
                     index = configsChoosable.Count - 1;
                 }
