@@ -581,18 +581,16 @@ public class GlidepathController : MonoBehaviour
         // hides it again.
         CancelInvoke("ToggleGlidepathHint");
         HintsRoot.SetActive(true);
-        // Turns the hint renderers back on if a disable phase or an odd number of blinks left them off.
-        if (hintsEnabled == ((10 - hintsBlinkingTimes) % 2 == 1))
+        // Turns the hint renderers back on, which a disable phase or an odd number of blinks may
+        // have left off.
+        foreach (GameObject hint in CircleHints)
         {
-            foreach (GameObject hint in CircleHints)
-            {
-                hint.GetComponent<GlidepathHintController>().ToggleHint();
-            }
+            hint.GetComponent<GlidepathHintController>().ToggleHint(true);
+        }
 
-            foreach (GameObject hint in TriangleHints)
-            {
-                hint.GetComponent<GlidepathHintController>().ToggleHint();
-            }
+        foreach (GameObject hint in TriangleHints)
+        {
+            hint.GetComponent<GlidepathHintController>().ToggleHint(true);
         }
 
         hintsEnabled = true;
