@@ -442,7 +442,7 @@ public class MissionBuildingController : MonoBehaviour
         }
 
         GlidepathConfigs glidepathChoosen = GetRandomConfigs<GlidepathConfigs>(playerLevel, difficulty, glidepathsCompatible, glidepathParameter);
-        if (glidepathChoosen == null || airstripChoosen == null)
+        if (glidepathChoosen == null)
             return null;
 
         missionConfigs.Scenario = new ScenarioConfigs();
