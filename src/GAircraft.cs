@@ -77,7 +77,7 @@ public class GAircraft : MonoBehaviour {
 	[NonSerialized]
 	public float inputBrakes_output = 0.0f;
 	[NonSerialized]
-	float inputTrails_output = 0.0f;
+	public float inputTrails_output = 0.0f;
 
 	public float globalDragMultiplier = 10.0f;
 	public float globalLiftMultiplier = 1.0f;

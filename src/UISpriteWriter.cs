@@ -40,6 +40,7 @@ public class UISpriteWriter : MonoBehaviour {
         // With no localization key the label is left untouched and no sprite is placed.
         if (string.IsNullOrEmpty(localization)) return;
 
+        Label.text = LocalizationUtilities.GetLocalizedString(localization);
         foreach (EmoticonConfigs emoticon in emoticons) {
             DrawEmoticonType(emoticon);
         }
@@ -49,8 +50,6 @@ public class UISpriteWriter : MonoBehaviour {
         // Sprites are parked far off screen first so sprites beyond this pass's match count stay
         // hidden.
         ResetEmoticonSprites(emoticon);
-
-        Label.text = LocalizationUtilities.GetLocalizedString(localization);
 
         int rowQuantity;
         List<Vector3> stringPositions = GetStringPositionFromLabel(emoticon.text, out rowQuantity);
@@ -83,8 +82,8 @@ public class UISpriteWriter : MonoBehaviour {
         uiLabelWithColorTint = uiLabelWithColorTint.Insert(0, "[000000]");
         string transparentEmoticon = string.Format("[FFFFFF00]{0}[-]", emoticon.text);
 
-        // This assignment and the text reset at the top of this method mean only the last emoticon
-        // type's markup survives on the label.
+        // Each type's pass works on the text the earlier passes marked up, so every type's markers
+        // stay hidden.
         Label.text = uiLabelWithColorTint.Replace(emoticon.text, transparentEmoticon);
     }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -174,6 +175,25 @@ public class MenuBoardTests : MenuWorld
             shown = Object.FindObjectsOfType<BalloonController>().FirstOrDefault(b => b.IsShowing);
         }
         Assert.Equal("BalloonSaved", shown.UISpriteWriter.Localization);
+    }
+
+    // A balloon text with two kinds of smiley: each marker keeps its place but is not seen.
+    [Fact]
+    public void ABalloonHidesTheMarkersOfEveryEmoticonKind()
+    {
+        BootToMainMenu();
+        UISpriteWriter writer = Object.FindObjectsOfType<BalloonController>()[0].UISpriteWriter;
+        List<EmoticonConfigs> emoticons = (List<EmoticonConfigs>)typeof(UISpriteWriter)
+            .GetField("emoticons", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(writer);
+        EmoticonConfigs frown = new EmoticonConfigs();
+        frown.text = ":(";
+        frown.sprites = new List<UISprite>();
+        frown.spriteNames = new List<string>();
+        emoticons.Add(frown);
+        foreach (EmoticonConfigs emoticon in emoticons) emoticon.sprites.Add(new GameObject(emoticon.text).AddComponent<UISprite>());
+        writer.Localization = "Late :( but landed :)";
+        writer.SetupLabel();
+        Assert.Contains("Late [FFFFFF00]:([-] but landed [FFFFFF00]:)[-]", writer.Label.text);
     }
 
     [Fact]
