@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -13,12 +12,6 @@ public class FlightTests : World
 
     private static GameplayController Gameplay { get { return Live<GameplayController>(); } }
     private static AirplaneController Airplane { get { return Gameplay.AirplaneController; } }
-
-    // A part a scene wired into a controller.
-    private static T Field<T>(object owner, string name)
-    {
-        return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-    }
 
     // A UI text of a controller, as the screen shows it.
     private static string Text(object owner, string label)

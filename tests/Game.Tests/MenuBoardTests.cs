@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -183,8 +182,7 @@ public class MenuBoardTests : MenuWorld
     {
         BootToMainMenu();
         UISpriteWriter writer = Object.FindObjectsOfType<BalloonController>()[0].UISpriteWriter;
-        List<EmoticonConfigs> emoticons = (List<EmoticonConfigs>)typeof(UISpriteWriter)
-            .GetField("emoticons", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(writer);
+        List<EmoticonConfigs> emoticons = Field<List<EmoticonConfigs>>(writer, "emoticons");
         EmoticonConfigs frown = new EmoticonConfigs();
         frown.text = ":(";
         frown.sprites = new List<UISprite>();

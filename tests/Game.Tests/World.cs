@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -36,6 +37,12 @@ public abstract class World : IDisposable
     protected static PlayerStatistics Player { get { return PlayerStatisticsController.MainController.GetPlayerStatistics(0); } }
 
     protected static T Live<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+    // A part a scene wired into a controller.
+    protected static T Field<T>(object owner, string name)
+    {
+        return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+    }
 
     // What the game logs while it runs.
     protected static string Log(Action run)
